@@ -1,0 +1,3 @@
+namespace DraviBex.SharedLogic.Modules
+{
+}

@@ -1,0 +1,8 @@
+using MessagePack;
+
+namespace S;
+
+[MessagePackObject]
+public class BonusModuleLogic_GiveBonusToPlayer {
+
+}
