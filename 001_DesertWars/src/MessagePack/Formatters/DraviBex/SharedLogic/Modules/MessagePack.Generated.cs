@@ -37,6 +37,7 @@ namespace MessagePack.Formatters.DraviBex.SharedLogic.Modules
             offset += global::MessagePack.MessagePackBinary.WriteInt32(ref bytes, offset, value.HonorPoints);
             offset += global::MessagePack.MessagePackBinary.WriteInt32(ref bytes, offset, value.League);
             offset += global::MessagePack.MessagePackBinary.WriteBoolean(ref bytes, offset, value.GotChest);
+            offset += global::MessagePack.MessagePackBinary.WriteInt64(ref bytes, offset, value.ResetRealCapTimeStamp);
             offset += global::MessagePack.MessagePackBinary.WriteInt32(ref bytes, offset, value.TotalDailyAmountReal);
             offset += global::MessagePack.MessagePackBinary.WriteBoolean(ref bytes, offset, value.ShowDailyCurrencyLimitDialog);
             return offset - startOffset;
@@ -67,7 +68,8 @@ namespace MessagePack.Formatters.DraviBex.SharedLogic.Modules
             int __HonorPoints__ = default(int);
             int __League__ = default(int);
             bool __GotChest__ = default(bool);
-            long __TotalDailyAmountReal__ = default(long);
+            long __ResetRealCapTimeStamp__ = default(long);
+            int __TotalDailyAmountReal__ = default(int);
             bool __ShowDailyCurrencyLimitDialog__ = default(bool);
             
             // The loop header adds readSize after each element. Every case must therefore set
@@ -104,10 +106,10 @@ namespace MessagePack.Formatters.DraviBex.SharedLogic.Modules
                         __GotChest__ = global::MessagePack.MessagePackBinary.ReadBoolean(bytes, offset, out readSize);
                         break;
                     case 8:
-                        __TotalDailyAmountReal__ = global::MessagePack.MessagePackBinary.ReadInt64(bytes, offset, out readSize);
+                        __ResetRealCapTimeStamp__ = global::MessagePack.MessagePackBinary.ReadInt64(bytes, offset, out readSize);
                         break;
                     case 9:
-                        global::MessagePack.MessagePackBinary.ReadInt32(bytes, offset, out readSize);
+                        __TotalDailyAmountReal__ = global::MessagePack.MessagePackBinary.ReadInt32(bytes, offset, out readSize);
                         break;
                     case 10:
                         __ShowDailyCurrencyLimitDialog__ = global::MessagePack.MessagePackBinary.ReadBoolean(bytes, offset, out readSize);
@@ -135,6 +137,8 @@ namespace MessagePack.Formatters.DraviBex.SharedLogic.Modules
             ____result.HonorPoints = __HonorPoints__;
             ____result.League = __League__;
             ____result.GotChest = __GotChest__;
+            ____result.ResetRealCapTimeStamp = __ResetRealCapTimeStamp__;
+            ____result.TotalDailyAmountReal = __TotalDailyAmountReal__;
             ____result.ShowDailyCurrencyLimitDialog = __ShowDailyCurrencyLimitDialog__;
             return ____result;
         }

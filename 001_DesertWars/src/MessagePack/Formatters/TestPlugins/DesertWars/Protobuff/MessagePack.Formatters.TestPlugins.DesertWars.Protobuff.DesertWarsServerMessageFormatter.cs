@@ -6,7 +6,7 @@ namespace MessagePack.Formatters.TestPlugins.DesertWars.Protobuff
     /// Encodes a server message as a 21-element array whose index is the field key, with slot 0
     /// unused.
     /// </summary>
-    public sealed class DesertWarsServerMessageFormatter : global::MessagePack.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.DesertWarsServerMessage>
+    public sealed class DesertWarsServerMessageFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.DesertWarsServerMessage>
     {
         public DesertWarsServerMessageFormatter()
         {

@@ -6,7 +6,7 @@ namespace MessagePack.Formatters.TestPlugins.DesertWars.Protobuff
     /// Encodes PickupItemEvent as [nil, PlayerPhotonViewId, ItemId, PickupSpawnpointId,
     /// PickableType].
     /// </summary>
-    public sealed class PickupItemEventFormatter : global::MessagePack.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.PickupItemEvent>
+    public sealed class PickupItemEventFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.PickupItemEvent>
     {
         public PickupItemEventFormatter()
         {

@@ -5,7 +5,7 @@ namespace MessagePack.Formatters.TestPlugins.DesertWars.Protobuff
     /// <summary>
     /// Encodes RegisterDeath as [nil, KillerId, VictimId]; array index is the field key.
     /// </summary>
-    public sealed class RegisterDeathFormatter : global::MessagePack.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.RegisterDeath>
+    public sealed class RegisterDeathFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.RegisterDeath>
     {
         public RegisterDeathFormatter()
         {

@@ -6,7 +6,7 @@ namespace MessagePack.Formatters.TestPlugins.DesertWars.Protobuff
     /// Writes a Rejoin as an empty MessagePack array and reads it back as a new Rejoin, so only the
     /// presence of the message carries meaning.
     /// </summary>
-    public sealed class RejoinFormatter : global::MessagePack.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.Rejoin>
+    public sealed class RejoinFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.Rejoin>
     {
         public RejoinFormatter()
         {

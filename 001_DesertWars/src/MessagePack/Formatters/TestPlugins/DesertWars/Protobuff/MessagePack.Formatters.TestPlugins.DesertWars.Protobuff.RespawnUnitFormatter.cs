@@ -5,7 +5,7 @@ namespace MessagePack.Formatters.TestPlugins.DesertWars.Protobuff
     /// <summary>
     /// Encodes RespawnUnit as [nil, UnitId], keeping index 0 unused like the other keyed messages.
     /// </summary>
-    public sealed class RespawnUnitFormatter : global::MessagePack.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.RespawnUnit>
+    public sealed class RespawnUnitFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.RespawnUnit>
     {
         public RespawnUnitFormatter()
         {

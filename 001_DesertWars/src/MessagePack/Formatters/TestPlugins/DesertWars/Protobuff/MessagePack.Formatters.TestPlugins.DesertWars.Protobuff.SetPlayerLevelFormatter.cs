@@ -5,7 +5,7 @@ namespace MessagePack.Formatters.TestPlugins.DesertWars.Protobuff
     /// <summary>
     /// Encodes SetPlayerLevel as [nil, Id, Level], matching the keyed layout with index 0 unused.
     /// </summary>
-    public sealed class SetPlayerLevelFormatter : global::MessagePack.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.SetPlayerLevel>
+    public sealed class SetPlayerLevelFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.SetPlayerLevel>
     {
         public SetPlayerLevelFormatter()
         {

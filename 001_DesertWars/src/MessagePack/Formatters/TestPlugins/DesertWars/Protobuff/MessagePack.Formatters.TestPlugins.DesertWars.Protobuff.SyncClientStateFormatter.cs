@@ -6,7 +6,7 @@ namespace MessagePack.Formatters.TestPlugins.DesertWars.Protobuff
     /// Encodes SyncClientState as a one-element array; unlike its siblings it has no placeholder,
     /// so the key starts at 0.
     /// </summary>
-    public sealed class SyncClientStateFormatter : global::MessagePack.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.SyncClientState>
+    public sealed class SyncClientStateFormatter : global::MessagePack.Formatters.IMessagePackFormatter<global::TestPlugins.DesertWars.Protobuff.SyncClientState>
     {
         public SyncClientStateFormatter()
         {

@@ -1,0 +1,9 @@
+using MessagePack;
+
+namespace TestPlugins.DesertWars.Protobuff
+{
+	[MessagePackObject(false)]
+	public class Cleanup
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace TestPlugins.DesertWars.Protobuff
+{
+	[MessagePackObject(false)]
+	public class GrabPointsInitialize
+	{
+		[Key(1)]
+		public int CubesLimit { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace TestPlugins.DesertWars.Protobuff
+{
+	[MessagePackObject(false)]
+	public class RespawnUnit
+	{
+		[Key(1)]
+		public int UnitId { get; set; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace DesertWars
+{
+	public enum CarHullType
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace DesertWars
+{
+	public enum F3DFXType
+	{
+		GATLING,
+		EXPLOSION
+	}
+}

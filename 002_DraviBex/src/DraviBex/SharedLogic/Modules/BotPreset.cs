@@ -1,0 +1,9 @@
+using System;
+
+namespace DraviBex.SharedLogic.Modules
+{
+	[Serializable]
+	public class BotPreset
+	{
+	}
+}

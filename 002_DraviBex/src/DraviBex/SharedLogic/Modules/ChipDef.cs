@@ -1,0 +1,11 @@
+using System;
+
+namespace DraviBex.SharedLogic.Modules
+{
+	[Serializable]
+	public class ChipDef
+	{
+		public string Id;
+		public SkillType SkillType;
+	}
+}

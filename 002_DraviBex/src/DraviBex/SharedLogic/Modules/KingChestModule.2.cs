@@ -1,3 +1,0 @@
-namespace DraviBex.SharedLogic.Modules
-{
-}

@@ -1,0 +1,8 @@
+namespace DraviBex.SharedLogic.Modules
+{
+	public enum MoneyType
+	{
+		Soft,
+		HardMoney
+	}
+}

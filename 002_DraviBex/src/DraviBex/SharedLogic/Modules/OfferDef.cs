@@ -1,0 +1,10 @@
+using System;
+
+namespace DraviBex.SharedLogic.Modules
+{
+	[Serializable]
+	public class OfferDef
+	{
+		public string BankId;
+	}
+}

@@ -1,0 +1,11 @@
+namespace DraviBex.SharedLogic.Modules
+{
+	public enum SurvWaveOptionType
+	{
+		Setting,
+		Time,
+		PickupBattle,
+		PickupCooldown,
+		Bot
+	}
+}
