@@ -24,7 +24,12 @@ namespace DraviBex.SharedLogic
 		[GooglePageRef("Chests")] public List<ChestDef> ChestDefs;
 		[GooglePageRef("ChestRewards")] public List<ChestsRewardDef> ChestsRewardDefs;
 		[GooglePageRef("DailyRewards")] public List<DailyRewardsDef> DailyRewardsDefs;
+		[GooglePageRef("ChestsOrder")] public List<ChestOrderDef> ChestOrderDefs;
+		[GooglePageRef("KingChestsOrder")] public List<KingChestOrderDef> KingChestOrderDefs;
 		[GooglePageRef("CareerSteps")] public List<CareerStepDef> CareerStepDefs;
+		[GooglePageRef("Quests")] public List<QuestDef> QuestDefs;
+		[GooglePageRef("Achievements")] public List<AchievementDef> AchievementDefs;
+		[GooglePageRef("TokenShop")] public List<TokenShopItemDef> TokenShopItemDefs;
 		[GooglePageRef("Badges")] public List<BadgeDef> BadgeDefs;
 		[GooglePageRef("BattleRevenues")] public List<BattleRevenueDef> BattleRevenueDefs;
 		[GooglePageRef("StarRewards")] public List<StarRewardDef> StarRewardDefs;
@@ -32,7 +37,14 @@ namespace DraviBex.SharedLogic
 		[GooglePageRef("Settings")] public List<SettingsDef> SettingsDefs;
 		[GooglePageRef("BankCardsDefs")] public List<BankCardsDef> BankCardsDefs;
 		[GooglePageRef("Premium")] public List<PremiumPackDef> PremiumPackDefs;
+		[GooglePageRef("SoftMoneyShopItems")] public List<SoftMoneyShopItemDef> SoftMoneyShopItemDefs;
+		[GooglePageRef("Experience")] public List<ExperienceDef> ExperienceDefs;
+		[GooglePageRef("Properties")] public List<PropertyDef> PropertyDefs;
+		[GooglePageRef("MyTest")] public List<MyTestDef> MyTestDefs;
 		[GooglePageRef("Offers")] public List<OfferDef> OfferDefs;
+		[GooglePageRef("RewardPoolLists")] public List<RewardPoolListDef> RewardPoolListDefs;
+		[GooglePageRef("RewardPools")] public List<RewardPoolDef> RewardPoolDefs;
+		[GooglePageRef("Leagues")] public List<LeagueDef> LeagueDefs;
 		[GooglePageRef("BotPresets")] public List<BotPreset> BotPresets;
 		[GooglePageRef("SurvBots")] public List<SurvBotDef> SurvBotDefs;
 		[GooglePageRef("SurvWaves")] public List<SurvWaveDef> SurvWaveDefs;
@@ -45,9 +57,12 @@ namespace DraviBex.SharedLogic
 		public Dictionary<string, ChestsRewardDef> ChestsRewardDefDict;
 		public Dictionary<string, DailyRewardsDef> DailyRewardsDefDict;
 		public Dictionary<string, CareerStepDef> CareerStepDefDict;
+		public Dictionary<string, QuestDef> QuestDefDict;
+		public Dictionary<string, TokenShopItemDef> TokenShopItemDefDict;
 		public Dictionary<string, BadgeDef> BadgeDefDict;
 		public Dictionary<string, RevenueDef> RevenueDefDict;
 		public Dictionary<string, SettingsDef> SettingsDefDict;
+		public Dictionary<string, OfferDef> OfferDefDict;
 
 		/// <summary>
 		/// Reads the definitions data: a JSON object with one array of rows for each page.

@@ -94,4 +94,64 @@ namespace DraviBex.SharedLogicBase
 			});
 		}
 	}
+
+	public class ScheduledAction<T1, T2, T3>
+	{
+		private readonly ScheduledActionCaller _caller;
+		private Action<T1, T2, T3> _subscribers;
+
+		public ScheduledAction(ScheduledActionCaller caller)
+		{
+			_caller = caller;
+		}
+
+		public void Subscribe(Action<T1, T2, T3> action)
+		{
+			_subscribers += action;
+		}
+
+		public void Unsubscribe(Action<T1, T2, T3> action)
+		{
+			_subscribers -= action;
+		}
+
+		public void Schedule(T1 arg1, T2 arg2, T3 arg3)
+		{
+			_caller.Schedule(() =>
+			{
+				if (_subscribers != null)
+					_subscribers(arg1, arg2, arg3);
+			});
+		}
+	}
+
+	public class ScheduledAction<T1, T2, T3, T4>
+	{
+		private readonly ScheduledActionCaller _caller;
+		private Action<T1, T2, T3, T4> _subscribers;
+
+		public ScheduledAction(ScheduledActionCaller caller)
+		{
+			_caller = caller;
+		}
+
+		public void Subscribe(Action<T1, T2, T3, T4> action)
+		{
+			_subscribers += action;
+		}
+
+		public void Unsubscribe(Action<T1, T2, T3, T4> action)
+		{
+			_subscribers -= action;
+		}
+
+		public void Schedule(T1 arg1, T2 arg2, T3 arg3, T4 arg4)
+		{
+			_caller.Schedule(() =>
+			{
+				if (_subscribers != null)
+					_subscribers(arg1, arg2, arg3, arg4);
+			});
+		}
+	}
 }

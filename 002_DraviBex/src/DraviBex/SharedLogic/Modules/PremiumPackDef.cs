@@ -6,5 +6,9 @@ namespace DraviBex.SharedLogic.Modules
 	public class PremiumPackDef
 	{
 		public string Id;
+		/// <summary>
+		/// How many days of premium the pack gives.
+		/// </summary>
+		public int Duration;
 	}
 }

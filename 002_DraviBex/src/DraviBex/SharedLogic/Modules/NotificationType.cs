@@ -1,0 +1,10 @@
+namespace DraviBex.SharedLogic.Modules
+{
+	public enum NotificationType
+	{
+		Level,
+		NewItem,
+		StarterPackExpired,
+		HasOfferForWeapon
+	}
+}

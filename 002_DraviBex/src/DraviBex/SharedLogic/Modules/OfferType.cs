@@ -1,0 +1,14 @@
+namespace DraviBex.SharedLogic.Modules
+{
+	public enum OfferType
+	{
+		Start,
+		First_purchase,
+		StarterPack,
+		Chest,
+		WeaponsMega,
+		OneCar,
+		OneWeapon,
+		Chrismast
+	}
+}

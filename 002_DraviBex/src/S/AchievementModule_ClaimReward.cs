@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(false)]
+	public class AchievementModule_ClaimReward
+	{
+		[Key(1)]
+		public string type { get; set; }
+	}
+}

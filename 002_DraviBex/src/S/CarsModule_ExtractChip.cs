@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(false)]
+	public class CarsModule_ExtractChip
+	{
+		[Key(1)]
+		public string instanceId { get; set; }
+	}
+}

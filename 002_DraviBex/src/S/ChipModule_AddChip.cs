@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(false)]
+	public class ChipModule_AddChip
+	{
+		[Key(1)]
+		public string chipId { get; set; }
+	}
+}

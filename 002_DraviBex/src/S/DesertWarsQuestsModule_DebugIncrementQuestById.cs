@@ -1,0 +1,14 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(false)]
+	public class DesertWarsQuestsModule_DebugIncrementQuestById
+	{
+		[Key(1)]
+		public string questId { get; set; }
+
+		[Key(2)]
+		public int delta { get; set; }
+	}
+}

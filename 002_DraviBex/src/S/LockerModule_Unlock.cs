@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(false)]
+	public class LockerModule_Unlock
+	{
+		[Key(1)]
+		public string lockerId { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(false)]
+	public class MyTestModuleLogic_SetPlayerName
+	{
+		[Key(1)]
+		public string newName { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(false)]
+	public class PlayerIdentity_SetSocialNetworkName
+	{
+		[Key(1)]
+		public string name { get; set; }
+	}
+}

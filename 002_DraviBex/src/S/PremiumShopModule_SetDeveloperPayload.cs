@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(false)]
+	public class PremiumShopModule_SetDeveloperPayload
+	{
+		[Key(1)]
+		public string developerPayload { get; set; }
+	}
+}

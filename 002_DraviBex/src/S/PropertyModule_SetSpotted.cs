@@ -1,0 +1,11 @@
+using MessagePack;
+
+namespace S
+{
+	[MessagePackObject(false)]
+	public class PropertyModule_SetSpotted
+	{
+		[Key(1)]
+		public string id { get; set; }
+	}
+}
