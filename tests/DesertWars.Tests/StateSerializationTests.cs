@@ -15,6 +15,26 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
+		public void APlayersProfileIsSavedAndRestoredWithEveryModule()
+		{
+			var player = new Player();
+			var money = player.Module<MoneyModule>();
+			money.AddIngame(700);
+			money.AddTokens("Golf", 12);
+			player.Run(new S.CarsModule_UnlockCar { carId = "Golf" });
+			player.Run(new S.DesertWarsDailyRewardModule_ClaimRewards { withBonus = false });
+
+			var saved = Serializer.Deserialize<S.UserProfile>(Serializer.Serialize(player.Core.UserProfile));
+			var restored = new Player(saved);
+
+			Assert.Equal(money.Ingame, restored.Module<MoneyModule>().Ingame);
+			Assert.Equal(2, restored.Module<MoneyModule>().Tokens("Golf"));
+			Assert.Equal("Golf_0", restored.Module<CarsModule>().GetCarStateCloneByCarId("Golf").UpgradeId);
+			Assert.True(restored.Module<DesertWarsDailyRewardModule>().IsInCooldown(player.Now));
+			Assert.Equal(player.Core.UserProfile.ModuleStates.Keys, restored.Core.UserProfile.ModuleStates.Keys);
+		}
+
+		[Fact]
 		public void ModuleStatesKeepEveryFieldThroughTheGameFormatters()
 		{
 			AssertRoundTrip(new BattleResultsModuleState
