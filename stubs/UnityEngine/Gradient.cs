@@ -1,0 +1,7 @@
+// Stand-in for Unity's UnityEngine.Gradient: a colour gradient, passed to particle settings and kept there.
+namespace UnityEngine
+{
+	public class Gradient
+	{
+	}
+}

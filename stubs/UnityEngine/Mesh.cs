@@ -1,0 +1,11 @@
+// Stand-in for Unity's UnityEngine.Mesh: a blank mesh (the game's models are not part of the source) with empty bounds.
+namespace UnityEngine
+{
+	public class Mesh : Object
+	{
+		public Bounds bounds
+		{
+			get { return default(Bounds); }
+		}
+	}
+}
