@@ -153,7 +153,7 @@ public class CarCollisionScript : MonoBehaviour
 				// register hits on every contact.
 				_cooldownEndTimestamp = Time.time + Cooldown;
 
-				if(_qualitySettingsManager.CurrentQuality == DraviBex.QualitySwitcher.QualitySettings.Low)
+				if(_qualitySettingsManager.CurrentQuality == (int)QualitySettingsManager.QualityLevel.Low)
 				{
 					return;
 				}

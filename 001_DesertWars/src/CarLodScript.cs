@@ -15,7 +15,7 @@ public class CarLodScript : MonoBehaviour
 		// Runs in Start rather than Awake so that CarScript.Player is already assigned.
 		_qualitySettingsManager = ContainerHolder.Container.Resolve<QualitySettingsManager>(null);
 		
-		var isDeviceLow = _qualitySettingsManager.CurrentQuality == QualityType.LOW;
+		var isDeviceLow = _qualitySettingsManager.CurrentQuality == (int)QualitySettingsManager.QualityLevel.Low;
 		
 		var sceneName = SceneManager.GetActiveScene().name;
 		

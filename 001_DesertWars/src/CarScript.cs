@@ -4,6 +4,7 @@ using System.Linq;
 using DarkTonic.MasterAudio;
 using DesertWars;
 using MessagePack;
+using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
 using Photon;
 using DraviBex;
@@ -78,7 +79,7 @@ public class CarScript : PunBehaviour
 
     [Header("Dependent behaviours")]
     [SerializeField]
-    private MonoBehaviour[] _disableOnPuppet;
+    private UnityEngine.MonoBehaviour[] _disableOnPuppet;
     [SerializeField]
     private WheelCollider[] _wheelColliders;
     [SerializeField]
@@ -472,7 +473,7 @@ public class CarScript : PunBehaviour
         if (!enable)
         {
             _hud._movementButtons.SetActive(false);
-            _hud.HideCarStatusProgress();
+            _hud.HideCarStatusProgress(false);
             _hud._healthBarGroup.SetActive(false);
         }
         else
@@ -669,7 +670,7 @@ public class CarScript : PunBehaviour
 
         _carType = (CarType)Enum.Parse(CarType.GetType(), carState.CarId);
 
-        if (IsMainPlayer && GameModePicker.GameMode != GameMode.DebugScene && GameModePicker.GameMode != GameMode.Tutorial)
+        if (IsMainPlayer && GameModePicker.GameMode != GameMode.DebugScene && GameModePicker.GameMode != GameMode.TutorialMission)
         {
             CameraSpeedEffects.maxSpeedForward = _upgradeDef.MaxSpeedForward;
             SharedLogicCommand.CarsModule.SetActiveCar(carState.CarId);
@@ -1138,7 +1139,7 @@ public class CarScript : PunBehaviour
 
             switch (type)
             {
-                case PickableType.ExtraDamage:
+                case PickableType.DamageIncreace:
                     if (extraDmgEffect == null)
                     {
                         StartCoroutine(PickUpExtraDamage());
@@ -1151,7 +1152,7 @@ public class CarScript : PunBehaviour
                 case PickableType.Barrier:
 					damageable.RemoteAddBarrier(ViewId, Mathf.RoundToInt(damageable.maxHitpoints * TeamDeathmatchGameMode.PickableHeal));
                     break;
-                case PickableType.Repair:
+                case PickableType.HealHalf:
                     damageable.RemoteHeal(this.ViewId, ViewId, Mathf.RoundToInt(damageable.maxHitpoints * TeamDeathmatchGameMode.PickableHeal));
                     break;
             }

@@ -30,7 +30,7 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
     [Dependency]
     private ExperienceModule _expModule;
 
-    public PickableType _pickableType = PickableType.Buff;
+    public PickableType _pickableType = PickableType.Health;
 
     [SerializeField] private Transform _pickupEffectPrefab;
     [SerializeField] private GameObject _model;
@@ -91,7 +91,7 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
     public void Update()
     {
         var isGrounded = IsGrounded();
-        if(_pickableType == PickableType.Buff)
+        if(_pickableType == PickableType.Health)
         {
             if(isGrounded && !IsPickedUp)
             {
@@ -116,10 +116,10 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
     {
         ContainerHolder.Container.BuildUp(this);
         _rigidbody = GetComponent<Rigidbody>();
-        if (_pickableType == PickableType.Buff)
+        if (_pickableType == PickableType.Health)
         {
-            _light.gameObject.SetActive(_qualitySettingsManager.CurrentQuality != QualitySettingsManager.QualityLevel.Low);
-            _lightLowQuality.gameObject.SetActive(_qualitySettingsManager.CurrentQuality == QualitySettingsManager.QualityLevel.Low);
+            _light.gameObject.SetActive(_qualitySettingsManager.CurrentQuality != (int)QualitySettingsManager.QualityLevel.Low);
+            _lightLowQuality.gameObject.SetActive(_qualitySettingsManager.CurrentQuality == (int)QualitySettingsManager.QualityLevel.Low);
         }
     }
 
@@ -136,12 +136,12 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
         IsPickedUp = false;
         _trigger.SetActive(true);
         _model.SetActive(true);
-        if (_pickableType == PickableType.Buff)
+        if (_pickableType == PickableType.Health)
         {
             _light.startColor = new Color(1, 1, 1, 0);
             _lightLowQuality.localScale = new Vector3(1, 0, 1);
 
-            if (_pickableType == PickableType.Buff)
+            if (_pickableType == PickableType.Health)
             {
                 SetMainLightColor(_baseGrad);
                 _lightLowQualityRay.SetColor(Color.yellow);
@@ -264,7 +264,7 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
         }
         pickuperCar.OnPickUp(_pickableType);
 
-        if (_pickableType == PickableType.Buff)
+        if (_pickableType == PickableType.Health)
         {
             if (pickuperCar.Team == CarScript.PlayerTeam)
             {

@@ -1,6 +1,6 @@
 using DraviBex.Localization;
 using DraviBex.ServerClientUtils;
-using DraviBex.SharedLogicClient.SharedLogicCommand;
+using static DraviBex.SharedLogicClient.SharedLogicCommand;
 using DraviBex.UI;
 using TMPro;
 using UnityDI;

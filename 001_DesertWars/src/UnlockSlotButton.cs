@@ -132,7 +132,7 @@ public class UnlockSlotButton : MonoBehaviour
             var result = SharedLogicCommand.CarsModule.TryBuySlot(_def.Index);
             if (!result)
             {
-                _dialogUtils.ShowOutOfMoneyDialog(MoneyType.Gold);
+                _dialogUtils.ShowOutOfMoneyDialog(MoneyType.HardMoney);
                 return;
             }
             // OnPurchase is a plain delegate with no null check, so the owner must assign it

@@ -116,6 +116,11 @@ namespace UnityEngine
 			return new Color(a.r * d, a.g * d, a.b * d, a.a * d);
 		}
 
+		public static Color operator *(Color a, float d)
+		{
+			return new Color(a.r * d, a.g * d, a.b * d, a.a * d);
+		}
+
 		public static bool operator ==(Color lhs, Color rhs)
 		{
 			return lhs.r == rhs.r && lhs.g == rhs.g && lhs.b == rhs.b && lhs.a == rhs.a;

@@ -78,7 +78,8 @@ namespace UnityEngine
 			}
 		}
 
-		// A component was just added: its blank placeholders, then (on a live object) Awake and OnEnable.
+		// A component was just added: its blank placeholders, then (on a live object active in the
+		// hierarchy) Awake and OnEnable; an inactive object's components wake when it is activated.
 		internal static void Added(Component component)
 		{
 			MonoBehaviour behaviour = component as MonoBehaviour;
@@ -87,7 +88,7 @@ namespace UnityEngine
 				return;
 			}
 			Placeholders.Fill(behaviour);
-			if (!behaviour.gameObject.template)
+			if (!behaviour.gameObject.template && behaviour.gameObject.activeInHierarchy)
 			{
 				Wake(behaviour);
 			}
@@ -132,6 +133,10 @@ namespace UnityEngine
 					MonoBehaviour behaviour = component as MonoBehaviour;
 					if (behaviour is not null && !behaviour.destroyed && ReferenceEquals(behaviour.gameObject, gameObject))
 					{
+						if (!behaviour.awoken && !gameObject.template && gameObject.activeInHierarchy)
+						{
+							Wake(behaviour);
+						}
 						Refresh(behaviour);
 					}
 				}

@@ -5,6 +5,7 @@ namespace UnityEngine
 	{
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
+		Android = 11,
 		LinuxPlayer = 13
 	}
 }

@@ -72,6 +72,24 @@ namespace UnityEngine
 			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		}
 
+		public Matrix4x4 localToWorldMatrix
+		{
+			get
+			{
+				Matrix4x4 local = Matrix4x4.TRS(_localPosition, _localRotation, _localScale);
+				return parentTransform is null ? local : parentTransform.localToWorldMatrix * local;
+			}
+		}
+
+		public Matrix4x4 worldToLocalMatrix
+		{
+			get
+			{
+				Matrix4x4 local = Matrix4x4.InverseTRS(_localPosition, _localRotation, _localScale);
+				return parentTransform is null ? local : local * parentTransform.worldToLocalMatrix;
+			}
+		}
+
 		internal Vector3 lossyScale
 		{
 			get { return parentTransform is null ? _localScale : Vector3.Scale(parentTransform.lossyScale, _localScale); }

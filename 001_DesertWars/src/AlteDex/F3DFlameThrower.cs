@@ -5,7 +5,7 @@ using UnityEngine.Scripting;
 
 namespace AlteDex
 {
-    public class F3DFlameThrower : MonoBehaviour, DesertWars.WeaponDefDependent
+    public class F3DFlameThrower : UnityEngine.MonoBehaviour, DesertWars.WeaponDefDependent
     {
         public ParticleSystem heat;
         

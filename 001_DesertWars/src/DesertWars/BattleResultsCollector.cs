@@ -14,7 +14,7 @@ using UnityEngine.Purchasing;
 
 
 namespace DesertWars {
-    public class BattleResultsCollector : MonoBehaviour
+    public class BattleResultsCollector : UnityEngine.MonoBehaviour
     {
         [Dependency]
         private ScoreboardStateHolder _scoreboardStateHolder;
@@ -79,7 +79,7 @@ namespace DesertWars {
 
         private void Update()
         {
-            if (GameModePicker.GameModeController != null && GameModePicker.GameModeController.MatchStarted || GameModePicker.GameMode == GameMode.TrainingGame)
+            if (GameModePicker.GameModeController != null && GameModePicker.GameModeController.MatchStarted || GameModePicker.GameMode == GameMode.TutorialMission)
             {
                 timeSinceLastEncounter += Time.deltaTime;
 
@@ -220,16 +220,16 @@ namespace DesertWars {
         {
             switch (type)
             {
-                case PickableType.DAMAGE:
+                case PickableType.DamageIncreace:
                     if (++_damagePickedUpCount <= 2)
                     {
                         Hud.EventsFeed.SetEvent(EventType.PICKUP_DAMAGE, _damagePickedUpCount);
                     }
                     break;
-                case PickableType.HP:
+                case PickableType.HealHalf:
                     //do nothing
                     break;
-                case PickableType.FUEL:
+                case PickableType.Health:
                     //do nothing
                     break;
             }
@@ -404,10 +404,10 @@ namespace DesertWars {
 
             int playerID = PhotonNetwork.player.ID;
             CarState car = _carsModule.ActiveCarClone;
-            int playerTeamScore = CurrentGameMode.GetTeamScore(Team.BLUE);
-            int enemyTeamScore = CurrentGameMode.GetTeamScore(Team.RED);
+            int playerTeamScore = CurrentGameMode.GetTeamScore(Team.Alpha);
+            int enemyTeamScore = CurrentGameMode.GetTeamScore(Team.Beta);
             int roundScores = playerTeamScore - enemyTeamScore;
-            if (CarScript.PlayerTeam == Team.RED)
+            if (CarScript.PlayerTeam == Team.Beta)
                 roundScores = -roundScores;
             GameStatistics.OnBattleEnded(car.CarId, BattleResult.BuyBackUsed, SceneManagerHelper.ActiveSceneName,
                 roundScores, (float)CurrentGameMode.MatchTotalSeconds, (playerTeamScore != 100 && enemyTeamScore != 100) ? "Match_End_Time" : "Match_End_Score",
@@ -447,7 +447,7 @@ namespace DesertWars {
             BattleResult.Victory = victory;
 
             var team = PhotonNetwork.player.GetTeam();
-            Team enemyTeam = team == Team.BLUE ? Team.RED : Team.BLUE;
+            Team enemyTeam = team == Team.Alpha ? Team.Beta : Team.Alpha;
 
             PlayerTeamScore = CurrentGameMode.GetTeamScore(team);
             EnemyTeamScore = CurrentGameMode.GetTeamScore(enemyTeam);
@@ -466,8 +466,8 @@ namespace DesertWars {
                 PlayersResult.Add(player.UnitId, GetPlayerResult(player.UnitId));
             }
 
-            SetPlayerScores(Team.BLUE);
-            SetPlayerScores(Team.RED);
+            SetPlayerScores(Team.Alpha);
+            SetPlayerScores(Team.Beta);
         }
 
         private void SetPlayerScores(Team team)

@@ -461,8 +461,8 @@ namespace DesertWars
         /// <returns>Transform.</returns>
         private Transform GetPriorityTargetGP()
         {
-            // Assumes exactly two teams, Red and Blue.
-            Team enemyTeam = Team == Team.Red ? Team.Blue : Team.Red;
+            // Assumes exactly two teams, Alpha and Beta.
+            Team enemyTeam = Team == Team.Alpha ? Team.Beta : Team.Alpha;
 
             var enemyScore = _scoreboard.GetTeamScore(enemyTeam);
             // When the enemy team is near winning, enemies with score 0 are skipped and pickups
@@ -484,7 +484,7 @@ namespace DesertWars
 
                 int playerRealScore = _scoreboard.GetScore(car.UnitId);
                 float rank = 0;
-                Team checkTeam = Team == Team.Red ? Team.Red : Team.Blue;
+                Team checkTeam = Team == Team.Alpha ? Team.Alpha : Team.Beta;
                 var teamScore = _scoreboard.GetTeamScore(checkTeam);
                 float koef = _playerTeamBarrelSelectPriority;
                 if (car.Team == CarScript.PlayerTeam)
@@ -624,11 +624,11 @@ namespace DesertWars
                             // Health is a fraction.
                             rank *= 2 * _carScript.damageable.Health;
                         }
-                        if (pickup._pickableType == PickableType.Mine)
+                        if (pickup._pickableType == PickableType.DamageIncreace)
                         {
                             rank = rank / 2;
                         }
-                        if (pickup._pickableType == PickableType.Shield)
+                        if (pickup._pickableType == PickableType.Barrier)
                         {
                             rank = rank / 4;
                         }

@@ -15,7 +15,7 @@ namespace DesertWars
 			}
 
 			_cachedVersion = "v. ";
-			_cachedVersion += Application.version + "." + GetAndroidCodeVersion();
+			_cachedVersion += Application.version + (Application.platform == RuntimePlatform.Android ? "." + GetAndroidCodeVersion() : string.Empty);
 			
 			return _cachedVersion;
 		}

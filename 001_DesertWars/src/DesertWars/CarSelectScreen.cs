@@ -286,7 +286,7 @@ namespace DesertWars
 
 		private void UpdateOffers()
 		{
-			StarterPackOfferDef def;
+			OfferState def;
 			bool showOffer = _offersModule.TryGetOfferOfType(OfferType.StarterPack, out def);
 			if (showOffer)
 			{
@@ -806,9 +806,9 @@ namespace DesertWars
 			_switchCamerasWithAnim = ContainerHolder.Container.Resolve<SwitchCamerasWithAnim>();
 			switch (evt)
 			{
-				case ScreenEvent.Closed:
+				case ScreenEvent.DidDisappear:
 					break;
-				case ScreenEvent.Opened:
+				case ScreenEvent.WillAppear:
 					_switchCamerasWithAnim.Show();
 					break;
 			}

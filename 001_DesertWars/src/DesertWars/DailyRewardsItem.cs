@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Text;
 using SharedLogicClient;
-using S = SharedLogicClient.Shared;
+using S;
 using DraviBex.Localization;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;

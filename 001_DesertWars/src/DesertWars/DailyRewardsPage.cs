@@ -10,7 +10,7 @@ using DraviBex.SharedLogicClient;
 using DraviBex.UI;
 using UnityDI;
 using UnityEngine;
-using S = SharedLogicClient.Shared;
+using S;
 using DraviBex.ServerClientUtils;
 
 namespace DesertWars

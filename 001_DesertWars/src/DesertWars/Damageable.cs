@@ -252,13 +252,13 @@ namespace DesertWars
                     if (_expModule.MatchesWon < 2 && CarScript.Player.ViewId != damagerViewId)
                     {
                         damageAmount /= 2;
-                        var blueTeamScore = _scoreboardStateHolder.GetTeamScore(global::TestPlugins.DesertWars.Protobuff.Team.TeamBlue);
+                        var blueTeamScore = _scoreboardStateHolder.GetTeamScore(global::TestPlugins.DesertWars.Protobuff.Team.Beta);
                         var redTeamScore = _scoreboardStateHolder.GetTeamScore(CarScript.PlayerTeam);
-                        if (Health < 0.2f && _owner.Team == global::TestPlugins.DesertWars.Protobuff.Team.TeamRed && redTeamScore - blueTeamScore < 2)
+                        if (Health < 0.2f && _owner.Team == global::TestPlugins.DesertWars.Protobuff.Team.Alpha && redTeamScore - blueTeamScore < 2)
                             damageAmount = 0f;
-                        if (Health < 0.2f && _owner.Team == global::TestPlugins.DesertWars.Protobuff.Team.TeamBlue && redTeamScore - blueTeamScore >= 2)
+                        if (Health < 0.2f && _owner.Team == global::TestPlugins.DesertWars.Protobuff.Team.Beta && redTeamScore - blueTeamScore >= 2)
                             damageAmount = 0f;
-                        if (_owner.Team == global::TestPlugins.DesertWars.Protobuff.Team.TeamRed && redTeamScore - blueTeamScore >= 2)
+                        if (_owner.Team == global::TestPlugins.DesertWars.Protobuff.Team.Alpha && redTeamScore - blueTeamScore >= 2)
                             damageAmount = damageAmount * 2f;
                     }
                     if (_expModule.MatchesWon >= 2 && _expModule.MatchesWon < 6 && CarScript.Player.ViewId != damagerViewId)

@@ -130,8 +130,8 @@ namespace DesertWars
             set
             {
                 _owner = value;
-                // In DM mode the unit name is never set, so the target label stays empty.
-                if (GameModePicker.GameMode == GameMode.DM)
+                // In team deathmatch the unit name is never set, so the target label stays empty.
+                if (GameModePicker.GameMode == GameMode.TeamDeathmatch)
                     return;
 
                 if (_namesHolderRegistry == null)

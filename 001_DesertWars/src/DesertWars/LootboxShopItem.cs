@@ -27,7 +27,7 @@ namespace DesertWars
         [Dependency]
         private ChestSlotsModule _chestSlotsModule;
         [Dependency]
-        private Gui _gui;
+        private DraviBex.UI.Gui _gui;
         [Dependency]
         private MoneyModule _moneyModule;
         [Dependency]

@@ -216,11 +216,11 @@ namespace DesertWars
 
             UpdateSlotsAndButtons();
 
-            var tutorial = _buttons[1].gameObject.AddComponent<Tutorial>();
+            var tutorial = _buttons[2].gameObject.AddComponent<Tutorial>();
             tutorial.Setup(TutorialStep.MainMenu_OpenGarage, Tutorial.ArrowSide.Top);
             tutorial.OnCompleteAction = DetachMenuButtons;
 
-            tutorial = _buttons[2].gameObject.AddComponent<Tutorial>();
+            tutorial = _buttons[1].gameObject.AddComponent<Tutorial>();
             tutorial.Setup(TutorialStep.MainMenu_OpenQuests, Tutorial.ArrowSide.Top);
 
             // slotButtons[1] is the second squad slot; finishing this tutorial step hides its

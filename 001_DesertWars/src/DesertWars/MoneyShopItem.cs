@@ -58,7 +58,7 @@ namespace DesertWars
             base.Awake();
             // Set before injection and before any Def assignment, because labels and grants branch
             // on it.
-            _moneyType = FreeStuffModule.CooldownTypes.Real;
+            _moneyType = FreeStuffModule.CooldownTypes.Hard;
             UnityDI.ContainerHolder.Container.BuildUp(this);
         }
 
@@ -110,19 +110,19 @@ namespace DesertWars
                 return;
 
             if (!_freeStuffModule.IsOnDailyCooldown(_moneyType, _sharedTime.Now)) {
-                Price.text = string.Format("<color=#74E3E8FF>{0}</color>", _loc.Get("free"));
+                Price.text = string.Format("<color=#74E3E8FF>{0}</color>", _localizationData.Get("free"));
                 return;
             }
 
             if (!_freeStuffModule.IsOnAdsCooldown(_moneyType, _sharedTime.Now)) {
-                Price.text = string.Format("<color=#74E3E8FF>{0}</color> <sprite name=TV-Icon>", _loc.Get("WhatchAd"));
+                Price.text = string.Format("<color=#74E3E8FF>{0}</color> <sprite name=TV-Icon>", _localizationData.Get("WhatchAd"));
             }
         }
 
         private void CheckCooldowns()
         {
             if (!_freeStuffModule.IsOnDailyCooldown(_moneyType, _sharedTime.Now)) {
-                Price.text = string.Format("<color=#74E3E8FF>{0}</color>", _loc.Get("free"));
+                Price.text = string.Format("<color=#74E3E8FF>{0}</color>", _localizationData.Get("free"));
                 _blocker.SetActiveFast(false);
                 return;
             }
@@ -131,7 +131,7 @@ namespace DesertWars
             _updateProvider.StartCoroutine(DailyCooldownCoroutine());
 
             if (!_freeStuffModule.IsOnAdsCooldown(_moneyType, _sharedTime.Now)) {
-                Price.text = string.Format("<color=#74E3E8FF>{0}</color> <sprite name=TV-Icon>", _loc.Get("WhatchAd"));
+                Price.text = string.Format("<color=#74E3E8FF>{0}</color> <sprite name=TV-Icon>", _localizationData.Get("WhatchAd"));
                 _blocker.SetActiveFast(false);
             } else {
                 _updateProvider.StartCoroutine(AdsCooldownCoroutine());
@@ -142,8 +142,8 @@ namespace DesertWars
         private void ShowRewardMessage()
         {
             QuestRewardPopupScreen screen = _gui.Show<QuestRewardPopupScreen>(GuiScreenType.Dialog, false);
-            // Real maps to "real". Every other type maps to "ingame".
-            string moneyType = _moneyType != FreeStuffModule.CooldownTypes.Real ? "ingame" : "real";
+            // Hard maps to "real". Every other type maps to "ingame".
+            string moneyType = _moneyType != FreeStuffModule.CooldownTypes.Hard ? "ingame" : "real";
             // The shown reward includes the bonus: 100 + 20 shows 120.
             screen.SetRewards(moneyType, _def.Amount + _def.FreeAmount);
         }
@@ -154,8 +154,8 @@ namespace DesertWars
                 return;
 
             StringCache.builder.Length = 0;
-            // Real uses the money_hard sprite. Every other type uses money_soft.
-            string curr = _moneyType != FreeStuffModule.CooldownTypes.Real ? "money_soft" : "money_hard";
+            // Hard uses the money_hard sprite. Every other type uses money_soft.
+            string curr = _moneyType != FreeStuffModule.CooldownTypes.Hard ? "money_soft" : "money_hard";
             if (_def.FreeAmount > 0) {
                 // When FreeAmount is above 0, a second bold line shows it, for example "+20".
                 StringCache.builder.ConcatFormat("<sprite name={0}> {1}\n<indent=50%><voffset=-0.5mem><size=40><color=#FCCA4AFF><b>+{2}", curr, _def.Amount, _def.FreeAmount);
@@ -195,8 +195,8 @@ namespace DesertWars
                 return false;
             }
 
-            // Real grants hard currency; any other type grants soft currency.
-            if (_moneyType == FreeStuffModule.CooldownTypes.Real) {
+            // Hard grants hard currency; any other type grants soft currency.
+            if (_moneyType == FreeStuffModule.CooldownTypes.Hard) {
                 SharedLogicCommand.FreeStuffModule.GiveDailyHardToPlayer(_def.Id);
             } else {
                 SharedLogicCommand.FreeStuffModule.GiveDailySoftToPlayer(_def.Id);
@@ -215,7 +215,7 @@ namespace DesertWars
             }
             // Currency is granted only inside the ad-finished callback.
             _ads.ShowAd(() => {
-                if (_moneyType == FreeStuffModule.CooldownTypes.Real) {
+                if (_moneyType == FreeStuffModule.CooldownTypes.Hard) {
                     SharedLogicCommand.FreeStuffModule.GiveAdsHardToPlayer(_def.Id);
                 } else {
                     SharedLogicCommand.FreeStuffModule.GiveAdsSoftToPlayer(_def.Id);
@@ -254,7 +254,7 @@ namespace DesertWars
             // "watch ad" appears only while the daily claim is still used. Otherwise the label is
             // cleared.
             if (_freeStuffModule.IsOnDailyCooldown(_moneyType, _sharedTime.Now)) {
-                _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color> <sprite name=TV-Icon>", _loc.Get("WhatchAd"));
+                _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color> <sprite name=TV-Icon>", _localizationData.Get("WhatchAd"));
             }
             Price.SetText(_stringBuilder);
         }
@@ -266,7 +266,7 @@ namespace DesertWars
             yield return new WaitForSecondsRealtime((float)_timeLeft.TotalSeconds);
 
             _stringBuilder.Length = 0;
-            _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color>", _loc.Get("free"));
+            _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color>", _localizationData.Get("free"));
             Price.SetText(_stringBuilder);
             StopAllCoroutines();
         }

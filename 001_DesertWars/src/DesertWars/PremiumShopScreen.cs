@@ -135,7 +135,7 @@ namespace DesertWars
             }
             
             // Does nothing until the first build in Update, which calls it again itself.
-            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Daily);
+            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Chest);
         }
 
         /// <summary>
@@ -157,12 +157,12 @@ namespace DesertWars
             if (!_isInitialized) return;
             // The reward counts as available when either the daily claim or the ad claim is off
             // cooldown.
-            var gaveFreeSoftChestsToday = !_freeStuffModule.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.Daily, _sharedTime.Now)
-                                          || !_freeStuffModule.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Daily, _sharedTime.Now);
-            var gaveFreeSoftMoneyToday = !_freeStuffModule.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.SoftMoney, _sharedTime.Now)
-                                          || !_freeStuffModule.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.SoftMoney, _sharedTime.Now);
-            var gaveFreeHardMoneyToday = !_freeStuffModule.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.HardMoney, _sharedTime.Now)
-                                         || !_freeStuffModule.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.HardMoney, _sharedTime.Now);
+            var gaveFreeSoftChestsToday = !_freeStuffModule.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.Chest, _sharedTime.Now)
+                                          || !_freeStuffModule.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Chest, _sharedTime.Now);
+            var gaveFreeSoftMoneyToday = !_freeStuffModule.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.Soft, _sharedTime.Now)
+                                          || !_freeStuffModule.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Soft, _sharedTime.Now);
+            var gaveFreeHardMoneyToday = !_freeStuffModule.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.Hard, _sharedTime.Now)
+                                         || !_freeStuffModule.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Hard, _sharedTime.Now);
             _freeCrate.SetActiveFast(gaveFreeSoftChestsToday);
             _freeSoftMoney.SetActiveFast(gaveFreeSoftMoneyToday);
             _freeMoney.SetActiveFast(gaveFreeHardMoneyToday);
@@ -300,7 +300,7 @@ namespace DesertWars
                             // screen ready so UpdateFreeStuff can run.
                             ShowTab(_currentTab);
                             _isInitialized = true;
-                            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Daily);
+                            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Chest);
             }
 
             if (_purchaser != null && _purchaser.IsInitialized())
@@ -356,7 +356,7 @@ namespace DesertWars
             // Opening daily deals marks them seen, which clears the tab's notification in
             // UpdateFreeStuff.
             SharedLogicCommand.TokenShopModule.SetSeen();
-            UpdateFreeStuff(FreeStuffModule.CooldownTypes.HardMoney);
+            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Hard);
             bool aBDailyDealsNew = _questModule.IsCareerStepUnlocked("step_8");
             GameStatistics.OnDailyDealsVisited(aBDailyDealsNew, _gameStatisticsModule.GetTotalSessions());
         }
@@ -365,28 +365,28 @@ namespace DesertWars
         {
             ShowTab(tabs[1]);
             _currentTab = 1;
-            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Daily);
+            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Chest);
         }
 
         public void ShowSoftScreen()
         {
             ShowTab(tabs[2]);
             _currentTab = 2;
-            UpdateFreeStuff(FreeStuffModule.CooldownTypes.SoftMoney);
+            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Soft);
         }
 
         public void ShowCrystalsScreen()
         {
             ShowTab(tabs[3]);
             _currentTab = 3;
-            UpdateFreeStuff(FreeStuffModule.CooldownTypes.HardMoney);
+            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Hard);
         }
 
         public void ShowPremiumScreen()
         {
             ShowTab(tabs[4]);
             _currentTab = 4;
-            UpdateFreeStuff(FreeStuffModule.CooldownTypes.HardMoney);
+            UpdateFreeStuff(FreeStuffModule.CooldownTypes.Hard);
         }
 
         private void OnDestroy()

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityDI;
-using S = SharedLogicClient.Shared;
+using S;
 using DraviBex.UI;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;

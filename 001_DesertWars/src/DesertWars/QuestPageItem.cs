@@ -8,7 +8,7 @@ using DraviBex.UI;
 using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;
-using S = SharedLogicClient.Shared;
+using S;
 using DraviBex.ServerClientUtils;
 using TMPro;
 
@@ -332,7 +332,7 @@ namespace DesertWars
 
 		public bool RevenueReady
 		{
-			get { return QuestState.Completed >= QuestDef.Amount; }
+			get { return QuestState != null && QuestState.Completed >= QuestDef.Amount; }
 		}
 
 		public bool RevenueUsed

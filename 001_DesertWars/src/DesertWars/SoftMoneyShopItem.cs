@@ -20,7 +20,7 @@ namespace DesertWars
             base.Awake();
             // Set after base.Awake so this cooldown type wins over anything the base class
             // assigns.
-            _moneyType = FreeStuffModule.CooldownTypes.SoftCurrency;
+            _moneyType = FreeStuffModule.CooldownTypes.Soft;
         }
 
         protected override bool IsItemFree()

@@ -50,7 +50,7 @@ namespace DesertWars
             this.StateFinishMatch(new TestPlugins.DesertWars.Protobuff.FinishMatch()
             {
                 GiveRevenue = true,
-                Winner = TestPlugins.DesertWars.Protobuff.Team.Result_1
+                Winner = TestPlugins.DesertWars.Protobuff.Team.Beta
             });
         }
 
@@ -178,7 +178,7 @@ namespace DesertWars
                 if (_botsAlive < 5)
                 {
                     var bot = wave.Bots[botPos++];
-                    var spawn = this._spawnPoints.GetSpawnPoint(Team.Result_1, bot.SpawnPoint);
+                    var spawn = this._spawnPoints.GetSpawnPoint(Team.Beta, bot.SpawnPoint);
                     // Yielding the nested coroutine finishes each spawn before _botsAlive is
                     // checked again, because SpawnBot increments it only at its end.
                     yield return this.SpawnBot(bot.CarState, spawn.position, spawn.rotation, bot.HitPointK, bot.DamegeK);
@@ -271,7 +271,7 @@ namespace DesertWars
             // The death handler is attached before SpawnCar so that a destruction during spawning
             // still decrements the count.
             botCar.damageable.OnDestroyObject += () => OnBotDeath(botCar);
-            botCar.SpawnCar(botCarState, Team.Result_1, 0, true);
+            botCar.SpawnCar(botCarState, Team.Beta, 0, true);
             botCar.Lives = lives;
             botCar.transform.position = position;
             botCar.transform.rotation = rotation;

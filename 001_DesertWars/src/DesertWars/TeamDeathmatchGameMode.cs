@@ -234,9 +234,9 @@ namespace DesertWars
                 _matchDuration = (int)(message.TeamDeathmatchInitialize.MatchDuration / 1000);
                 _targetScoreAlpha = message.TeamDeathmatchInitialize.MatchFragLimitAlpha;
                 _targetScoreBeta = message.TeamDeathmatchInitialize.MatchFragLimitBeta;
-				// The frag limit depends on the local player's team; any team other than TeamA
+				// The frag limit depends on the local player's team; any team other than Alpha
 				// takes the Beta limit.
-				_fragsToWin = CarScript.Player.Team == Team.TeamA ? _targetScoreAlpha : _targetScoreBeta;
+				_fragsToWin = CarScript.Player.Team == Team.Alpha ? _targetScoreAlpha : _targetScoreBeta;
             }
         }
     }

@@ -11,5 +11,14 @@ namespace S
 	{
 		[Key(1)]
 		public List<CommandContainer> Commands { get; set; }
+
+		[Key(2)]
+		public UsePromo UsePromo { get; set; }
+
+		[Key(3)]
+		public SendFeedback SendFeedback { get; set; }
+
+		[Key(4)]
+		public DeleteUserRequest DeleteUserRequest { get; set; }
 	}
 }

@@ -22,9 +22,13 @@ namespace UnityDI
 			return this;
 		}
 
-		public T Resolve<T>()
+		/// <summary>
+		/// What is registered under the type; the game registers nothing under a name, so a named
+		/// resolve finds nothing.
+		/// </summary>
+		public T Resolve<T>(string name = null)
 		{
-			return (T)Resolve(typeof(T));
+			return name == null ? (T)Resolve(typeof(T)) : default(T);
 		}
 
 		public object Resolve(Type type)

@@ -42,7 +42,7 @@ namespace DraviBex.ServerClientUtils {
 
 		private IEnumerator Send(string method, S.Request request, Action<S.Response, S.DataCollection> onComplete, Action<string> onError, Action onTimeout) {
 			var post = Http.PostAsync(_serverUrl + method + "?playerId=" + PlayerId, new ByteArrayContent(Serializer.Serialize(request)));
-			yield return new WaitUntil(() => post.IsCompleted);
+			yield return new WaitWhile(() => !post.IsCompleted);
 			if (post.IsCanceled) {
 				if (onTimeout != null)
 					onTimeout();
@@ -56,7 +56,7 @@ namespace DraviBex.ServerClientUtils {
 				yield break;
 			}
 			var read = post.Result.Content.ReadAsByteArrayAsync();
-			yield return new WaitUntil(() => read.IsCompleted);
+			yield return new WaitWhile(() => !read.IsCompleted);
 			var response = Serializer.Deserialize<S.Response>(read.Result);
 			if (onComplete != null)
 				onComplete(response, response.DataCollection);

@@ -191,6 +191,16 @@ namespace DraviBex.SharedLogicClient {
 			}
 		}
 
+		public static class PremiumShopModule {
+			public static void ClaimItem(string skuId, UnityPurchaseReceipt receipt) {
+				Run<object>(1201249400, new S.PremiumShopModule_ClaimItem { skuId = skuId, receipt = receipt });
+			}
+
+			public static void SetDeveloperPayload(string developerPayload) {
+				Run<object>(1906261939, new S.PremiumShopModule_SetDeveloperPayload { developerPayload = developerPayload });
+			}
+		}
+
 		public static class PromoModule {
 			public static void UsePromo(string promocode, string function, string parameter) {
 				Run<object>(-1040763236, new S.PromoModule_UsePromo { promocode = promocode, function = function, parameter = parameter });
@@ -200,6 +210,10 @@ namespace DraviBex.SharedLogicClient {
 		public static class RateGameModule {
 			public static void NeverRateGame() {
 				Run<object>(795395110, new S.RateGameModule_NeverRateGame());
+			}
+
+			public static void RateGameLater() {
+				Run<object>(1345014553, new S.RateGameModule_RateGameLater());
 			}
 		}
 
@@ -236,6 +250,10 @@ namespace DraviBex.SharedLogicClient {
 
 			public static void SetTutorialCompleted() {
 				Run<object>(873734462, new S.TutorialModule_SetTutorialCompleted());
+			}
+
+			public static void SetTutorialMissionFinished() {
+				Run<object>(1044629707, new S.TutorialModule_SetTutorialMissionFinished());
 			}
 		}
 

@@ -48,6 +48,7 @@ namespace DraviBex.SharedLogic
 		[GooglePageRef("BotPresets")] public List<BotPreset> BotPresets;
 		[GooglePageRef("SurvBots")] public List<SurvBotDef> SurvBotDefs;
 		[GooglePageRef("SurvWaves")] public List<SurvWaveDef> SurvWaveDefs;
+		[GooglePageRef("Skills")] public List<SkillDef> SkillDefs;
 
 		public Dictionary<string, CarDef> CarDefDict;
 		public Dictionary<string, CarUpgradeDef> CarUpgradeDefDict;
@@ -63,6 +64,7 @@ namespace DraviBex.SharedLogic
 		public Dictionary<string, RevenueDef> RevenueDefDict;
 		public Dictionary<string, SettingsDef> SettingsDefDict;
 		public Dictionary<string, OfferDef> OfferDefDict;
+		public Dictionary<string, SkillDef> SkillDefDict;
 
 		/// <summary>
 		/// Reads the definitions data: a JSON object with one array of rows for each page.

@@ -7,5 +7,9 @@ namespace DraviBex.SharedLogic.Modules
 	{
 		public string Id;
 		public int Points;
+		/// <summary>
+		/// The name of the badge's sprite.
+		/// </summary>
+		public string Icon;
 	}
 }

@@ -9,6 +9,15 @@ namespace DraviBex.SharedLogic.Modules
 	public class ChestDef
 	{
 		public string Tag;
+		public string Id;
+		/// <summary>
+		/// The localization key of the chest's name.
+		/// </summary>
+		public string Name;
+		/// <summary>
+		/// The chest's rarity, as the ChestType it opens as (2 Common to 5 Legendary).
+		/// </summary>
+		public int ChestRarity;
 		public int Level;
 		public string PoolListId;
 		public int ImmediatelyOpenCost;

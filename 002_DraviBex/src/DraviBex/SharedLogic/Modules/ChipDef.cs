@@ -6,6 +6,8 @@ namespace DraviBex.SharedLogic.Modules
 	public class ChipDef
 	{
 		public string Id;
+		public string Name;
+		public int Rarity;
 		public SkillType SkillType;
 	}
 }

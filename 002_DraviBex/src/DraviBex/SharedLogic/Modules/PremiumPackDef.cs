@@ -10,5 +10,7 @@ namespace DraviBex.SharedLogic.Modules
 		/// How many days of premium the pack gives.
 		/// </summary>
 		public int Duration;
+		public string Name;
+		public string Icon;
 	}
 }

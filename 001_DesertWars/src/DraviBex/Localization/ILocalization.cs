@@ -1,0 +1,5 @@
+namespace DraviBex.Localization {
+	public interface ILocalization {
+		string Get(string key);
+	}
+}

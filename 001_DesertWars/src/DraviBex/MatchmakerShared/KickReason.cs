@@ -1,0 +1,11 @@
+namespace DraviBex.MatchmakerShared {
+	/// <summary>
+	/// Why the matchmaker dropped a client.
+	/// </summary>
+	public enum KickReason {
+		Unknown,
+		BadRequest,
+		Timeout,
+		ServerShutdown
+	}
+}

@@ -1,0 +1,7 @@
+namespace DraviBex.SaveSystem {
+	/// <summary>
+	/// Where the player's data is kept.
+	/// </summary>
+	public interface IStorage {
+	}
+}

@@ -1,0 +1,6 @@
+namespace DraviBex.UI {
+	public enum ButtonState {
+		Normal,
+		Active
+	}
+}
