@@ -52,7 +52,16 @@ namespace Servers
 				{
 					return;
 				}
-				Answer(context);
+				try
+				{
+					Answer(context);
+				}
+				catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException)
+				{
+					// Closed while answering: the client has gone, or the server is stopping.
+					if (!_listener.IsListening)
+						return;
+				}
 			}
 		}
 

@@ -23,6 +23,7 @@ namespace DesertWars.Tests
 			{ "CarsModule_TryBuySlot", 1224943779 },
 			{ "CarsModule_TryUnlockSlot", -1572705388 },
 			{ "AchievementModule_ClaimReward", -1682027410 },
+			{ "ChestSlotsModule_ResetPrice", 566343817 },
 			{ "ChestSlotsModule_RollForChest", -1414529232 },
 			{ "ChestSlotsModule_StartOpeningChest", 1620688362 },
 			{ "ChestSlotsModule_TryOpenChest", 1167031912 },

@@ -1,10 +1,12 @@
 using System;
+using DraviBex.ChatClient;
 using DraviBex.ClientConfig;
 using DraviBex.Localization;
 using DraviBex.PremiumShop;
 using DraviBex.QualitySwitcher;
 using DraviBex.ServerClientUtils;
 using DraviBex.SharedLogic;
+using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogicClient;
 using DraviBex.TaskQueueLib;
 using DraviBex.UI;
@@ -37,6 +39,7 @@ namespace DesertWars {
 			var sharedTime = new SharedTime(DateTime.UtcNow);
 			var requestQueue = new RequestQueue(config.ServerUrl, LoadPlayerId(), updateProvider);
 			var localization = new LocalizationData();
+			var sprites = new SpritesDatabase();
 			container.RegisterInstance(sharedLogic)
 				.RegisterInstance(defs)
 				.RegisterInstance(new DefinitionsContainer(defs))
@@ -48,21 +51,36 @@ namespace DesertWars {
 				.RegisterInstance(new CommandProcessor(sharedLogic, sharedTime, requestQueue))
 				.RegisterInstance(localization)
 				.RegisterInstance<ILocalization>(localization)
-				.RegisterInstance(new SpritesDatabase())
+				.RegisterInstance(sprites)
 				.RegisterInstance(new Rarity())
 				.RegisterInstance(new QualitySettingsManager());
+			// The top bar's league and notifications, the names of a battle's players, the cameras
+			// shown over the menu's.
+			container.RegisterInstance(new HonorPointsCalculator(container.Resolve<DesertWarsLeaderboardModule>(), localization, sprites))
+				.RegisterInstance(new DesertWarsNotificationsManager())
+				.RegisterInstance(new NamesHolderRegistry())
+				.RegisterInstance(new CameraStack());
 
 			var gui = new GameObject("Gui").AddComponent<Gui>();
 			container.RegisterInstance(gui)
 				.RegisterInstance(new DialogUtils(gui, localization))
 				.RegisterInstance(new ChestAnimator(gui));
 
+			container.RegisterInstance(gameObject.AddComponent<StatisticsTracker>());
 			var purchaser = gameObject.AddComponent<DesertWarsPurchaser>();
 			container.RegisterInstance(purchaser)
 				.RegisterInstance<Purchaser>(purchaser)
-				.RegisterInstance(gameObject.AddComponent<StatisticsTracker>())
 				.RegisterInstance(gameObject.AddComponent<MenuInitializer>())
-				.RegisterInstance(gameObject.AddComponent<LevelInitializer>());
+				.RegisterInstance(gameObject.AddComponent<LevelInitializer>())
+				.RegisterInstance(gameObject.AddComponent<ChatClientUnity>())
+				.RegisterInstance(gameObject.AddComponent<LootboxProbability>())
+				.RegisterInstance(gameObject.AddComponent<SwitchCamerasWithAnim>())
+				.RegisterInstance(gameObject.AddComponent<PhotonServerInterface>());
+			// The scoreboard (which does not build itself up) and the battle's results, which the
+			// menu's cars and screens read.
+			var scoreboard = container.BuildUp(gameObject.AddComponent<ScoreboardStateHolder>());
+			container.RegisterInstance(scoreboard)
+				.RegisterInstance(gameObject.AddComponent<BattleResultsCollector>());
 
 			SharedLogicCommand.MigrationModule.OnUserLogin();
 		}
