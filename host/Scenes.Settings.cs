@@ -1,0 +1,10 @@
+// The host's part of the settings and account screens, and the help widgets.
+namespace Host
+{
+	public static partial class Scenes
+	{
+		private static void RegisterSettings()
+		{
+		}
+	}
+}
