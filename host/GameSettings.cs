@@ -9,5 +9,13 @@ namespace Host
 		{
 			get { return new DesertWarsConfig().ServerUrl; }
 		}
+
+		/// <summary>
+		/// The matchmaker's "ip:port", where the game looks for it when UseMatchmaker is set.
+		/// </summary>
+		public static string MatchmakerUrl
+		{
+			get { return new DesertWarsConfig().MatchmakerURL; }
+		}
 	}
 }

@@ -17,7 +17,7 @@ using UnityEngine.UI;
 
 namespace Host
 {
-	public class Player
+	public partial class Player
 	{
 		private const float SettleSeconds = 1f;
 		private const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -54,8 +54,15 @@ namespace Host
 						break;
 					case "quit":
 						return false;
+					case "cars":
+					case "mode":
+					case "press":
+					case "release":
+					case "trigger":
+						DoInBattle(words);
+						break;
 					default:
-						_output.WriteLine("? commands: screens [Type] | click Type[i].button | click Type[i].Method [args] | type Type.field text | wait seconds | quit");
+						_output.WriteLine("? commands: screens [Type] | click Type[i].button | click Type[i].Method [args] | type Type.field text | wait seconds | cars | mode GameMode | press/release Type[i].button | trigger Type[i] Type[j] | quit");
 						break;
 				}
 			}
@@ -66,6 +73,11 @@ namespace Host
 			}
 			return true;
 		}
+
+		/// <summary>
+		/// The battle's commands (Player.Battle.cs).
+		/// </summary>
+		partial void DoInBattle(string[] words);
 
 		private static IEnumerable<Component> LiveComponents()
 		{

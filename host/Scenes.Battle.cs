@@ -1,10 +1,379 @@
 // The host's part of the battle scenes and the prefabs a battle instantiates.
+using System;
+using System.Collections;
+using System.Reflection;
+using DesertWars;
+using TMPro;
+using TestPlugins.DesertWars.Protobuff;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.U2D;
+using UnityEngine.UI;
+
 namespace Host
 {
 	public static partial class Scenes
 	{
+		/// <summary>
+		/// A team's spawn places: a row across the arena, the teams facing each other this far
+		/// apart, within the weapons' range.
+		/// </summary>
+		private static readonly int SpawnPointsPerTeam = TeamDeathmatchGameMode.MaxPlayers / 2;
+		private const float TeamDistance = 40f;
+		private const float SpawnSpacing = 6f;
+
+		/// <summary>
+		/// The pickables' places: one of each kind the modes spawn, in the middle of the arena.
+		/// </summary>
+		private static readonly PickableType[] PickablePlaces = { PickableType.Health, PickableType.HealHalf, PickableType.DamageIncreace, PickableType.Barrier };
+
+		/// <summary>
+		/// The scene of ConnectAndJoinDebugScene, which only a developer opens.
+		/// </summary>
+		public const string DebugScene = "DebugScene";
+
 		private static void RegisterBattle()
 		{
+			// Every battle scene LevelInitializer picks holds the same parts.
+			foreach (var scene in SceneNames.Scenes)
+				SceneManager.RegisterScene(scene, BuildBattleScene);
+			SceneManager.RegisterScene(DebugScene, BuildDebugScene);
+
+			// The pickables the modes spawn, by the names GameModeBase gives them.
+			Resources.RegisterPrefab("pickable_barrel", () => BuildPickable("pickable_barrel", PickableType.Health));
+			Resources.RegisterPrefab("pickable_heal", () => BuildPickable("pickable_heal", PickableType.HealHalf));
+			Resources.RegisterPrefab("pickable_damage", () => BuildPickable("pickable_damage", PickableType.DamageIncreace));
+			Resources.RegisterPrefab("pickable_barrier", () => BuildPickable("pickable_barrier", PickableType.Barrier));
+
+			// The battle's screens Gui makes from a prefab of the type's name.
+			Resources.RegisterPrefab(typeof(HUD).Name, BuildHud);
+			Resources.RegisterPrefab(typeof(RespawnScreen).Name, BuildRespawnScreen);
+			Resources.RegisterPrefab(typeof(MatchStatisticScreen).Name, BuildMatchStatisticScreen);
+			Resources.RegisterPrefab(typeof(BattleResultsScreen).Name, BuildBattleResultsScreen);
+			// The match's end captions, whose animation the mode waits for.
+			Resources.RegisterPrefab(typeof(VictoryScreen).Name, () => Screen<VictoryScreen>((screen, victory) => screen.AddComponent<Animator>()));
+			Resources.RegisterPrefab(typeof(DefeatScreen).Name, () => Screen<DefeatScreen>((screen, defeat) => screen.AddComponent<Animator>()));
+		}
+
+		/// <summary>
+		/// The music of the menu and of the battles, on the scene "Main".
+		/// </summary>
+		private static void BuildMusicController()
+		{
+			SceneObject(typeof(MusicController).Name, "Untagged", music =>
+			{
+				var controller = music.AddComponent<MusicController>();
+				Set(controller, "_battleMusic", new[] { Child<AudioSource>(music, "BattleMusic0"), Child<AudioSource>(music, "BattleMusic1") });
+			});
+		}
+
+		/// <summary>
+		/// A screen's prefab with its component, its empty lists as a prefab holds them, then what
+		/// the setup adds.
+		/// </summary>
+		private static GameObject Screen<T>(Action<GameObject, T> setup) where T : MonoBehaviour
+		{
+			var screen = new GameObject(typeof(T).Name);
+			screen.AddComponent<RectTransform>();
+			var component = screen.AddComponent<T>();
+			EmptyLists(screen);
+			setup(screen, component);
+			UiObjects(screen);
+			return screen;
+		}
+
+		/// <summary>
+		/// Every object of a piece of UI is laid out by a RectTransform.
+		/// </summary>
+		private static void UiObjects(GameObject root)
+		{
+			foreach (var transform in root.GetComponentsInChildren<Transform>(true))
+				transform.gameObject.AddComponent<RectTransform>();
+		}
+
+		/// <summary>
+		/// Gives every serialized array or list of the object's components that is still null an
+		/// empty one, as a scene or prefab holds them.
+		/// </summary>
+		private static void EmptyLists(GameObject gameObject)
+		{
+			foreach (var component in gameObject.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				for (var type = component.GetType(); type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+				{
+					foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						var serialized = !field.IsInitOnly && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField), true));
+						if (!serialized || field.GetValue(component) != null)
+							continue;
+						if (field.FieldType.IsArray)
+							field.SetValue(component, Array.CreateInstance(field.FieldType.GetElementType(), 0));
+						else if (typeof(IList).IsAssignableFrom(field.FieldType) && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
+							field.SetValue(component, Activator.CreateInstance(field.FieldType));
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The respawn screen with the row of the squad's cars, an item for each place of the squad.
+		/// </summary>
+		private static GameObject BuildRespawnScreen()
+		{
+			return Screen<RespawnScreen>((screen, respawn) =>
+			{
+				var cars = Child<RespawnCarsComponent>(screen, "RespawnCars");
+				var items = new RespawnCarItem[MenuCarSlot.slots.Length];
+				for (var i = 0; i < items.Length; i++)
+				{
+					items[i] = Child<RespawnCarItem>(cars.gameObject, "RespawnCarItem" + i);
+					// The respawn button shows its sprite on its own image.
+					var respawnNow = (Button)typeof(RespawnCarItem).GetField("_respawnNowBtn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(items[i]);
+					respawnNow.targetGraphic = respawnNow.gameObject.AddComponent<Image>();
+				}
+				Set(cars, "_items", items);
+				Set(respawn, "_respawnCarsComponent", cars);
+				// The paid respawn's button, on the object the screen shows and hides.
+				var paid = (GameObject)typeof(RespawnScreen).GetField("_paidRespawnButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(respawn);
+				paid.AddComponent<Button>();
+				EmptyLists(screen);
+			});
+		}
+
+		/// <summary>
+		/// The results after a battle: a score row for every seat of the two teams, the premium
+		/// button that flashes.
+		/// </summary>
+		private static GameObject BuildBattleResultsScreen()
+		{
+			return Screen<BattleResultsScreen>((screen, results) =>
+			{
+				var scores = new ResultScoreItem[TeamDeathmatchGameMode.MaxPlayers];
+				var rows = Child(screen, "Scores");
+				for (var i = 0; i < scores.Length; i++)
+					scores[i] = Child<ResultScoreItem>(rows, "Score" + i);
+				Set(results, "_scores", scores);
+				var premium = (GameObject)typeof(BattleResultsScreen).GetField("_getPremiumButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(results);
+				premium.AddComponent<Animator>();
+				EmptyLists(screen);
+			});
+		}
+
+		/// <summary>
+		/// The scoreboard: the row it clones, and the two teams' lists it fills with three rows each.
+		/// </summary>
+		private static GameObject BuildMatchStatisticScreen()
+		{
+			return Screen<MatchStatisticScreen>((screen, statistic) =>
+			{
+				Set(statistic, "_playerStatsPrefab", Child<MatchPlayerStatistic>(screen, "PlayerStats"));
+				Set(statistic, "_greenTeam", new MatchStatisticTeam { Container = Child(screen, "GreenTeam").transform, Members = new System.Collections.Generic.List<MatchPlayerStatistic>() });
+				Set(statistic, "_redTeam", new MatchStatisticTeam { Container = Child(screen, "RedTeam").transform, Members = new System.Collections.Generic.List<MatchPlayerStatistic>() });
+				EmptyLists(screen);
+			});
+		}
+
+		/// <summary>
+		/// The battle's HUD: its sprites, and the three places of each team's panel (icon, cubes,
+		/// respawn timer).
+		/// </summary>
+		private static GameObject BuildHud()
+		{
+			return Screen<HUD>((screen, hud) =>
+			{
+				// Faded out at the match's end.
+				screen.AddComponent<CanvasGroup>();
+				// The drive buttons, shown together, each holding its axis at its value.
+				foreach (var drive in new[] { "Throttle", "Brake", "Left", "Right" })
+				{
+					var button = Child<UnityStandardAssets.CrossPlatformInput.AxisTouchButton>(hud._movementButtons, drive);
+					button.axisName = drive == "Throttle" || drive == "Brake" ? "Vertical" : "Horizontal";
+					button.axisValue = drive == "Throttle" || drive == "Right" ? 1f : -1f;
+					Set(hud, drive, button);
+				}
+				Set(hud, "_spritesDatabase", Resources.Load<SpriteAtlas>("hud"));
+				var inactivityText = (TMP_Text)typeof(HUD).GetField("_inactivityText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hud);
+				inactivityText.fontSharedMaterial = Resources.Load<Material>("hud_inactivity");
+				foreach (var side in new[] { "player", "enemy" })
+				{
+					var panel = Child(screen, side + "TeamPanel");
+					var icons = new Image[SpawnPointsPerTeam];
+					var cubes = new TextMeshProUGUI[SpawnPointsPerTeam];
+					var timers = new CountdownTimer[SpawnPointsPerTeam];
+					for (var i = 0; i < SpawnPointsPerTeam; i++)
+					{
+						icons[i] = Child<Image>(panel, "Icon" + i);
+						cubes[i] = Child<TextMeshProUGUI>(panel, "Cubes" + i);
+						timers[i] = Child<CountdownTimer>(panel, "RespawnTimer" + i);
+					}
+					var prefix = side == "player" ? "_playerTeam" : "_enemyTeam";
+					Set(hud, prefix + "Icons", icons);
+					Set(hud, prefix + "Cubes", cubes);
+					Set(hud, prefix + "OnRespawn", timers);
+				}
+				EmptyLists(screen);
+			});
+		}
+
+		/// <summary>
+		/// A battle scene: the mode picker with a mode object for each mode (each with its Photon
+		/// connection and matchmaker client, as GameModeBase finds them among its children), the
+		/// tutorial mission, the teams' spawn points, the pickables' places, the battle camera, and
+		/// last the installer that registers the scene's parts.
+		/// </summary>
+		private static void BuildBattleScene()
+		{
+			var cubeSpawnPoints = new CubeSpawnPoint[PickablePlaces.Length];
+			SceneObject("Pickables", "Untagged", pickables =>
+			{
+				for (var i = 0; i < PickablePlaces.Length; i++)
+				{
+					cubeSpawnPoints[i] = Child<CubeSpawnPoint>(pickables, "Place" + i);
+					cubeSpawnPoints[i].type = PickablePlaces[i];
+					cubeSpawnPoints[i].transform.position = new Vector3((i - PickablePlaces.Length / 2) * SpawnSpacing, 0, TeamDistance / 2);
+				}
+			});
+
+			GrabPointsGameMode grabPoints = null;
+			SceneObject("GameModes", "Untagged", modes =>
+			{
+				var picker = modes.AddComponent<GameModePicker>();
+				var teamDeathmatch = GameModeObject<TeamDeathmatchGameMode>(modes, cubeSpawnPoints);
+				grabPoints = GameModeObject<GrabPointsGameMode>(modes, cubeSpawnPoints);
+				var survival = GameModeObject<SurvivalGameMode>(modes, cubeSpawnPoints);
+				Set(picker, "gameModes", new GameModeBase[] { teamDeathmatch, grabPoints, survival });
+
+				var tutorial = Child(modes, "TutorialMission");
+				tutorial.SetActive(false);
+				tutorial.AddComponent<ConnectAndJoinTutorial>();
+				Set(picker, "tutorialGameMode", tutorial.AddComponent<TutorialGameMode>());
+			});
+
+			var spawnPoints = BuildSpawnPoints();
+			BuildBattleCamera();
+			SceneObject("Installer", "Untagged", installer =>
+			{
+				var component = installer.AddComponent<BattleSceneInstaller>();
+				Set(component, "_spawnPoints", spawnPoints);
+				Set(component, "_grabPointsGameMode", grabPoints);
+			});
+		}
+
+		/// <summary>
+		/// The debug scene: its mode and connection on one object, the spawn points and the camera.
+		/// </summary>
+		private static void BuildDebugScene()
+		{
+			SceneObject("DebugGameMode", "Untagged", debug =>
+			{
+				debug.AddComponent<ConnectAndJoinDebugScene>();
+				debug.AddComponent<DebugGameMode>().botSpawnPresets = new BotSpawnPreset[0];
+			});
+			var spawnPoints = BuildSpawnPoints();
+			BuildBattleCamera();
+			SceneObject("Installer", "Untagged", installer =>
+			{
+				var component = installer.AddComponent<BattleSceneInstaller>();
+				Set(component, "_spawnPoints", spawnPoints);
+			});
+		}
+
+		/// <summary>
+		/// A mode's object, off until the picker turns it on, with its connection to the game
+		/// server beneath it.
+		/// </summary>
+		private static T GameModeObject<T>(GameObject modes, CubeSpawnPoint[] cubeSpawnPoints) where T : GameModeBase
+		{
+			var gameObject = Child(modes, typeof(T).Name);
+			gameObject.SetActive(false);
+			var mode = gameObject.AddComponent<T>();
+			Set(mode, "_cubeSpawnPoints", cubeSpawnPoints);
+			var connection = Child(gameObject, "Connection");
+			connection.AddComponent<ConnectAndJoinToGrabPoints>();
+			// The matchmaker's client is internal to the game: named as the scene names it.
+			connection.AddComponent(typeof(GameModeBase).Assembly.GetType("DesertWars.MatchmakerClient", true));
+			return mode;
+		}
+
+		private static SpawnPoints BuildSpawnPoints()
+		{
+			SpawnPoints spawnPoints = null;
+			SceneObject("SpawnPoints", "Untagged", points =>
+			{
+				spawnPoints = points.AddComponent<SpawnPoints>();
+				spawnPoints.ForceFields = new SpawnForceField[0];
+				foreach (var team in new[] { Team.Alpha, Team.Beta })
+				{
+					for (var i = 0; i < SpawnPointsPerTeam; i++)
+					{
+						var point = Child<SpawnPoint>(points, team + "Spawn" + i);
+						point.Team = team;
+						var z = team == Team.Alpha ? 0f : TeamDistance;
+						point.transform.position = new Vector3((i - SpawnPointsPerTeam / 2) * SpawnSpacing, 0, z);
+						point.transform.rotation = Quaternion.Euler(0, team == Team.Alpha ? 0 : 180, 0);
+					}
+				}
+			});
+			return spawnPoints;
+		}
+
+		/// <summary>
+		/// The camera that follows the player's car, found by its tag, with its shake and speed
+		/// effects.
+		/// </summary>
+		private static void BuildBattleCamera()
+		{
+			SceneObject("CameraController", "CameraController", controller =>
+			{
+				controller.AddComponent<EVP.VehicleCameraController>();
+				var camera = Child<Camera>(controller, "Camera");
+				camera.gameObject.AddComponent<CameraShakeRandom>();
+				Set(camera.gameObject.AddComponent<CameraSpeedEffects>(), "_camera", camera);
+			});
+		}
+
+		/// <summary>
+		/// What the car needs in a battle beyond the menu: the view that syncs its body, its exhaust
+		/// smoke and lights, and the widgets the HUD shows over it (health bar, target marker,
+		/// offscreen indicator).
+		/// </summary>
+		private static void FitCarForBattle(GameObject car)
+		{
+			car.AddComponent<RigidbodyView>();
+			Child<CarSmokeScript>(car, "Smoke");
+			Child<CarFlaresScript>(car, "Flares");
+			var script = car.GetComponent<CarScript>();
+			Set(script, "_healthbarSpawner", Widget(car, "HealthbarSpawner", typeof(HealthBar)));
+			Set(script, "_targetMarkerSpawner", Widget(car, "TargetMarkerSpawner", null));
+			Set(script, "_targetOffscreenIndicatorSpawner", Widget(car, "OffscreenIndicatorSpawner", typeof(OffscreenIndicator)));
+			Set(script, "_wheelColliders", car.GetComponentsInChildren<WheelCollider>(true));
+			EmptyLists(car);
+		}
+
+		private static Widget3dSpawner Widget(GameObject car, string name, System.Type widget)
+		{
+			var spawner = Child<Widget3dSpawner>(car, name);
+			var prefab = new GameObject(widget != null ? widget.Name : "TargetMarker");
+			prefab.AddComponent<RectTransform>();
+			prefab.AddComponent<AlignToWorldObject>();
+			if (widget != null)
+				prefab.AddComponent(widget);
+			EmptyLists(prefab);
+			UiObjects(prefab);
+			Set(spawner, "_widgetPrefab", prefab);
+			return spawner;
+		}
+
+		/// <summary>
+		/// A pickable: a scene object of the network with its body, its model and its trigger.
+		/// </summary>
+		private static GameObject BuildPickable(string name, PickableType type)
+		{
+			var pickable = new GameObject(name);
+			pickable.AddComponent<PhotonView>();
+			pickable.AddComponent<Rigidbody>();
+			pickable.AddComponent<PickupItem>()._pickableType = type;
+			return pickable;
 		}
 	}
 }

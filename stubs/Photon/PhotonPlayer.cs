@@ -15,5 +15,18 @@ public class PhotonPlayer
 		get { return false; }
 	}
 
-	public string NickName { get; set; } = string.Empty;
+	// As PUN: an empty name (or none) leaves the name as it was.
+	public string NickName
+	{
+		get { return _nickName; }
+		set
+		{
+			if (!string.IsNullOrEmpty(value))
+			{
+				_nickName = value;
+			}
+		}
+	}
+
+	private string _nickName = string.Empty;
 }

@@ -1,12 +1,14 @@
 // Stand-in for the game's back end that the client's RequestQueue talks to: an HTTP server on this
 // machine only that takes the client's requests (MessagePack S.Request, one method per path) and
-// answers them; it keeps nothing beyond what its answers need.
+// answers them; it keeps what the players sent (commands, feedback) and the promo codes they used,
+// until a player's data is deleted. Its promo codes are read from promocodes.json beside it.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Threading;
 using DraviBex.UniversalSerializer;
+using Newtonsoft.Json;
 
 namespace Servers
 {
@@ -21,6 +23,28 @@ namespace Servers
 		/// </summary>
 		public readonly Dictionary<long, List<S.CommandContainer>> ReceivedCommands = new Dictionary<long, List<S.CommandContainer>>();
 
+		/// <summary>
+		/// Every feedback the players sent, in order, by player id.
+		/// </summary>
+		public readonly Dictionary<long, List<S.SendFeedback>> ReceivedFeedback = new Dictionary<long, List<S.SendFeedback>>();
+
+		/// <summary>
+		/// A promo code of the game: the bonus it gives (a function of the promo module and its
+		/// parameter) and how many players may use it.
+		/// </summary>
+		public class PromoCode
+		{
+			public string Code;
+			public string Function;
+			public string Parameter;
+			public int Limit;
+		}
+
+		private readonly Dictionary<string, PromoCode> _promoCodes = new Dictionary<string, PromoCode>(StringComparer.OrdinalIgnoreCase);
+		// How many players used each code, and the codes each player used.
+		private readonly Dictionary<string, int> _promoUses = new Dictionary<string, int>();
+		private readonly Dictionary<long, HashSet<string>> _usedPromoCodes = new Dictionary<long, HashSet<string>>();
+
 		public BackEndServer(string url)
 		{
 			if (!new Uri(url).IsLoopback)
@@ -28,7 +52,13 @@ namespace Servers
 			_methods = new Dictionary<string, Func<long, S.Request, S.DataCollection>>
 			{
 				{ "Commands", ReceiveCommands },
+				{ "Promo", UsePromo },
+				{ "Feedback", ReceiveFeedback },
+				{ "DeleteUser", DeleteUser },
 			};
+			var promoCodes = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "promocodes.json"));
+			foreach (var promoCode in JsonConvert.DeserializeObject<List<PromoCode>>(promoCodes))
+				_promoCodes[promoCode.Code] = promoCode;
 			_listener.Prefixes.Add(url);
 			_listener.Start();
 			_thread = new Thread(Serve) { IsBackground = true, Name = "BackEndServer" };
@@ -94,6 +124,57 @@ namespace Servers
 			if (!ReceivedCommands.TryGetValue(playerId, out commands))
 				ReceivedCommands[playerId] = commands = new List<S.CommandContainer>();
 			commands.AddRange(request.Commands);
+			return null;
+		}
+
+		/// <summary>
+		/// Checks the code the player entered: a code of the list, not used by the player yet, and
+		/// used by fewer players than its limit is accepted, with the bonus it gives.
+		/// </summary>
+		private S.DataCollection UsePromo(long playerId, S.Request request)
+		{
+			var answer = new S.UsePromoResponse();
+			PromoCode promoCode;
+			HashSet<string> used;
+			if (!_usedPromoCodes.TryGetValue(playerId, out used))
+				_usedPromoCodes[playerId] = used = new HashSet<string>();
+			int uses;
+			if (!_promoCodes.TryGetValue(request.UsePromo.Promo.Trim(), out promoCode))
+				answer.PromoResponseCode = S.PromoCodeResponseCode.WrongCode;
+			else if (used.Contains(promoCode.Code))
+				answer.PromoResponseCode = S.PromoCodeResponseCode.AlreadyUsed;
+			else if (_promoUses.TryGetValue(promoCode.Code, out uses) && uses >= promoCode.Limit)
+				answer.PromoResponseCode = S.PromoCodeResponseCode.LimitReached;
+			else
+			{
+				used.Add(promoCode.Code);
+				_promoUses[promoCode.Code] = uses + 1;
+				answer.PromoResponseCode = S.PromoCodeResponseCode.Ok;
+				answer.PromoCode = promoCode.Code;
+				answer.Function = promoCode.Function;
+				answer.Parameter = promoCode.Parameter;
+			}
+			return new S.DataCollection { Data = Serializer.Serialize(answer) };
+		}
+
+		private S.DataCollection ReceiveFeedback(long playerId, S.Request request)
+		{
+			List<S.SendFeedback> feedback;
+			if (!ReceivedFeedback.TryGetValue(playerId, out feedback))
+				ReceivedFeedback[playerId] = feedback = new List<S.SendFeedback>();
+			feedback.Add(request.SendFeedback);
+			return null;
+		}
+
+		/// <summary>
+		/// Forgets what it holds of the player: their commands, feedback and promo codes used. A
+		/// code's count of uses stays.
+		/// </summary>
+		private S.DataCollection DeleteUser(long playerId, S.Request request)
+		{
+			ReceivedCommands.Remove(playerId);
+			ReceivedFeedback.Remove(playerId);
+			_usedPromoCodes.Remove(playerId);
 			return null;
 		}
 

@@ -144,7 +144,8 @@ namespace UnityEngine
 		}
 
 		// Instance fields below the stand-in's base classes, except delegates (events), readonly and [NonSerialized]
-		// ones, which keep the values the new instance was constructed with (Unity never copies them either).
+		// ones, and generic collections other than List<T> (dictionaries, sets ...), which Unity does not serialize:
+		// these keep the values the new instance was constructed with (Unity never copies them either).
 		private static List<FieldInfo> CopiedFields(Type type)
 		{
 			List<FieldInfo> fields;
@@ -157,7 +158,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo field in current.GetFields(Declared))
 				{
-					if (!field.IsNotSerialized && !field.IsInitOnly && !typeof(Delegate).IsAssignableFrom(field.FieldType))
+					if (!field.IsNotSerialized && !field.IsInitOnly && !typeof(Delegate).IsAssignableFrom(field.FieldType) && !IsUnserializedCollection(field.FieldType))
 					{
 						fields.Add(field);
 					}
@@ -165,6 +166,11 @@ namespace UnityEngine
 			}
 			Fields[type] = fields;
 			return fields;
+		}
+
+		private static bool IsUnserializedCollection(Type type)
+		{
+			return type.IsGenericType && type.GetGenericTypeDefinition() != typeof(List<>) && typeof(IEnumerable).IsAssignableFrom(type);
 		}
 
 		// Objects of the original hierarchy become their clones; arrays and lists are copied (their elements remapped);

@@ -30,6 +30,14 @@ namespace DesertWars.Tests
 			Scenes.Register();
 		}
 
+		/// <summary>
+		/// The back end's stand-in, with what it keeps of the players.
+		/// </summary>
+		public BackEndServer BackEnd
+		{
+			get { return _backEnd; }
+		}
+
 		public void Dispose()
 		{
 			_backEnd.Dispose();

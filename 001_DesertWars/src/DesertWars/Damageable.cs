@@ -195,6 +195,12 @@ namespace DesertWars
             if (CarScript.IsTeammates(damagerViewId, _owner.ViewId))
                 return;
 
+            // Damage of another damager goes out first, so that each one's hits are its own.
+            if (_accumulatedDamage > 0f && damagerViewId != _lastDamagerViewId)
+            {
+                _photonView.RPC("RemoteApplyDamage", PhotonTargets.All, _lastDamagerViewId, _photonView.viewID, _accumulatedDamage, _isRam);
+                _accumulatedDamage = 0f;
+            }
             _accumulatedDamage += damageAmount;
             _lastDamagerViewId = damagerViewId;
             _isRam = isRam;

@@ -53,7 +53,9 @@ namespace DesertWars {
 				.RegisterInstance<ILocalization>(localization)
 				.RegisterInstance(sprites)
 				.RegisterInstance(new Rarity())
-				.RegisterInstance(new QualitySettingsManager());
+				.RegisterInstance(new QualitySettingsManager())
+				.RegisterInstance(new GooglePlayLoginIntegration())
+				.RegisterInstance(new AndroidNotifications());
 			// The top bar's league and notifications, the names of a battle's players, the cameras
 			// shown over the menu's.
 			container.RegisterInstance(new HonorPointsCalculator(container.Resolve<DesertWarsLeaderboardModule>(), localization, sprites))
@@ -65,6 +67,8 @@ namespace DesertWars {
 			container.RegisterInstance(gui)
 				.RegisterInstance(new DialogUtils(gui, localization))
 				.RegisterInstance(new ChestAnimator(gui));
+			// Ads: the rewarded videos and the interstitial forced on the battle results.
+			container.RegisterInstance(new AdsManager());
 
 			container.RegisterInstance(gameObject.AddComponent<StatisticsTracker>());
 			var purchaser = gameObject.AddComponent<DesertWarsPurchaser>();
@@ -75,12 +79,17 @@ namespace DesertWars {
 				.RegisterInstance(gameObject.AddComponent<ChatClientUnity>())
 				.RegisterInstance(gameObject.AddComponent<LootboxProbability>())
 				.RegisterInstance(gameObject.AddComponent<SwitchCamerasWithAnim>())
-				.RegisterInstance(gameObject.AddComponent<PhotonServerInterface>());
+				.RegisterInstance(gameObject.AddComponent<PhotonServerInterface>())
+				// The scene's loader of the saved sound and music levels.
+				.RegisterInstance(FindObjectOfType<AudioMixerSettingsLoader>());
 			// The scoreboard (which does not build itself up) and the battle's results, which the
 			// menu's cars and screens read.
 			var scoreboard = container.BuildUp(gameObject.AddComponent<ScoreboardStateHolder>());
 			container.RegisterInstance(scoreboard)
 				.RegisterInstance(gameObject.AddComponent<BattleResultsCollector>());
+			// The scene's music of the menu and the battles, and the tuning of the cars' abilities.
+			container.RegisterInstance(FindObjectOfType<MusicController>())
+				.RegisterInstance(Resources.Load<CarsAbilitiesSettings>("CarsAbilitiesSettings"));
 
 			SharedLogicCommand.MigrationModule.OnUserLogin();
 		}

@@ -217,6 +217,8 @@ namespace DesertWars
             if (!_isInitialized && _purchaser.IsInitialized())
             {
                 _blocker.SetActiveFast(false);
+                // Cards made under a hidden tab would not wake; ShowTab below hides the others again.
+                tabs.ForEach(tab => tab.SetActive(true));
                             Debug.Log("Hide blocker");
                             // Three fixed daily deal slots, numbered 0 to 2.
                             for(var i = 0; i < 3;i++)

@@ -1,23 +1,36 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using DraviBex.Localization;
+using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
 using DraviBex.UI;
 using S;
 using UnityDI;
+using UnityEngine;
 using UnityEngine.Events;
 
 namespace DesertWars {
 	/// <summary>
 	/// The quests screen, one tab a page: daily rewards, combat missions, career goals and
-	/// achievements. Its static helpers word a quest and take the player to where it is advanced.
+	/// achievements. The achievements page has a row for each achievement, at the level whose
+	/// reward comes next. Its static helpers word a quest and take the player to where it is
+	/// advanced.
 	/// </summary>
 	public class QuestScreen : TabPanel {
 		[Dependency]
 		private Gui _gui;
+		[Dependency]
+		private AchievementModule _achievementModule;
+		[Dependency]
+		private Definitions _definitions;
+
+		[SerializeField]
+		private List<AchievementPageItem> _achievementItems;
 
 		private void Awake() {
 			ContainerHolder.Container.BuildUp(this);
+			_gui.OnChangeScreen += OnChangeScreen;
 			// Tab captions in page order; the Show methods below pick the pages by that order.
 			_actions = new Dictionary<string, UnityAction> {
 				{ "daily_rewards_caption", ShowDailyReawards },
@@ -43,6 +56,28 @@ namespace DesertWars {
 
 		public void ShowAchievements() {
 			ShowTab(tabs[3]);
+			UpdateAchievements();
+		}
+
+		private void OnDestroy() {
+			_gui.OnChangeScreen -= OnChangeScreen;
+		}
+
+		/// <summary>
+		/// Back on top (a reward popup closed): the achievements shown move on to the levels their
+		/// claims reached.
+		/// </summary>
+		private void OnChangeScreen(Component from, Component to) {
+			if (to == this && tabs[3].activeSelf) {
+				UpdateAchievements();
+			}
+		}
+
+		private void UpdateAchievements() {
+			var index = 0;
+			foreach (var achievement in _achievementModule.Achievements.Values) {
+				_achievementItems[index++].ApplyDefinition(_definitions.AchievementDefs.First(d => d.Id == achievement.Id));
+			}
 		}
 
 		public void Close() {

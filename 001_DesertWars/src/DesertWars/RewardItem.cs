@@ -29,7 +29,8 @@ namespace DesertWars {
 		private TextMeshProUGUI _amount;
 
 		/// <summary>
-		/// Money shows its currency; tokens show the car or weapon they are for.
+		/// Money shows its currency (chest coins their description); tokens show the car or weapon
+		/// they are for.
 		/// </summary>
 		public void SetReward(ChestsRewardDef reward) {
 			ContainerHolder.Container.BuildUp(this);
@@ -46,7 +47,7 @@ namespace DesertWars {
 					break;
 				case "chestMoney":
 					icon = "money_chest";
-					name = "chest_money";
+					name = reward.Description;
 					break;
 				default:
 					BaseItem item = _definitions.CarDefs.FirstOrDefault(c => c.Id == reward.ItemId);

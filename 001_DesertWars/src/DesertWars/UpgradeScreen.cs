@@ -564,6 +564,7 @@ namespace DesertWars
         public void ShowUpgradeCompleted()
         {
             _upgradeMode = UpgradeMode.UpgradeCompleted;
+            SharedLogicCommand.UpgradesModule.UseReadyUpgrade();
         }
 
         public void StartUpgrade()

@@ -265,6 +265,10 @@ namespace DraviBex.SharedLogicClient {
 			public static void SpeedUpUpgrade() {
 				Run<object>(-1432991162, new S.UpgradesModule_SpeedUpUpgrade());
 			}
+
+			public static void UseReadyUpgrade() {
+				Run<object>(-1909697591, new S.UpgradesModule_UseReadyUpgrade());
+			}
 		}
 
 		public static class WeaponsModule {

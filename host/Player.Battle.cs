@@ -1,0 +1,114 @@
+// The player's part in a battle: the mode the lobby would pick, the touch buttons held and let go,
+// the triggers that the physics engine (which does nothing here) would report, and the battle's cars
+// as the player sees them.
+using System;
+using System.Globalization;
+using System.Linq;
+using DesertWars;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityStandardAssets.CrossPlatformInput;
+
+namespace Host
+{
+	public partial class Player
+	{
+		partial void DoInBattle(string[] words)
+		{
+			switch (words[0])
+			{
+				case "cars":
+					PrintCars();
+					return;
+				case "mode":
+					// The lobby's choice of mode, whose screen is missing.
+					GameModePicker.GameMode = (GameMode)Enum.Parse(typeof(GameMode), words[1]);
+					break;
+				case "press":
+				case "release":
+					Press(words[1], words[0] == "press");
+					break;
+				case "trigger":
+					Trigger(words[1], words[2]);
+					break;
+			}
+			HeadlessPlayer.Advance(SettleSeconds);
+			_output.WriteLine("ok");
+		}
+
+		/// <summary>
+		/// Holds down (or lets go) the touch button that the component's field holds, as a finger
+		/// on the screen would: the axis it drives moves the car's input.
+		/// </summary>
+		private static void Press(string target, bool down)
+		{
+			var dot = target.LastIndexOf('.');
+			var component = Find(target.Substring(0, dot));
+			var field = component.GetType().GetField(target.Substring(dot + 1), Members);
+			var button = field?.GetValue(component) as AxisTouchButton
+				?? throw new ArgumentException(component.GetType().Name + " has no touch button " + target.Substring(dot + 1));
+			if (!button.gameObject.activeInHierarchy)
+				throw new InvalidOperationException(target + " is not shown");
+			if (down)
+				button.OnPointerDown(new PointerEventData());
+			else
+				button.OnPointerUp(new PointerEventData());
+		}
+
+		/// <summary>
+		/// What the physics engine reports when the second object (a car: its hit box) enters the
+		/// first one's trigger: OnTriggerEnter on the first object's components.
+		/// </summary>
+		private static void Trigger(string target, string other)
+		{
+			var receiver = Find(target);
+			var entering = Find(other);
+			var car = entering.GetComponentInParent<CarScript>();
+			var collider = car != null ? (Collider)car.damageable.hitBox : entering.GetComponent<Collider>();
+			foreach (var component in receiver.gameObject.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == receiver.gameObject))
+			{
+				var method = component.GetType().GetMethod("OnTriggerEnter", Members, null, new[] { typeof(Collider) }, null);
+				method?.Invoke(component, new object[] { collider });
+			}
+		}
+
+		/// <summary>
+		/// The cars of the battle: each one's unit, team, car, hit points, lives and state, what
+		/// its turret aims at; for the player's own car, its driving input too.
+		/// </summary>
+		private void PrintCars()
+		{
+			var cars = CarScript.PlayersList.OrderBy(c => c.Team).ThenBy(c => c.UnitId).ToList();
+			if (cars.Count == 0)
+				_output.WriteLine("no cars");
+			foreach (var car in cars)
+			{
+				var line = string.Format(CultureInfo.InvariantCulture, "{0} (unit {1}, {2}, {3}): {4}/{5} hp", NameOf(car), car.UnitId, car.Team,
+					car.CurrentCarId, Mathf.RoundToInt(car.damageable.hitpoints), Mathf.RoundToInt(car.damageable.maxHitpoints));
+				if (car.damageable.barierPoints > 0)
+					line += string.Format(CultureInfo.InvariantCulture, " +{0} barrier", Mathf.RoundToInt(car.damageable.barierPoints));
+				line += car.damageable.isAlive ? ", alive" : ", destroyed";
+				line += ", " + car.Lives + (car.Lives == 1 ? " life" : " lives");
+				if (car.WeaponController.targetCar != null)
+					line += ", aims at " + NameOf(car.WeaponController.targetCar) + (car.WeaponController.IsShooting ? " and fires" : string.Empty);
+				if (car.currentEffects.Count > 0)
+					line += ", effects " + string.Join(" ", car.currentEffects.Select(e => e.type));
+				if (car.IsMainPlayer)
+				{
+					var vehicle = car._vehicleController;
+					line += string.Format(CultureInfo.InvariantCulture, ", throttle {0} steer {1}", vehicle.throttleInput, vehicle.steerInput);
+				}
+				_output.WriteLine(line);
+			}
+		}
+
+		private static string NameOf(CarScript car)
+		{
+			var data = car.PhotonView.instantiationData;
+			var name = data != null && data.Length > 4 ? data[4] as string : null;
+			if (car.IsMainPlayer)
+				return string.IsNullOrEmpty(name) ? "you" : name + " (you)";
+			return string.IsNullOrEmpty(name) ? car.name : name;
+		}
+	}
+}

@@ -1,0 +1,151 @@
+using System.Linq;
+using DraviBex.Localization;
+using DraviBex.SharedLogic;
+using DraviBex.SharedLogic.Modules;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace DesertWars.Tests
+{
+	/// <summary>
+	/// The shop's jobs (issue 5), each played from the start class as the host starts the game,
+	/// checked on the shared logic's state and on the screens the host prints. The billing stand-in
+	/// answers unpaid and the ad stand-in reports every ad as not watched.
+	/// </summary>
+	[Collection(GameCollection.Name)]
+	public class ShopJobsTests
+	{
+		/// <summary>
+		/// The shop open on the tab of that handler, its cards built.
+		/// </summary>
+		private static string OpenShop(Game game, string tab)
+		{
+			return game.Do("click MainMenuScreen.OpenPremium", "click PremiumShopScreen." + tab, "screens PremiumShopScreen");
+		}
+
+		[Fact]
+		public void AChestIsBoughtInTheShopForCrystalsOnlyWhenThePlayerHasThem()
+		{
+			using (var game = new Game())
+			{
+				var chest = game.Resolve<DesertWarsChestModule>().GetChestByTag("chest_golden");
+				var name = game.Resolve<LocalizationData>().Get(chest.Name);
+				var money = game.Resolve<MoneyModule>();
+				// The second crate card: the first is the free one.
+				var shop = OpenShop(game, "ShowChestsScreen");
+				Assert.Contains($"Name: \"{name}\"", shop);
+				Assert.Contains($"Price: \"{chest.ImmediatelyOpenCost} [money_hard]\"", shop);
+
+				var refused = game.Do("click LootboxShopItem[1].OnClickBuy", "click GenericMessageBoxScreen._buttonB", "screens");
+				Assert.Contains("You don't have enough crystals.", refused);
+				Assert.DoesNotContain("== RewardsPopupScreen", refused);
+				Assert.Equal(0, money.Ingame);
+				game.Do("click GenericMessageBoxScreen._buttonA");
+
+				money.AddReal(chest.ImmediatelyOpenCost);
+				var bought = game.Do("click LootboxShopItem[1].OnClickBuy", "click GenericMessageBoxScreen._buttonB", "screens");
+
+				// Paid for, and its rewards given: the golden crate always holds coins.
+				Assert.True(money.Real < chest.ImmediatelyOpenCost);
+				Assert.True(money.Ingame > 0);
+				Assert.Contains("== RewardsPopupScreen", bought);
+				Assert.Contains($"lootBoxName: \"{name}\"", bought);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void ASoftPackIsBoughtForCrystalsOnlyWhenThePlayerHasThem()
+		{
+			using (var game = new Game())
+			{
+				var pack = game.Resolve<Definitions>().SoftMoneyShopItemDefs.First(p => !p.IsFree);
+				var money = game.Resolve<MoneyModule>();
+				var shop = OpenShop(game, "ShowSoftScreen");
+				Assert.Contains($"Name: \"[money_soft] {pack.Amount}\"", shop);
+				Assert.Contains($"Price: \"{pack.PriceCost} [money_hard]\"", shop);
+
+				var refused = game.Do("click SoftMoneyShopItem[0]._btn", "click GenericMessageBoxScreen._buttonB", "screens");
+				Assert.Contains("You don't have enough crystals.", refused);
+				Assert.Equal(0, money.Ingame);
+				game.Do("click GenericMessageBoxScreen._buttonA");
+
+				money.AddReal(pack.PriceCost);
+				var bought = game.Do("click SoftMoneyShopItem[0]._btn", "click GenericMessageBoxScreen._buttonB", "screens PlayerStatsOverlay");
+
+				Assert.Equal(0, money.Real);
+				Assert.Equal(pack.Amount + pack.FreeAmount, money.Ingame);
+				Assert.Contains($"[money_soft][add_small] {money.Ingame}   [money_hard][add_small] 0", bought);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void ARealMoneyPackIsRefusedAsUnpaidAndGivesNothing()
+		{
+			using (var game = new Game())
+			{
+				var pack = game.Resolve<Definitions>().BankCardsDefs.Where(p => !p.Id.EndsWith("_free")).OrderBy(p => p.Amount).First();
+				var money = game.Resolve<MoneyModule>();
+				// The first crystals card is the free one.
+				var shop = OpenShop(game, "ShowCrystalsScreen");
+				Assert.Contains($"Name: \"[money_hard] {pack.Amount}\"", shop);
+				Assert.Contains("Price: \"0.99 USD\"", shop);
+
+				var unpaid = game.Do("click MoneyShopItem[1]._btn", "wait 2", "screens PlayerStatsOverlay");
+				Assert.Equal(0, money.Real);
+				Assert.Contains("[money_hard][add_small] 0\"", unpaid);
+
+				// Even a store that says paid gives nothing: the receipt is not one the shared logic
+				// can validate.
+				StandInStore.PurchasesSucceed = true;
+				try
+				{
+					game.Do("click MoneyShopItem[1]._btn", "wait 2");
+				}
+				finally
+				{
+					StandInStore.PurchasesSucceed = false;
+				}
+				Assert.Equal(0, money.Real);
+				Assert.Contains("[money_hard][add_small] 0\"", game.Do("screens PlayerStatsOverlay"));
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void TheShopsFreeStuffGivesNoAdRewardWhileTheAdIsNotWatched()
+		{
+			using (var game = new Game())
+			{
+				var free = game.Resolve<Definitions>().BankCardsDefs.First(p => p.Id.EndsWith("_free"));
+				var money = game.Resolve<MoneyModule>();
+				var freeStuff = game.Resolve<FreeStuffModule>();
+				var shop = OpenShop(game, "ShowCrystalsScreen");
+				Assert.Contains($"Name: \"[money_hard] {free.Amount}\"", shop);
+				Assert.Contains("Price: \"Free\"", shop);
+
+				// The day's free crystals come without an ad; the next ones only after one.
+				var daily = game.Do("click MoneyShopItem[0]._btn", "screens");
+				Assert.Equal(free.Amount, money.Real);
+				Assert.Contains("== QuestRewardPopupScreen", daily);
+				Assert.Contains("Price: \"Watch ad [TV-Icon]\"", daily);
+				game.Do("click QuestRewardPopupScreen._okButton");
+
+				var ad = game.Do("click MoneyShopItem[0]._btn", "wait 2", "screens");
+				Assert.Equal(free.Amount, money.Real);
+				Assert.DoesNotContain("== QuestRewardPopupScreen", ad);
+				Assert.False(freeStuff.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Hard, System.DateTime.UtcNow));
+
+				// The free crate alike: the day's one opens, the ad's does not.
+				game.Do("click PremiumShopScreen.ShowChestsScreen", "click LootboxShopItem[0].OnClickFree");
+				Assert.True(freeStuff.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.Chest, System.DateTime.UtcNow));
+				var coins = money.Ingame;
+				game.Do("click LootboxShopItem[0].OnClickFree", "wait 2");
+				Assert.Equal(coins, money.Ingame);
+				Assert.False(freeStuff.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Chest, System.DateTime.UtcNow));
+				Assert.Equal("", game.Errors);
+			}
+		}
+	}
+}
