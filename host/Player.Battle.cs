@@ -1,6 +1,6 @@
 // The player's part in a battle: the mode the lobby would pick, the touch buttons held and let go,
-// the triggers that the physics engine (which does nothing here) would report, and the battle's cars
-// as the player sees them.
+// the triggers that the physics engine (which does nothing here) would report, a connection the
+// network drops, and the battle's cars as the player sees them.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -31,6 +31,13 @@ namespace Host
 				case "trigger":
 					Trigger(words[1], words[2]);
 					break;
+				case "gui":
+					PressGuiButton(words[1], words.Length > 2 ? words[2] : string.Empty);
+					break;
+				case "drop":
+					// The network drops the game's connection to the game server.
+					PhotonNetwork.LoseConnection(DisconnectCause.DisconnectByClientTimeout);
+					break;
 			}
 			HeadlessPlayer.Advance(SettleSeconds);
 			_output.WriteLine("ok");
@@ -56,13 +63,35 @@ namespace Host
 		}
 
 		/// <summary>
-		/// What the physics engine reports when the second object (a car: its hit box) enters the
-		/// first one's trigger: OnTriggerEnter on the first object's components.
+		/// Presses the button (drawn by the component's OnGUI) whose label starts with that text, as
+		/// a click on the game's debug controls would.
+		/// </summary>
+		private static void PressGuiButton(string target, string label)
+		{
+			var component = Find(target);
+			GUILayout.Pressed = label;
+			try
+			{
+				component.GetType().GetMethod("OnGUI", Members).Invoke(component, null);
+				if (GUILayout.Pressed != null)
+					throw new ArgumentException(target + " has no button " + label);
+			}
+			finally
+			{
+				GUILayout.Pressed = null;
+			}
+		}
+
+		/// <summary>
+		/// What the physics engine reports when the second object (a car: its hit box; "you": the
+		/// player's car) enters the first one's trigger: OnTriggerEnter on the first object's
+		/// components.
 		/// </summary>
 		private static void Trigger(string target, string other)
 		{
 			var receiver = Find(target);
-			var entering = Find(other);
+			// "you": the player's own car.
+			var entering = other == "you" ? CarScript.Player ?? throw new InvalidOperationException("you have no car") : Find(other);
 			var car = entering.GetComponentInParent<CarScript>();
 			var collider = car != null ? (Collider)car.damageable.hitBox : entering.GetComponent<Collider>();
 			foreach (var component in receiver.gameObject.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == receiver.gameObject))
@@ -74,7 +103,7 @@ namespace Host
 
 		/// <summary>
 		/// The cars of the battle: each one's unit, team, car, hit points, lives and state, what
-		/// its turret aims at; for the player's own car, its driving input too.
+		/// its turret aims at; for the player's own car, its driving input too; then the pickables.
 		/// </summary>
 		private void PrintCars()
 		{
@@ -88,7 +117,9 @@ namespace Host
 				if (car.damageable.barierPoints > 0)
 					line += string.Format(CultureInfo.InvariantCulture, " +{0} barrier", Mathf.RoundToInt(car.damageable.barierPoints));
 				line += car.damageable.isAlive ? ", alive" : ", destroyed";
-				line += ", " + car.Lives + (car.Lives == 1 ? " life" : " lives");
+				// A car the game made itself (tutorial, debug scene) keeps its unlimited lives.
+				if (car.Lives != int.MaxValue)
+					line += ", " + car.Lives + (car.Lives == 1 ? " life" : " lives");
 				if (car.WeaponController.targetCar != null)
 					line += ", aims at " + NameOf(car.WeaponController.targetCar) + (car.WeaponController.IsShooting ? " and fires" : string.Empty);
 				if (car.currentEffects.Count > 0)
@@ -99,6 +130,13 @@ namespace Host
 					line += string.Format(CultureInfo.InvariantCulture, ", throttle {0} steer {1}", vehicle.throttleInput, vehicle.steerInput);
 				}
 				_output.WriteLine(line);
+			}
+			// The pickables lying about, as Type[i] finds them.
+			var pickables = LiveComponents().OfType<PickupItem>().Where(p => p.gameObject.activeInHierarchy).ToList();
+			for (var i = 0; i < pickables.Count; i++)
+			{
+				var pickable = pickables[i];
+				_output.WriteLine(string.Format(CultureInfo.InvariantCulture, "PickupItem[{0}]: {1}{2}", i, pickable._pickableType, pickable.IsPickedUp ? ", taken" : string.Empty));
 			}
 		}
 

@@ -83,12 +83,47 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Every object of a piece of UI is laid out by a RectTransform.
+		/// The value of a component's field, private or not.
+		/// </summary>
+		private static T Field<T>(Component component, string name)
+		{
+			return (T)component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(component);
+		}
+
+		/// <summary>
+		/// Every object of a piece of UI is laid out by a RectTransform; the fields that held an
+		/// object's plain transform hold its RectTransform.
 		/// </summary>
 		private static void UiObjects(GameObject root)
 		{
+			var replaced = new System.Collections.Generic.Dictionary<Transform, Transform>();
 			foreach (var transform in root.GetComponentsInChildren<Transform>(true))
-				transform.gameObject.AddComponent<RectTransform>();
+			{
+				if (!(transform is RectTransform))
+					replaced[transform] = transform.gameObject.AddComponent<RectTransform>();
+			}
+			foreach (var component in root.GetComponentsInChildren<MonoBehaviour>(true))
+				Repoint(component, component.GetType(), replaced, true);
+		}
+
+		/// <summary>
+		/// Points the object's transform fields (and those of the plain objects its fields hold) at
+		/// their replacements.
+		/// </summary>
+		private static void Repoint(object owner, Type type, System.Collections.Generic.Dictionary<Transform, Transform> replaced, bool nested)
+		{
+			for (; type != null && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
+			{
+				foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					var value = field.GetValue(owner);
+					Transform replacement;
+					if (value is Transform && replaced.TryGetValue((Transform)value, out replacement))
+						field.SetValue(owner, replacement);
+					else if (nested && value != null && !(value is UnityEngine.Object) && field.FieldType.IsClass && field.FieldType.Namespace == typeof(HUD).Namespace)
+						Repoint(value, value.GetType(), replaced, false);
+				}
+			}
 		}
 
 		/// <summary>
@@ -128,14 +163,13 @@ namespace Host
 				{
 					items[i] = Child<RespawnCarItem>(cars.gameObject, "RespawnCarItem" + i);
 					// The respawn button shows its sprite on its own image.
-					var respawnNow = (Button)typeof(RespawnCarItem).GetField("_respawnNowBtn", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(items[i]);
+					var respawnNow = Field<Button>(items[i], "_respawnNowBtn");
 					respawnNow.targetGraphic = respawnNow.gameObject.AddComponent<Image>();
 				}
 				Set(cars, "_items", items);
 				Set(respawn, "_respawnCarsComponent", cars);
 				// The paid respawn's button, on the object the screen shows and hides.
-				var paid = (GameObject)typeof(RespawnScreen).GetField("_paidRespawnButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(respawn);
-				paid.AddComponent<Button>();
+				Field<GameObject>(respawn, "_paidRespawnButton").AddComponent<Button>();
 				EmptyLists(screen);
 			});
 		}
@@ -153,8 +187,7 @@ namespace Host
 				for (var i = 0; i < scores.Length; i++)
 					scores[i] = Child<ResultScoreItem>(rows, "Score" + i);
 				Set(results, "_scores", scores);
-				var premium = (GameObject)typeof(BattleResultsScreen).GetField("_getPremiumButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(results);
-				premium.AddComponent<Animator>();
+				Field<GameObject>(results, "_getPremiumButton").AddComponent<Animator>();
 				EmptyLists(screen);
 			});
 		}
@@ -183,6 +216,10 @@ namespace Host
 			{
 				// Faded out at the match's end.
 				screen.AddComponent<CanvasGroup>();
+				// The panels the debug scene finds by name.
+				Field<GameObject>(hud, "_skirmishPanel").name = "SkirmishPanel";
+				Field<GameObject>(hud, "_grabPointsPanel").name = "GrabPointsPanel";
+				hud.statsButton.name = "StatisticButton";
 				// The drive buttons, shown together, each holding its axis at its value.
 				foreach (var drive in new[] { "Throttle", "Brake", "Left", "Right" })
 				{
@@ -192,8 +229,7 @@ namespace Host
 					Set(hud, drive, button);
 				}
 				Set(hud, "_spritesDatabase", Resources.Load<SpriteAtlas>("hud"));
-				var inactivityText = (TMP_Text)typeof(HUD).GetField("_inactivityText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(hud);
-				inactivityText.fontSharedMaterial = Resources.Load<Material>("hud_inactivity");
+				Field<TMP_Text>(hud, "_inactivityText").fontSharedMaterial = Resources.Load<Material>("hud_inactivity");
 				foreach (var side in new[] { "player", "enemy" })
 				{
 					var panel = Child(screen, side + "TeamPanel");
@@ -234,12 +270,11 @@ namespace Host
 				}
 			});
 
-			GrabPointsGameMode grabPoints = null;
-			SceneObject("GameModes", "Untagged", modes =>
+			var gameModes = SceneObject("GameModes", "Untagged", modes =>
 			{
 				var picker = modes.AddComponent<GameModePicker>();
 				var teamDeathmatch = GameModeObject<TeamDeathmatchGameMode>(modes, cubeSpawnPoints);
-				grabPoints = GameModeObject<GrabPointsGameMode>(modes, cubeSpawnPoints);
+				var grabPoints = GameModeObject<GrabPointsGameMode>(modes, cubeSpawnPoints);
 				var survival = GameModeObject<SurvivalGameMode>(modes, cubeSpawnPoints);
 				Set(picker, "gameModes", new GameModeBase[] { teamDeathmatch, grabPoints, survival });
 
@@ -255,7 +290,7 @@ namespace Host
 			{
 				var component = installer.AddComponent<BattleSceneInstaller>();
 				Set(component, "_spawnPoints", spawnPoints);
-				Set(component, "_grabPointsGameMode", grabPoints);
+				Set(component, "_gameModes", gameModes);
 			});
 		}
 
@@ -264,12 +299,20 @@ namespace Host
 		/// </summary>
 		private static void BuildDebugScene()
 		{
+			var spawnPoints = BuildSpawnPoints();
 			SceneObject("DebugGameMode", "Untagged", debug =>
 			{
 				debug.AddComponent<ConnectAndJoinDebugScene>();
-				debug.AddComponent<DebugGameMode>().botSpawnPresets = new BotSpawnPreset[0];
+				var mode = debug.AddComponent<DebugGameMode>();
+				// The cars of this game, and a setup of two enemies to destroy in front of the player.
+				mode.PlayerCarUpgrade = mode.BotCarUpgrade = "Buggy_0";
+				mode.PlayerWeaponUpgrade = mode.BotWeaponUpgrade = "Cannon_0";
+				mode.playerStawnPoint = spawnPoints.transform.GetChild(0);
+				var targets = new System.Collections.Generic.List<BotSpawnPreset.PositionAndHealth>();
+				for (var i = 0; i < 2; i++)
+					targets.Add(new BotSpawnPreset.PositionAndHealth { point = spawnPoints.transform.GetChild(SpawnPointsPerTeam + i), health = 1f });
+				mode.botSpawnPresets = new[] { new BotSpawnPreset { name = "Setup 1", spawnPoints = targets } };
 			});
-			var spawnPoints = BuildSpawnPoints();
 			BuildBattleCamera();
 			SceneObject("Installer", "Untagged", installer =>
 			{
@@ -347,6 +390,10 @@ namespace Host
 			Set(script, "_targetMarkerSpawner", Widget(car, "TargetMarkerSpawner", null));
 			Set(script, "_targetOffscreenIndicatorSpawner", Widget(car, "OffscreenIndicatorSpawner", typeof(OffscreenIndicator)));
 			Set(script, "_wheelColliders", car.GetComponentsInChildren<WheelCollider>(true));
+			// The hexagons that show the car's invincibility after a respawn come in and go out.
+			var invincibility = Field<Animation>(script, "_invAnim");
+			invincibility.AddClip(new AnimationClip(), "animation_hexagon_in");
+			invincibility.AddClip(new AnimationClip(), "animation_hexagon_out");
 			EmptyLists(car);
 		}
 

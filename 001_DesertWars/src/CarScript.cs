@@ -1231,7 +1231,7 @@ public class CarScript : PunBehaviour
 
     IEnumerator Invincibility()
     {
-        _invincibibleEffect = AddEffect(EffectType.Vampirism);
+        _invincibibleEffect = AddEffect(EffectType.Invincibility);
         IsInvincible = true;
 
         _invAnim.gameObject.SetActive(true);
@@ -2325,6 +2325,8 @@ public class CarScript : PunBehaviour
         if (IsMainPlayer)
         {
             Player = null;
+            // The player's car gone, the match is over for this client (a bot's car gone is not).
+            IsBeforeMatch = true;
         }
 
         if (_scoreboardStateHolder != null)
@@ -2332,8 +2334,6 @@ public class CarScript : PunBehaviour
             _scoreboardStateHolder.OnUpdateState -= ScoreboardStateHolderOnOnUpdateState;
         }
         CarsAlive.Clear();
-        // Destroying any car sets the shared static match flag back to before-match.
-        IsBeforeMatch = true;
     }
 
     public static void ResetVehicle()

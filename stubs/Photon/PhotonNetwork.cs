@@ -22,6 +22,7 @@ public static class PhotonNetwork
 	// PUN's ErrorCode values and messages of the failures that can happen here.
 	private const short NoRandomMatchFound = 32760;
 	private const short GameDoesNotExist = 32758;
+	private const short GameIdAlreadyExists = 32766;
 
 	private enum ClientState
 	{
@@ -161,6 +162,25 @@ public static class PhotonNetwork
 		{
 			return;
 		}
+		Leave();
+		SendMonoMessageNextFrame("OnDisconnectedFromPhoton");
+	}
+
+	// The host's part: the connection drops (as when the server stops hearing the client), out of the room as by
+	// Disconnect; the scripts get OnConnectionFail with the cause, then OnDisconnectedFromPhoton, on the next frame.
+	public static void LoseConnection(DisconnectCause cause)
+	{
+		if (_state == ClientState.Disconnected)
+		{
+			return;
+		}
+		Leave();
+		SendMonoMessageNextFrame("OnConnectionFail", cause);
+		SendMonoMessageNextFrame("OnDisconnectedFromPhoton");
+	}
+
+	private static void Leave()
+	{
 		_operation++;
 		if (_state == ClientState.Joined)
 		{
@@ -170,7 +190,6 @@ public static class PhotonNetwork
 			LocalPlayer.ID = -1;
 		}
 		_state = ClientState.Disconnected;
-		SendMonoMessageNextFrame("OnDisconnectedFromPhoton");
 	}
 
 	// There is no room here that another player made: the join fails on the next frame (OnPhotonRandomJoinFailed).
@@ -194,7 +213,8 @@ public static class PhotonNetwork
 	}
 
 	// The room (named by the server, when roomName is null) is made on the next frame, with the options' custom
-	// properties; the local player is its first actor and master client: OnCreatedRoom, then OnJoinedRoom.
+	// properties; the local player is its first actor and master client: OnCreatedRoom, then OnJoinedRoom. The room
+	// the local player left is still there for its PlayerTtl: one of its name cannot be made (OnPhotonCreateRoomFailed).
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
 	{
 		if (!CanJoin("CreateRoom"))
@@ -206,6 +226,12 @@ public static class PhotonNetwork
 		{
 			if (operation != _operation)
 			{
+				return;
+			}
+			if (roomName != null && IsLeftRoomKept(roomName))
+			{
+				_state = ClientState.Ready;
+				SendMonoMessage("OnPhotonCreateRoomFailed", GameIdAlreadyExists, "A game with the specified id already exist.");
 				return;
 			}
 			Enter(new Room(string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName, roomOptions ?? new RoomOptions()));
@@ -229,7 +255,7 @@ public static class PhotonNetwork
 			{
 				return;
 			}
-			if (_leftRoom != null && _leftRoom.Name == roomName && (_leftRoom.PlayerTtl < 0 || (Time.realtimeSinceStartup - _leftAt) * 1000f <= _leftRoom.PlayerTtl))
+			if (IsLeftRoomKept(roomName))
 			{
 				Enter(_leftRoom);
 				SendMonoMessage("OnJoinedRoom");
@@ -241,6 +267,11 @@ public static class PhotonNetwork
 			}
 		});
 		return true;
+	}
+
+	private static bool IsLeftRoomKept(string roomName)
+	{
+		return _leftRoom != null && _leftRoom.Name == roomName && (_leftRoom.PlayerTtl < 0 || (Time.realtimeSinceStartup - _leftAt) * 1000f <= _leftRoom.PlayerTtl);
 	}
 
 	// In a room, the event goes to the game server's stand-in (OnEventRaised); not to this client itself.

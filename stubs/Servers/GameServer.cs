@@ -94,8 +94,10 @@ namespace Servers
 			public readonly List<Unit> BotsToSpawn = new List<Unit>();
 			public Phase Phase = Phase.Finished;
 			public float PhaseEnds;
+			public float CountdownEnds;
 			public float NextTick;
 			public Team CountingTeam;
+			public bool CountdownStarted;
 			public float NextCube;
 			public int Cubes;
 		}
@@ -290,6 +292,7 @@ namespace Servers
 						StartMatch();
 					break;
 				case Phase.Running:
+				case Phase.SuddenDeath:
 					RunMatch(now);
 					break;
 			}
@@ -331,7 +334,7 @@ namespace Servers
 				// The countdown of the team that holds its cubes.
 				if (_match.CountingTeam != Team.None && now >= _match.NextTick)
 				{
-					var left = Mathf.CeilToInt(_match.PhaseEnds - now);
+					var left = Mathf.CeilToInt(_match.CountdownEnds - now);
 					if (left <= 0)
 					{
 						Finish(_match.CountingTeam);
@@ -340,40 +343,48 @@ namespace Servers
 					Send(new DesertWarsServerMessage { CountdownTick = new CountdownTick { Time = left, Team = _match.CountingTeam } });
 					_match.NextTick += 1f;
 				}
+				// At the end of the time, the team with more cubes.
+				if (now >= _match.PhaseEnds && _match.CountingTeam == Team.None && _match.Phase == Phase.Running)
+					EndOfTime();
 				return;
 			}
 
-			if (!IsTeamDeathmatch)
+			if (!IsTeamDeathmatch || _match.Phase != Phase.Running)
 				return;
 			var remaining = _match.PhaseEnds - now;
 			if (remaining <= CountdownSeconds && now >= _match.NextTick)
 			{
-				if (_match.CountingTeam == Team.None)
+				if (!_match.CountdownStarted)
 				{
-					_match.CountingTeam = Leader();
-					Send(new DesertWarsServerMessage { CountdownStart = new CountdownStart { Team = _match.CountingTeam } });
+					_match.CountdownStarted = true;
+					Send(new DesertWarsServerMessage { CountdownStart = new CountdownStart { Team = Leader() } });
 					_match.NextTick = now;
 				}
 				var left = Mathf.CeilToInt(remaining);
 				if (left <= 0)
 				{
-					var leader = Leader();
-					if (leader == Team.None)
-					{
-						// A tie: the next frag decides.
-						Send(new DesertWarsServerMessage { SuddenDeath = new SuddenDeath() });
-						_match.Phase = Phase.SuddenDeath;
-						Print("time is up, the score is tied: sudden death");
-					}
-					else
-					{
-						Finish(leader);
-					}
+					EndOfTime();
 					return;
 				}
 				Send(new DesertWarsServerMessage { CountdownTick = new CountdownTick { Time = left, Team = Leader() } });
 				_match.NextTick += 1f;
 			}
+		}
+
+		/// <summary>
+		/// The time is up: the leading team wins; on a tie, the next frag (or cube) decides.
+		/// </summary>
+		private void EndOfTime()
+		{
+			var leader = Leader();
+			if (leader != Team.None)
+			{
+				Finish(leader);
+				return;
+			}
+			Send(new DesertWarsServerMessage { SuddenDeath = new SuddenDeath() });
+			_match.Phase = Phase.SuddenDeath;
+			Print("time is up, the score is tied: sudden death");
 		}
 
 		private Team Leader()
@@ -454,7 +465,10 @@ namespace Servers
 				if (!unit.Items.Contains(pickup.ItemId))
 					unit.Items.Add(pickup.ItemId);
 				SendScoreboard();
-				UpdateCubesCountdown();
+				if (_match.Phase == Phase.SuddenDeath)
+					Finish(unit.Team);
+				else
+					UpdateCubesCountdown();
 				return;
 			}
 			SendScoreboard();
@@ -497,7 +511,7 @@ namespace Servers
 			if (holding != Team.None)
 			{
 				Send(new DesertWarsServerMessage { CountdownStart = new CountdownStart { Team = holding } });
-				_match.PhaseEnds = Time.time + CountdownSeconds;
+				_match.CountdownEnds = Time.time + CountdownSeconds;
 				_match.NextTick = Time.time;
 				Print("team {0} holds {1} cubes: countdown", holding, Score(holding));
 			}

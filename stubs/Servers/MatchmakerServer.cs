@@ -43,7 +43,8 @@ namespace Servers
 		private readonly object _lock = new object();
 		private readonly List<Match> _matches = new List<Match>();
 		private readonly List<Client> _clients = new List<Client>();
-		private long _lastMatchId = DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond;
+		// Match ids name the Photon rooms: never the same twice in a run, whatever matchmaker made them.
+		private static long _lastMatchId = DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond;
 
 		private class Client
 		{
@@ -162,7 +163,7 @@ namespace Servers
 			var match = _matches.FirstOrDefault(m => m.Tier == request.Tier && m.Players.Count < Seats);
 			if (match == null)
 			{
-				match = new Match { Id = ++_lastMatchId, Tier = request.Tier, Host = client };
+				match = new Match { Id = Interlocked.Increment(ref _lastMatchId), Tier = request.Tier, Host = client };
 				_matches.Add(match);
 				match.Players.Add(client);
 				client.Match = match;

@@ -139,6 +139,12 @@ namespace UnityEngine
 			}
 			foreach (FieldInfo field in CopiedFields(source.GetType()))
 			{
+				// An object of a plain class that a private unserialized field got when the copy was constructed
+				// stays the copy's own, as in Unity: no two clones share one.
+				if (IsUnserializedObject(field) && field.GetValue(copy) != null)
+				{
+					continue;
+				}
 				field.SetValue(copy, Remap(field.GetValue(source), map));
 			}
 		}
@@ -168,14 +174,22 @@ namespace UnityEngine
 			return fields;
 		}
 
+		private static bool IsUnserializedObject(FieldInfo field)
+		{
+			Type type = field.FieldType;
+			return !field.IsPublic && !field.IsDefined(typeof(SerializeField), true) && type.IsClass && type != typeof(string)
+				&& !typeof(Object).IsAssignableFrom(type) && !typeof(IEnumerable).IsAssignableFrom(type);
+		}
+
 		private static bool IsUnserializedCollection(Type type)
 		{
 			return type.IsGenericType && type.GetGenericTypeDefinition() != typeof(List<>) && typeof(IEnumerable).IsAssignableFrom(type);
 		}
 
 		// Objects of the original hierarchy become their clones; arrays and lists are copied (their elements remapped);
-		// a UnityEvent starts empty, as runtime listeners are not copied; anything else is shared.
-		private static object Remap(object value, Dictionary<Object, Object> map)
+		// a UnityEvent starts empty, as runtime listeners are not copied; an object of a [Serializable] class of the
+		// game's is copied field by field, as Unity serializes it; anything else is shared.
+		private static object Remap(object value, Dictionary<Object, Object> map, int depth = 0)
 		{
 			Object obj = value as Object;
 			if (obj is not null)
@@ -209,7 +223,25 @@ namespace UnityEngine
 			{
 				return Activator.CreateInstance(value.GetType(), true);
 			}
+			if (value != null && depth < MaxSerializationDepth && IsSerializedClass(value.GetType()))
+			{
+				object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(value.GetType());
+				foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					field.SetValue(copy, field.IsPublic || field.IsDefined(typeof(SerializeField), true) ? Remap(field.GetValue(value), map, depth + 1) : field.GetValue(value));
+				}
+				return copy;
+			}
 			return value;
+		}
+
+		// Unity's serializer goes no deeper into nested serialized classes.
+		private const int MaxSerializationDepth = 10;
+
+		private static bool IsSerializedClass(Type type)
+		{
+			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly
+				&& !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type) && !typeof(IEnumerable).IsAssignableFrom(type);
 		}
 	}
 }

@@ -1,8 +1,11 @@
-// Stand-in for Unity's UnityEngine.GUILayout: draws nothing, and no button is ever clicked.
+// Stand-in for Unity's UnityEngine.GUILayout: draws nothing; a button is clicked only when the host presses it.
 namespace UnityEngine
 {
 	public static class GUILayout
 	{
+		// The host's part: the start of the label of the button the player presses in the next OnGUI pass.
+		public static string Pressed { get; set; }
+
 		public static void BeginHorizontal(params GUILayoutOption[] options)
 		{
 		}
@@ -15,9 +18,15 @@ namespace UnityEngine
 		{
 		}
 
+		// True once, for the first button whose label starts with the pressed one.
 		public static bool Button(string text)
 		{
-			return false;
+			if (Pressed == null || text == null || !text.StartsWith(Pressed, System.StringComparison.Ordinal))
+			{
+				return false;
+			}
+			Pressed = null;
+			return true;
 		}
 
 		public static void Label(string text, GUIStyle style)

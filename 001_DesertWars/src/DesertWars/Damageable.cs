@@ -195,8 +195,8 @@ namespace DesertWars
             if (CarScript.IsTeammates(damagerViewId, _owner.ViewId))
                 return;
 
-            // Damage of another damager goes out first, so that each one's hits are its own.
-            if (_accumulatedDamage > 0f && damagerViewId != _lastDamagerViewId)
+            // Damage of another damager (still in the battle) goes out first, so that each one's hits are its own.
+            if (_accumulatedDamage > 0f && damagerViewId != _lastDamagerViewId && CarScript.GetByViewId(_lastDamagerViewId) != null)
             {
                 _photonView.RPC("RemoteApplyDamage", PhotonTargets.All, _lastDamagerViewId, _photonView.viewID, _accumulatedDamage, _isRam);
                 _accumulatedDamage = 0f;

@@ -612,10 +612,9 @@ namespace DesertWars
 
             if (MatchStarted)
             {
-                // Unlike GetTeamScore, this has no zero guard: it assumes both target scores are
-                // non-zero once the match has started.
-                _hud.SetPoints(Team.Alpha, _scoreboardStateHolder.GetTeamScore(Team.Alpha)*100/_targetScoreAlpha);
-                _hud.SetPoints(Team.Beta, _scoreboardStateHolder.GetTeamScore(Team.Beta)*100/_targetScoreBeta);
+                // GetTeamScore guards against a mode without target scores (grab points, survival).
+                _hud.SetPoints(Team.Alpha, GetTeamScore(Team.Alpha));
+                _hud.SetPoints(Team.Beta, GetTeamScore(Team.Beta));
             }
 
             // AFK handling applies only to players with at least two wins, and only while a match

@@ -40,6 +40,8 @@ namespace DesertWars {
 				yield return null;
 			}
 
+			// A battle that counts for nothing, as the debug scene's.
+			ContainerHolder.Container.Resolve<BattleResultsCollector>().OnNewBattleStarted(true);
 			var hud = _gui.Show<HUD>(GuiScreenType.Overlay);
 			hud.ClearHud(true);
 			hud.SetStatusText(string.Empty);
@@ -56,8 +58,8 @@ namespace DesertWars {
 			message.SetBigText(_localizationData.Get("tutorial_destroy_target"));
 
 			// The target only stands: its driving and aiming are switched off once its bot brain
-			// has set them up.
-			while (target != null && target.GetComponent<BotBrain>() == null) {
+			// has set them up (when the brain starts).
+			while (target != null && target.GetComponent<VehicleBotInput>() == null) {
 				yield return null;
 			}
 			if (target == null) {
