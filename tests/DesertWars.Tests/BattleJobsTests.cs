@@ -135,30 +135,20 @@ namespace DesertWars.Tests
 		}
 
 		/// <summary>
-		/// A veteran's battle (no help for new players) up to the player's car destroyed, in another
-		/// battle if the player wins the first unharmed: the player drives from the skirmish on, as
-		/// the idle are sent out of the battle.
+		/// A veteran's battle (no help for new players) up to the player's car destroyed: the player
+		/// holds fire (its turret off, as the debug scene's weapon switch does), so that the enemies
+		/// destroy it before its team wins; it drives from the skirmish on, as the idle are sent out of
+		/// the battle.
 		/// </summary>
 		private string PlayUntilDestroyed(Game game)
 		{
-			for (var battle = 1; battle <= 3; battle++)
-			{
-				if (game.Screens().Contains("== BattleResultsScreen"))
-					game.Do("click BattleResultsScreen._receiveButton");
-				game.Do("click LevelInitializer.LoadLevel", "wait 2", "click MatchStatisticScreen._skirmishButton", "press HUD.Throttle");
-				// The drive buttons go while the match is prepared, and come back at its start.
-				WaitFor(game, "the match starts", battle, 1);
-				game.Do("press HUD.Throttle");
-				for (var seconds = 0; seconds < 300 && !Servers.Contains("destroys player 1") && Count(Servers, "the match ends") < battle; seconds += 5)
-					game.Do("wait 5");
-				// Destroyed, and the match goes on (the player's car was not the other team's last frag).
-				var destroyed = game.Do("wait 3", "cars", "screens RespawnScreen");
-				if (Servers.Contains("destroys player 1") && Count(Servers, "the match ends") < battle)
-					return destroyed;
-				WaitFor(game, "the match ends", battle);
-				game.Do("wait 15");
-			}
-			throw new InvalidOperationException("the player's car was never destroyed:\n" + Servers);
+			game.Do("click LevelInitializer.LoadLevel", "wait 2", "click MatchStatisticScreen._skirmishButton", "press HUD.Throttle");
+			CarScript.Player.WeaponController.enabled = false;
+			// The drive buttons go while the match is prepared, and come back at its start.
+			WaitFor(game, "the match starts", 1, 1);
+			game.Do("press HUD.Throttle");
+			WaitFor(game, "destroys player 1", 1, 1);
+			return game.Do("wait 3", "cars", "screens RespawnScreen");
 		}
 
 		/// <summary>
