@@ -31,6 +31,9 @@ namespace Host
 				case "trigger":
 					Trigger(words[1], words[2]);
 					break;
+				case "ram":
+					Ram(words[1], words[2]);
+					break;
 				case "gui":
 					PressGuiButton(words[1], words.Length > 2 ? words[2] : string.Empty);
 					break;
@@ -94,10 +97,51 @@ namespace Host
 			var entering = other == "you" ? CarScript.Player ?? throw new InvalidOperationException("you have no car") : Find(other);
 			var car = entering.GetComponentInParent<CarScript>();
 			var collider = car != null ? (Collider)car.damageable.hitBox : entering.GetComponent<Collider>();
-			foreach (var component in receiver.gameObject.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == receiver.gameObject))
+			Report(receiver.gameObject, "OnTriggerEnter", collider);
+		}
+
+		/// <summary>
+		/// What the physics engine reports when the first car ("you", or the unit that `cars`
+		/// prints) drives head-on into the second at that speed (m/s): the first car's body moving
+		/// at it for a physics step, its front sensor touching the other's hit box, then
+		/// OnCollisionEnter on both cars, each told the other's body and velocity relative to its
+		/// own. The crash stops the car.
+		/// </summary>
+		private static void Ram(string rammer, string rest)
+		{
+			var words = rest.Split(' ');
+			var car = CarOf(rammer);
+			var target = CarOf(words[0]);
+			var speed = float.Parse(words[1], CultureInfo.InvariantCulture);
+			var body = car.GetComponent<Rigidbody>();
+			var direction = (target.transform.position - car.transform.position).normalized;
+			body.velocity = direction * speed;
+			HeadlessPlayer.Advance(2 * Time.fixedDeltaTime);
+
+			var point = (car.transform.position + target.transform.position) / 2;
+			Report(car.CollisionChecker.Front.gameObject, "OnTriggerStay", (Collider)target.damageable.hitBox);
+			Report(car.gameObject, "OnCollisionEnter", new Collision(target.GetComponent<Rigidbody>(), -body.velocity, new ContactPoint(point, -direction)));
+			Report(target.gameObject, "OnCollisionEnter", new Collision(body, body.velocity, new ContactPoint(point, direction)));
+			body.velocity = Vector3.zero;
+		}
+
+		private static CarScript CarOf(string name)
+		{
+			if (name == "you")
+				return CarScript.Player ?? throw new InvalidOperationException("you have no car");
+			return CarScript.PlayersList.FirstOrDefault(c => c.UnitId == int.Parse(name, CultureInfo.InvariantCulture))
+				?? throw new ArgumentException("no car of unit " + name);
+		}
+
+		/// <summary>
+		/// Calls the physics callback on the object's own components, as the physics engine does.
+		/// </summary>
+		private static void Report(GameObject receiver, string callback, object argument)
+		{
+			foreach (var component in receiver.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.gameObject == receiver))
 			{
-				var method = component.GetType().GetMethod("OnTriggerEnter", Members, null, new[] { typeof(Collider) }, null);
-				method?.Invoke(component, new object[] { collider });
+				var method = component.GetType().GetMethod(callback, Members, null, new[] { argument.GetType() }, null);
+				method?.Invoke(component, new[] { argument });
 			}
 		}
 

@@ -59,12 +59,13 @@ namespace Host
 					case "press":
 					case "release":
 					case "trigger":
+					case "ram":
 					case "drop":
 					case "gui":
 						DoInBattle(words);
 						break;
 					default:
-						_output.WriteLine("? commands: screens [Type] | click Type[i].button | click Type[i].Method [args] | type Type.field text | wait seconds | cars | mode GameMode | press/release Type[i].button | trigger Type[i] Type[j]|you | drop | gui Type label | quit");
+						_output.WriteLine("? commands: screens [Type] | click Type[i].button | click Type[i].Method [args] | type Type.field text | wait seconds | cars | mode GameMode | press/release Type[i].button | trigger Type[i] Type[j]|you | ram you|unit you|unit speed | drop | gui Type label | quit");
 						break;
 				}
 			}

@@ -361,8 +361,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The camera that follows the player's car, found by its tag, with its shake and speed
-		/// effects.
+		/// The camera that follows the player's car, found by its tag, with its shakes (at random and
+		/// at a crash) and speed effects.
 		/// </summary>
 		private static void BuildBattleCamera()
 		{
@@ -371,6 +371,7 @@ namespace Host
 				controller.AddComponent<EVP.VehicleCameraController>();
 				var camera = Child<Camera>(controller, "Camera");
 				camera.gameObject.AddComponent<CameraShakeRandom>();
+				camera.gameObject.AddComponent<CameraShake>();
 				Set(camera.gameObject.AddComponent<CameraSpeedEffects>(), "_camera", camera);
 			});
 		}
@@ -394,6 +395,9 @@ namespace Host
 			var invincibility = Field<Animation>(script, "_invAnim");
 			invincibility.AddClip(new AnimationClip(), "animation_hexagon_in");
 			invincibility.AddClip(new AnimationClip(), "animation_hexagon_out");
+			// The debris that a crash throws about, in one burst.
+			var debris = Field<Transform>(car.GetComponent<CarCollisionScript>(), "_collisionEffect").gameObject.AddComponent<ParticleSystem>();
+			debris.emission.SetBurst(0, new ParticleSystem.Burst());
 			EmptyLists(car);
 		}
 

@@ -389,6 +389,12 @@ SendBots();
             OnPhotonRandomJoinFailed();
         }
         else
+        if (!string.IsNullOrEmpty(RoomId))
+        {
+            // A matchmaker joiner enters the room that the match's host made.
+            PhotonNetwork.JoinRoom(RoomId);
+        }
+        else
         if (IsNoob || !CanPlayWithOthers)
         {
             OnPhotonRandomJoinFailed();

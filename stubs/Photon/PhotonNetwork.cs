@@ -212,6 +212,26 @@ public static class PhotonNetwork
 		return true;
 	}
 
+	// There is no room here that another player made: the join fails on the next frame (OnPhotonJoinRoomFailed).
+	public static bool JoinRoom(string roomName)
+	{
+		if (!CanJoin("JoinRoom"))
+		{
+			return false;
+		}
+		int operation = Begin();
+		HeadlessPlayer.Post(() =>
+		{
+			if (operation != _operation)
+			{
+				return;
+			}
+			_state = ClientState.Ready;
+			SendMonoMessage("OnPhotonJoinRoomFailed", GameDoesNotExist, "Game does not exist");
+		});
+		return true;
+	}
+
 	// The room (named by the server, when roomName is null) is made on the next frame, with the options' custom
 	// properties; the local player is its first actor and master client: OnCreatedRoom, then OnJoinedRoom. The room
 	// the local player left is still there for its PlayerTtl: one of its name cannot be made (OnPhotonCreateRoomFailed).

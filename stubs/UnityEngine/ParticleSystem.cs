@@ -6,7 +6,7 @@ namespace UnityEngine
 	// The modules, as in Unity, are views that write through to their system.
 	public class ParticleSystem : Component
 	{
-		private readonly List<Burst> _bursts = new List<Burst>();
+		private List<Burst> _bursts = new List<Burst>();
 		private MinMaxCurve _rateOverTime;
 		private bool _collisionEnabled;
 		private bool _colorOverLifetimeEnabled;

@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using DraviBex.SharedLogic.Modules;
+using DesertWars.Matchmaker;
+using DraviBex.MatchmakerShared;
 using DraviBex.SharedLogicClient;
 using Host;
+using MessagePack;
 using S;
 using Servers;
+using TestPlugins.DesertWars.Protobuff;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -235,6 +240,26 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
+		public void RammingAnEnemyHeadOnDamagesIt()
+		{
+			using (var game = new Game())
+			{
+				game.Do("click LevelInitializer.LoadLevel", "wait 3");
+				// The player's turret off: only the ram hurts the enemy.
+				CarScript.Player.WeaponController.enabled = false;
+				var enemy = CarScript.PlayersList.First(c => c.Team == Team.Beta);
+				var hitpoints = enemy.damageable.hitpoints;
+
+				game.Do($"ram you {enemy.UnitId} 25", "wait 1");
+
+				// 25 m/s by a car of 1000 hit points (its coefficient 1000 / 200) with the ram factor 1.
+				Assert.InRange(hitpoints - enemy.damageable.hitpoints, 125f, hitpoints);
+				Assert.Equal(1, game.Resolve<BattleResultsCollector>().BattleResult.RamStrikes);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
 		public void SurvivalSendsWaveAfterWaveOfBots()
 		{
 			using (var game = new Game())
@@ -270,6 +295,58 @@ namespace DesertWars.Tests
 				WaitFor(game, "the match ends");
 				// The game says so when its connection fails.
 				Assert.Equal("Error: OnConnectionFail", game.Errors.Trim());
+			}
+		}
+
+		[Fact]
+		public void ServerMessagesThatArriveOutOfOrderAreAppliedInTheirOrder()
+		{
+			using (var game = new Game())
+			{
+				game.Do("click LevelInitializer.LoadLevel", "wait 3");
+				var server = game.Resolve<PhotonServerInterface>();
+				var applied = new List<int>();
+				server.OnServerMessage += message => applied.Add(message.SerialNumber);
+				var next = server.NextSerialNumber;
+
+				// Three scoreboards, the network delivering the last two first, each in reverse.
+				foreach (var serial in new[] { next + 2, next + 1, next })
+				{
+					var message = new DesertWarsServerMessage { SerialNumber = serial, ScoreboardState = new ScoreboardState { Players = new List<ScoreboardPlayerState>() } };
+					PhotonNetwork.DeliverEvent(PhotonServerInterface.PhotonServerMessageID, new Dictionary<byte, object> { { 0, MessagePackSerializer.Serialize(message) } });
+				}
+				game.Do("wait 0.1");
+
+				Assert.Equal(new[] { next, next + 1, next + 2 }, applied.Take(3));
+				Assert.Equal(next + 3, server.NextSerialNumber);
+			}
+		}
+
+		[Fact]
+		public void APlayerToldToJoinAMatchAsksForItsHostsRoom()
+		{
+			using (var game = new Game())
+			{
+				// Another player of the same tier registered first, and hosts the match.
+				var address = GameSettings.MatchmakerUrl.Split(':');
+				using (var other = MatchmakerClientFactory.CreateTcp<DesertWarsMatchmakerRequest, DesertWarsMatch, MatchingStats>(address[0], int.Parse(address[1])))
+				{
+					other.OnHostMatch += match => true;
+					game.Do("wait 1");
+					other.Register(new ClientMatchmakerRegister<DesertWarsMatchmakerRequest>
+					{
+						MatchParams = new DesertWarsMatchmakerRequest { PlayerId = 1, Tier = game.Resolve<ExperienceModule>().Tier }
+					});
+					WaitFor(game, "is ready", 1, 1);
+
+					game.Do("click LevelInitializer.LoadLevel", "wait 5");
+
+					Assert.Matches("player \\S+ joins match", Servers);
+					// The host's room is on its own machine: the join fails here, and no room of
+					// the player's own is made.
+					Assert.DoesNotContain("Game server: room", Servers);
+					Assert.False(PhotonNetwork.inRoom);
+				}
 			}
 		}
 

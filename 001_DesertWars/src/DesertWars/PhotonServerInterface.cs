@@ -21,10 +21,9 @@ namespace DesertWars
         private event Action<DesertWarsServerMessage> ServerMessage = message => { };
 
         /// <summary>
-        /// Holds messages that arrived ahead of NextSerialNumber. Draining checks only the head, so
-        /// cached messages are applied in the order they were queued.
+        /// Holds messages that arrived ahead of NextSerialNumber, in whatever order they came.
         /// </summary>
-        private Queue<DesertWarsServerMessage> _serverMessagesCached = new Queue<DesertWarsServerMessage>();
+        private List<DesertWarsServerMessage> _serverMessagesCached = new List<DesertWarsServerMessage>();
 
         public event Action<DesertWarsServerMessage> OnServerMessage
         {
@@ -86,7 +85,7 @@ namespace DesertWars
                 if (message.SerialNumber > NextSerialNumber)
                 {
                     Debug.LogWarning("DELAYED message");
-                    _serverMessagesCached.Enqueue(message);
+                    _serverMessagesCached.Add(message);
                     return;
                 }
                 else
@@ -100,11 +99,12 @@ namespace DesertWars
             ServerMessage(message);
 
             // After each dispatch, this releases cached messages that are now next. For example,
-            // with next 3 and cached 4 and 5, receiving 3 dispatches 3, 4 and 5 and leaves next at
+            // with next 3 and cached 5 and 4, receiving 3 dispatches 3, 4 and 5 and leaves next at
             // 6.
-            while (_serverMessagesCached.Count > 0 && _serverMessagesCached.Peek().SerialNumber == NextSerialNumber)
+            DesertWarsServerMessage cachedMessage;
+            while ((cachedMessage = _serverMessagesCached.Find(cached => cached.SerialNumber == NextSerialNumber)) != null)
             {
-                var cachedMessage = _serverMessagesCached.Dequeue();
+                _serverMessagesCached.Remove(cachedMessage);
                 Debug.LogWarningFormat("APPLIED message {0}: {1}", cachedMessage.SerialNumber, GetMessagetype(cachedMessage));
                 ServerMessage(cachedMessage);
                 NextSerialNumber++;
