@@ -139,6 +139,29 @@ namespace DesertWars.Tests
 			}
 		}
 
+		[Fact]
+		public void ALostMatchEndsInDefeatWithItsResultRegistered()
+		{
+			using (var game = new Game(Winner(6)))
+			{
+				var wins = game.Resolve<ExperienceModule>().MatchesWon;
+				game.Do("click LevelInitializer.LoadLevel", "wait 2", "click MatchStatisticScreen._skirmishButton", "press HUD.Throttle");
+				// The player's team holds fire.
+				foreach (var car in CarScript.PlayersList.Where(c => c.Team == Team.Alpha))
+					car.WeaponController.enabled = false;
+				WaitFor(game, "the match starts", 1, 1);
+				game.Do("press HUD.Throttle");
+				WaitFor(game, "the match ends");
+				var menu = game.Do("wait 15", "screens");
+
+				Assert.Contains("the match ends: team Beta wins", Servers);
+				Assert.False(game.Resolve<BattleResultsCollector>().BattleResult.Victory);
+				Assert.Equal(wins, game.Resolve<ExperienceModule>().MatchesWon);
+				Assert.Contains("== MainMenuScreen", menu);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
 		/// <summary>
 		/// A veteran's battle (no help for new players) up to the player's car destroyed: the player
 		/// holds fire (its turret off, as the debug scene's weapon switch does), so that the enemies
@@ -260,6 +283,27 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
+		public void AGatlingFiresAtTheBotsAsTheCannonDoes()
+		{
+			using (var game = new Game())
+			{
+				// The Vulcan unlocked and put on the player's car in the garage.
+				var money = game.Resolve<MoneyModule>();
+				money.AddIngame(300);
+				money.AddTokens("Vulcan", 10);
+				SharedLogicCommand.WeaponsModule.UnlockWeapon("Vulcan");
+				SharedLogicCommand.CarsModule.SetActiveWeapon("Vulcan", "Buggy");
+
+				var cars = game.Do("click LevelInitializer.LoadLevel", "wait 5", "cars");
+				Assert.Equal(DesertWars.F3DFXType.GATLING, CarScript.Player.WeaponController.WeaponDef.WeaponType);
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): .*, aims at Bot \\d and fires", cars);
+
+				WaitFor(game, "player 1 destroys Bot");
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
 		public void SurvivalSendsWaveAfterWaveOfBots()
 		{
 			using (var game = new Game())
@@ -268,6 +312,8 @@ namespace DesertWars.Tests
 				WaitFor(game, "the match starts");
 				var first = game.Do("wait 10", "cars", "screens HUD");
 				Assert.Equal(2, Count(first, "^BOT_\\d+ \\(unit \\d+, Beta, \\): \\d+/\\d+ hp, alive"));
+				// The bots' cannons at their full damage (the wave's multiplier 1).
+				Assert.InRange(int.Parse(Regex.Match(first, "(?m)^you \\(unit 1, Alpha, Buggy\\): (\\d+)/1000").Groups[1].Value), 0, 900);
 				Assert.Contains("_statusLine: \"Wave 1\"", first);
 
 				WaitFor(game, "destroys Bot", 2);

@@ -309,10 +309,8 @@ namespace DesertWars
 
             if (damage > 0)
             {
-                // DamageKoeff is the ratio of the given value to the weapon's base damage, e.g.
-                // 1.5 / 30 = 0.05.
-                var k = damage / botCar.WeaponController.WeaponUpgradeDef.Damage;
-                botCar.WeaponController.DamageKoeff = k;
+                // The weapon's damage times the multiplier, e.g. 1.5 × 30 = 45.
+                botCar.WeaponController.DamageKoeff = damage;
             }
 
             // The count rises only after setup is complete, which keeps the cap and the wave-end
