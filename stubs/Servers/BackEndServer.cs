@@ -1,14 +1,18 @@
 // Stand-in for the game's back end that the client's RequestQueue talks to: an HTTP server on this
 // machine only that takes the client's requests (MessagePack S.Request, one method per path) and
 // answers them; it keeps what the players sent (commands, feedback) and the promo codes they used,
-// until a player's data is deleted. Its promo codes are read from promocodes.json beside it.
+// until a player's data is deleted. Its promo codes are read from promocodes.json beside it. The
+// game's frames on this machine run faster than the clock: while a request of the game's is on its
+// way, each frame leaves the network a moment, as frames of a real player do.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Threading;
 using DraviBex.UniversalSerializer;
 using Newtonsoft.Json;
+using UnityEngine;
 
 namespace Servers
 {
@@ -17,6 +21,14 @@ namespace Servers
 		private readonly HttpListener _listener = new HttpListener();
 		private readonly Dictionary<string, Func<long, S.Request, S.DataCollection>> _methods;
 		private readonly Thread _thread;
+		private readonly IDisposable _requestWatch;
+		// The game's HTTP requests (the only ones the game makes) sent and not yet answered.
+		private int _requestsOnTheirWay;
+
+		/// <summary>
+		/// Milliseconds a frame leaves the network while a request is on its way.
+		/// </summary>
+		private const int FrameMilliseconds = 2;
 
 		/// <summary>
 		/// Every command batch the players sent, in order, by player id.
@@ -63,6 +75,50 @@ namespace Servers
 			_listener.Start();
 			_thread = new Thread(Serve) { IsBackground = true, Name = "BackEndServer" };
 			_thread.Start();
+			// .NET's HTTP client reports each request it sends, and its answer.
+			_requestWatch = DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+			{
+				if (listener.Name == "HttpHandlerDiagnosticListener")
+					listener.Subscribe(new Observer<KeyValuePair<string, object>>(OnHttpEvent));
+			}));
+			HeadlessPlayer.OnFrame += Pace;
+		}
+
+		private void OnHttpEvent(KeyValuePair<string, object> e)
+		{
+			if (e.Key == "System.Net.Http.Request")
+				Interlocked.Increment(ref _requestsOnTheirWay);
+			else if (e.Key == "System.Net.Http.Response")
+				Interlocked.Decrement(ref _requestsOnTheirWay);
+		}
+
+		private void Pace()
+		{
+			if (Volatile.Read(ref _requestsOnTheirWay) > 0)
+				Thread.Sleep(FrameMilliseconds);
+		}
+
+		private class Observer<T> : IObserver<T>
+		{
+			private readonly Action<T> _onNext;
+
+			public Observer(Action<T> onNext)
+			{
+				_onNext = onNext;
+			}
+
+			public void OnNext(T value)
+			{
+				_onNext(value);
+			}
+
+			public void OnError(Exception error)
+			{
+			}
+
+			public void OnCompleted()
+			{
+			}
 		}
 
 		private void Serve()
@@ -180,6 +236,8 @@ namespace Servers
 
 		public void Dispose()
 		{
+			HeadlessPlayer.OnFrame -= Pace;
+			_requestWatch.Dispose();
 			_listener.Close();
 		}
 	}

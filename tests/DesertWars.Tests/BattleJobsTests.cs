@@ -145,12 +145,7 @@ namespace DesertWars.Tests
 			using (var game = new Game(Winner(6)))
 			{
 				var wins = game.Resolve<ExperienceModule>().MatchesWon;
-				game.Do("click LevelInitializer.LoadLevel", "wait 2", "click MatchStatisticScreen._skirmishButton", "press HUD.Throttle");
-				// The player's team holds fire.
-				foreach (var car in CarScript.PlayersList.Where(c => c.Team == Team.Alpha))
-					car.WeaponController.enabled = false;
-				WaitFor(game, "the match starts", 1, 1);
-				game.Do("press HUD.Throttle");
+				PlayUntilDestroyed(game);
 				WaitFor(game, "the match ends");
 				var menu = game.Do("wait 15", "screens");
 
@@ -163,15 +158,16 @@ namespace DesertWars.Tests
 		}
 
 		/// <summary>
-		/// A veteran's battle (no help for new players) up to the player's car destroyed: the player
-		/// holds fire (its turret off, as the debug scene's weapon switch does), so that the enemies
-		/// destroy it before its team wins; it drives from the skirmish on, as the idle are sent out of
-		/// the battle.
+		/// A veteran's battle (no help for new players) up to the player's car destroyed: the player's
+		/// team holds fire (the turrets off, as the debug scene's weapon switch does), so that the
+		/// enemies destroy the player's car before its team wins; it drives from the skirmish on, as
+		/// the idle are sent out of the battle.
 		/// </summary>
 		private string PlayUntilDestroyed(Game game)
 		{
 			game.Do("click LevelInitializer.LoadLevel", "wait 2", "click MatchStatisticScreen._skirmishButton", "press HUD.Throttle");
-			CarScript.Player.WeaponController.enabled = false;
+			foreach (var car in CarScript.PlayersList.Where(c => c.Team == Team.Alpha))
+				car.WeaponController.enabled = false;
 			// The drive buttons go while the match is prepared, and come back at its start.
 			WaitFor(game, "the match starts", 1, 1);
 			game.Do("press HUD.Throttle");

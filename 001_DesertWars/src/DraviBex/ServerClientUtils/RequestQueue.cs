@@ -42,9 +42,6 @@ namespace DraviBex.ServerClientUtils {
 
 		private IEnumerator Send(string method, S.Request request, Action<S.Response, S.DataCollection> onComplete, Action<string> onError, Action onTimeout) {
 			var post = Http.PostAsync(_serverUrl + method + "?playerId=" + PlayerId, new ByteArrayContent(Serializer.Serialize(request)));
-			// Headless frames take no real time: the answer (or the timeout) is waited for here, so
-			// that it comes within the frames that follow the request.
-			((IAsyncResult) post).AsyncWaitHandle.WaitOne();
 			yield return new WaitWhile(() => !post.IsCompleted);
 			if (post.IsCanceled) {
 				if (onTimeout != null)
@@ -59,7 +56,6 @@ namespace DraviBex.ServerClientUtils {
 				yield break;
 			}
 			var read = post.Result.Content.ReadAsByteArrayAsync();
-			((IAsyncResult) read).AsyncWaitHandle.WaitOne();
 			yield return new WaitWhile(() => !read.IsCompleted);
 			var response = Serializer.Deserialize<S.Response>(read.Result);
 			if (onComplete != null)
