@@ -195,39 +195,31 @@ public static class PhotonNetwork
 	// There is no room here that another player made: the join fails on the next frame (OnPhotonRandomJoinFailed).
 	public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
 	{
-		if (!CanJoin("JoinRandomRoom"))
-		{
-			return false;
-		}
-		int operation = Begin();
-		HeadlessPlayer.Post(() =>
-		{
-			if (operation != _operation)
-			{
-				return;
-			}
-			_state = ClientState.Ready;
-			SendMonoMessage("OnPhotonRandomJoinFailed", NoRandomMatchFound, "No match found");
-		});
-		return true;
+		return FailJoin("JoinRandomRoom", "OnPhotonRandomJoinFailed", NoRandomMatchFound, "No match found");
 	}
 
 	// There is no room here that another player made: the join fails on the next frame (OnPhotonJoinRoomFailed).
 	public static bool JoinRoom(string roomName)
 	{
-		if (!CanJoin("JoinRoom"))
+		return FailJoin("JoinRoom", "OnPhotonJoinRoomFailed", GameDoesNotExist, "Game does not exist");
+	}
+
+	// A join that fails on the next frame (unless a later operation overtakes it): the callback with PUN's error code and message.
+	private static bool FailJoin(string operation, string callback, short errorCode, string message)
+	{
+		if (!CanJoin(operation))
 		{
 			return false;
 		}
-		int operation = Begin();
+		int begun = Begin();
 		HeadlessPlayer.Post(() =>
 		{
-			if (operation != _operation)
+			if (begun != _operation)
 			{
 				return;
 			}
 			_state = ClientState.Ready;
-			SendMonoMessage("OnPhotonJoinRoomFailed", GameDoesNotExist, "Game does not exist");
+			SendMonoMessage(callback, errorCode, message);
 		});
 		return true;
 	}
