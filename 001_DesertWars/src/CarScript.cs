@@ -716,7 +716,7 @@ public class CarScript : PunBehaviour
                     break;
                 case SkillType.Barrier:
                     damageable.barierPoints = 0;
-                    AddBarrierPointsEffect = AddEffect(EffectType.ShieldIcon, true);
+                    AddBarrierPointsEffect = AddEffect(EffectType.Shield, true);
                     ResetBarrierBoost();
                     break;
                 case SkillType.Plague:
@@ -862,7 +862,7 @@ public class CarScript : PunBehaviour
             RemoveEffect(chargedExtraDmgEffect);
         }
 
-        chargedExtraDmgEffect = AddEffect(EffectType.DamageBoost, true);
+        chargedExtraDmgEffect = AddEffect(EffectType.ExtraDamage, true);
         chargedExtraDmgEffect.progress = damageBoostCharge;
 
         WeaponController.DamageKoeff = 1;
@@ -918,7 +918,7 @@ public class CarScript : PunBehaviour
             RemoveEffect(chargedExtraRamDmgEffect);
         }
 
-        chargedExtraRamDmgEffect = AddEffect(EffectType.RamBoost, true);
+        chargedExtraRamDmgEffect = AddEffect(EffectType.ExtraRamDamage, true);
 
         SkillDef skillDef = _definitions.SkillDefDict[_upgradeDef.SkillId];
 
@@ -2105,7 +2105,7 @@ public class CarScript : PunBehaviour
             yield return null;
         }
 
-        IncreaseSpeedEffect = AddEffect(EffectType.Sedan, true);
+        IncreaseSpeedEffect = AddEffect(EffectType.FastStart, true);
         IncreaseSpeedEffect.isUsed = true;
         _vehicleController.BoostKoeff = _abilitiesSettings.SedanChangeSpeedOnStartKoeff;
         _vehicleController.VehicleSpeed.BmwSpeedBoostApplied = true;

@@ -250,8 +250,10 @@ namespace DesertWars.Tests
 				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): .*, aims at Bot \\d and fires.*, throttle 1 steer -1$", cars);
 				Assert.Matches("(?m)^Bot \\d \\(unit \\d+, Beta, \\w+\\): .*, aims at (you|Bot \\d) and fires", cars);
 
-				var released = game.Do("release HUD.Left", "wait 20", "cars");
+				var released = game.Do("release HUD.Left", "wait 20", "cars", "screens HUD");
 				Assert.Matches("(?m)^you .*, throttle 1 steer 0$", released);
+				// The Buggy's skill, charged by the damage it dealt, went off.
+				Assert.Contains("carStatusText: \"DAMAGE BOOST!\"", released);
 				Assert.Matches("player 1 destroys Bot \\d", Servers);
 				Assert.Matches("(?m)^Bot \\d \\(unit \\d+, Beta, \\w+\\): 0/\\d+ hp, destroyed, 0 lives", released);
 				Assert.Equal("", game.Errors);
