@@ -1150,7 +1150,7 @@ public class CarScript : PunBehaviour
                     }
                     break;
                 case PickableType.Barrier:
-					damageable.RemoteAddBarrier(ViewId, Mathf.RoundToInt(damageable.maxHitpoints * TeamDeathmatchGameMode.PickableHeal));
+					damageable.RemoteAddBarrier(ViewId, Mathf.RoundToInt(damageable.maxHitpoints * TeamDeathmatchGameMode.PickableBarrier));
                     break;
                 case PickableType.HealHalf:
                     damageable.RemoteHeal(this.ViewId, ViewId, Mathf.RoundToInt(damageable.maxHitpoints * TeamDeathmatchGameMode.PickableHeal));

@@ -191,7 +191,12 @@ namespace DesertWars.Tests
 		{
 			using (var game = new Game())
 			{
-				var cars = game.Do("click LevelInitializer.LoadLevel", "wait 8", "cars");
+				game.Do("click LevelInitializer.LoadLevel", "wait 8");
+				// The turrets off from here on (as the debug scene's weapon switch does): only the
+				// pickables change the player's car.
+				foreach (var car in CarScript.PlayersList)
+					car.WeaponController.enabled = false;
+				var cars = game.Do("wait 2", "cars");
 				var hitpoints = int.Parse(Regex.Match(cars, "(?m)^you \\(unit 1, Alpha, Buggy\\): (\\d+)/1000").Groups[1].Value);
 				Assert.True(hitpoints < 1000);
 
@@ -205,7 +210,8 @@ namespace DesertWars.Tests
 
 				var shielded = game.Do($"trigger PickupItem[{Pickable(boosted, "Barrier")}] you", "cars");
 				Assert.Contains("player 1 picks up Barrier", Servers);
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): \\d+/1000 hp \\+\\d+ barrier, alive", shielded);
+				// A twentieth of the car's hit points.
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): \\d+/1000 hp \\+50 barrier, alive", shielded);
 				Assert.Equal(3, game.Resolve<BattleResultsCollector>().BattleResult.Collected);
 
 				// The places fill again a while after.
