@@ -40,22 +40,32 @@ namespace Host
 			Set(cars, "_weaponBlock", weaponBlock);
 			Set(cars, "_weaponName", Child<TextMeshProUGUI>(weaponBlock, "WeaponName"));
 			Set(cars, "_weaponAbilities", Child<TextMeshProUGUI>(weaponBlock, "WeaponAbilities"));
-			var upgradeButton = Child<Button>(screen, "UpgradeButton");
-			Set(cars, "_upgradeButton", upgradeButton);
-			Set(cars, "_upgradeButtonText", Child<TextMeshProUGUI>(upgradeButton.gameObject, "Label"));
 			Set(cars, "_rarityImages", new Image[0]);
 			Set(cars, "_rarityTexts", new TextMeshProUGUI[0]);
+			BuildItemGrid(cars, "Cars");
+			Set(cars, "_squad", BuildSquadPage(screen));
+			return screen;
+		}
 
+		/// <summary>
+		/// What the cars' and the weapons' screens share: the upgrade button with its label, the
+		/// scrolling grid of tiles (named after what they show) with the tile to clone, the offer
+		/// banner.
+		/// </summary>
+		private static void BuildItemGrid(Component owner, string items)
+		{
+			var screen = owner.gameObject;
+			var upgradeButton = Child<Button>(screen, "UpgradeButton");
+			Set(owner, "_upgradeButton", upgradeButton);
+			Set(owner, "_upgradeButtonText", Child<TextMeshProUGUI>(upgradeButton.gameObject, "Label"));
 			var scroll = Child<RectTransform>(screen, "Scroll");
 			scroll.gameObject.AddComponent<ScrollRect>();
-			Set(cars, "_scrollRectTransform", scroll);
-			var container = Child<RectTransform>(scroll.gameObject, "Cars");
-			Set(cars, "_container", container);
-			Set(cars, "_grid", container.gameObject.AddComponent<GridLayoutGroup>());
-			Set(cars, "_itemViewPrefab", BuildItemView());
-			Set(cars, "_squad", BuildSquadPage(screen));
-			Set(cars, "_offerBanner", BuildOfferBanner(screen, "OfferBanner"));
-			return screen;
+			Set(owner, "_scrollRectTransform", scroll);
+			var container = Child<RectTransform>(scroll.gameObject, items);
+			Set(owner, "_container", container);
+			Set(owner, "_grid", container.gameObject.AddComponent<GridLayoutGroup>());
+			Set(owner, "_itemViewPrefab", BuildItemView());
+			Set(owner, "_offerBanner", BuildOfferBanner(screen, "OfferBanner"));
 		}
 
 		/// <summary>
@@ -103,18 +113,7 @@ namespace Host
 			Set(weapons, "_rarityImages", new Image[0]);
 			Set(weapons, "_rarityTexts", new TextMeshProUGUI[0]);
 			Set(weapons, "_tooltips", new Tooltip[0]);
-			var upgradeButton = Child<Button>(screen, "UpgradeButton");
-			Set(weapons, "_upgradeButton", upgradeButton);
-			Set(weapons, "_upgradeButtonText", Child<TextMeshProUGUI>(upgradeButton.gameObject, "Label"));
-
-			var scroll = Child<RectTransform>(screen, "Scroll");
-			scroll.gameObject.AddComponent<ScrollRect>();
-			Set(weapons, "_scrollRectTransform", scroll);
-			var container = Child<RectTransform>(scroll.gameObject, "Weapons");
-			Set(weapons, "_container", container);
-			Set(weapons, "_grid", container.gameObject.AddComponent<GridLayoutGroup>());
-			Set(weapons, "_itemViewPrefab", BuildItemView());
-			Set(weapons, "_offerBanner", BuildOfferBanner(screen, "OfferBanner"));
+			BuildItemGrid(weapons, "Weapons");
 			return screen;
 		}
 
