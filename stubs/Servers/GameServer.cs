@@ -402,7 +402,7 @@ namespace Servers
 		/// <summary>
 		/// The unit a car's view belongs to: a bot by its view, a player by the owner of the view's
 		/// player state in the room; a car the client made itself (a survival wave's) becomes an
-		/// enemy bot of the match.
+		/// enemy bot of the match, which survival's scoreboard does not list.
 		/// </summary>
 		private Unit UnitOf(int viewId)
 		{
@@ -421,7 +421,9 @@ namespace Servers
 				}
 			}
 			unit = new Unit { UnitId = viewId, ViewId = viewId, Name = "Bot " + viewId, Team = Team.Beta, Lives = 1, Preset = new CarStateList() };
-			_match.Units.Add(unit);
+			// The waves come and go without end: survival's scoreboard lists the players alone.
+			if (_match.Mode != "Survival")
+				_match.Units.Add(unit);
 			return unit;
 		}
 

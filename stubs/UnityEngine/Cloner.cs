@@ -238,7 +238,7 @@ namespace UnityEngine
 		// Unity's serializer goes no deeper into nested serialized classes.
 		private const int MaxSerializationDepth = 10;
 
-		private static bool IsSerializedClass(Type type)
+		internal static bool IsSerializedClass(Type type)
 		{
 			return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly
 				&& !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type) && !typeof(IEnumerable).IsAssignableFrom(type);

@@ -6,7 +6,8 @@ using System.Reflection;
 namespace UnityEngine
 {
 	// Each null serialized field of a component whose type is a concrete Component gets a blank child object carrying one,
-	// and a GameObject field a blank child; arrays, lists and other types stay as they are.
+	// and a GameObject field a blank child; a field of another serializable type (a string, an array, a list, an
+	// AnimationCurve, a Gradient, an object of a [Serializable] class) an empty one, as Unity's serializer leaves none null.
 	internal static class Placeholders
 	{
 		private const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -38,12 +39,54 @@ namespace UnityEngine
 						GameObject child = CreateChild(behaviour, field.Name);
 						field.SetValue(behaviour, fieldType == typeof(Transform) ? child.transform : child.AddComponent(fieldType));
 					}
+					else if (!typeof(Object).IsAssignableFrom(fieldType))
+					{
+						field.SetValue(behaviour, EmptyValue(fieldType));
+					}
 				}
 			}
 			finally
 			{
 				Filling.RemoveAt(Filling.Count - 1);
 			}
+		}
+
+		// An empty value of a serializable type, its own null serialized fields filled in turn; null for another type.
+		private static object EmptyValue(Type type)
+		{
+			if (type == typeof(string))
+			{
+				return string.Empty;
+			}
+			if (type.IsArray)
+			{
+				return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
+			}
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				return Activator.CreateInstance(type);
+			}
+			if (!Cloner.IsSerializedClass(type) || type.IsAbstract || type.ContainsGenericParameters || Filling.Contains(type) || type.GetConstructor(Type.EmptyTypes) == null)
+			{
+				return null;
+			}
+			object value = Activator.CreateInstance(type);
+			Filling.Add(type);
+			try
+			{
+				foreach (FieldInfo field in SerializedFields(type))
+				{
+					if (field.GetValue(value) == null && !typeof(Object).IsAssignableFrom(field.FieldType))
+					{
+						field.SetValue(value, EmptyValue(field.FieldType));
+					}
+				}
+			}
+			finally
+			{
+				Filling.RemoveAt(Filling.Count - 1);
+			}
+			return value;
 		}
 
 		// Public fields and [SerializeField] ones, not static, readonly or [NonSerialized], declared on the type and its bases up to MonoBehaviour.

@@ -140,6 +140,29 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
+		public void ASecondBattleInOneRunGetsItsOwnServerMessagesAndResults()
+		{
+			using (var game = new Game())
+			{
+				game.Do("click LevelInitializer.LoadLevel");
+				WaitFor(game, "the match ends");
+				game.Do("wait 15", "click LevelInitializer.LoadLevel");
+				WaitFor(game, "the match starts", 2, 1);
+
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): \\d+/1000 hp, alive", game.Do("cars"));
+				WaitFor(game, "the match ends", 2);
+				var results = game.Do("wait 15", "screens BattleResultsScreen");
+				Assert.Contains("_playerTeamScore:", results);
+
+				var closed = game.Do("click BattleResultsScreen.Close", "screens");
+				Assert.DoesNotContain("== BattleResultsScreen", closed);
+				Assert.Contains("== MainMenuScreen", closed);
+				Assert.Null(game.Resolve<BattleResultsCollector>().PlayersResult);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
 		public void ALostMatchEndsInDefeatWithItsResultRegistered()
 		{
 			using (var game = new Game(Winner(6)))
@@ -277,10 +300,11 @@ namespace DesertWars.Tests
 				var enemy = CarScript.PlayersList.First(c => c.Team == Team.Beta);
 				var hitpoints = enemy.damageable.hitpoints;
 
-				game.Do($"ram you {enemy.UnitId} 25", "wait 1");
+				game.Do($"ram you {enemy.UnitId} 30", "wait 1");
 
-				// 25 m/s by a car of 1000 hit points (its coefficient 1000 / 200) with the ram factor 1.
-				Assert.InRange(hitpoints - enemy.damageable.hitpoints, 125f, hitpoints);
+				// 30 m/s by a car of 1000 hit points (its coefficient 1000 / 200) with the ram factor 1: a
+				// heavy hit, whose damage number drops on a curve of its own.
+				Assert.InRange(hitpoints - enemy.damageable.hitpoints, 150f, hitpoints);
 				Assert.Equal(1, game.Resolve<BattleResultsCollector>().BattleResult.RamStrikes);
 				Assert.Equal("", game.Errors);
 			}
@@ -323,6 +347,28 @@ namespace DesertWars.Tests
 				WaitFor(game, "destroys Bot", 2);
 				var second = game.Do("wait 20", "screens HUD");
 				Assert.Contains("_statusLine: \"Wave 2\"", second);
+				// Past more kills than a team has seats on the scoreboard: the fourth wave's bots.
+				WaitFor(game, "destroys Bot", 7);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void SurvivalEndsWhenThePlayersCarIsDestroyed()
+		{
+			// Past the help for new players, whose car the bots never destroy.
+			using (var game = new Game(Winner(2)))
+			{
+				var wins = game.Resolve<ExperienceModule>().MatchesWon;
+				game.Do("mode Survival", "click LevelInitializer.LoadLevel");
+				WaitFor(game, "the match starts", 1, 1);
+				game.Do("press HUD.Throttle");
+				WaitFor(game, "destroys player 1", 1, 1);
+				var menu = game.Do("wait 15", "screens");
+
+				Assert.Equal(wins, game.Resolve<ExperienceModule>().MatchesWon);
+				Assert.Contains("== MainMenuScreen", menu);
+				Assert.Contains("== BattleResultsScreen", menu);
 				Assert.Equal("", game.Errors);
 			}
 		}

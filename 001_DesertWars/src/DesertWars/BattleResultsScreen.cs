@@ -250,7 +250,8 @@ namespace DesertWars
 
             int index = 0;
 
-            var teamPlayers = _scoreboardStateHolder.PlayerTeamStates.Concat(_scoreboardStateHolder.EnemyTeamStates);
+            // A team's unused slots stay null (a survival's lone player).
+            var teamPlayers = _scoreboardStateHolder.PlayerTeamStates.Concat(_scoreboardStateHolder.EnemyTeamStates).Where(state => state != null);
             foreach (var state in teamPlayers)
             {
                 // _scores needs at least as many entries as both teams together, in order player

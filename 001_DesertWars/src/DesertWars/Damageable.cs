@@ -637,7 +637,9 @@ namespace DesertWars
         {
             if (_accumulatedDamage >= _minDamageToSend && _damageAgrigatorTimer >= 0.05f)
             {
-                _photonView.RPC("RemoteApplyDamage", PhotonTargets.All, _lastDamagerViewId, _photonView.viewID, _accumulatedDamage, _isRam);
+                // A damager destroyed meanwhile (a survival wave's bot) has left the battle, and its damage with it.
+                if (CarScript.GetByViewId(_lastDamagerViewId) != null)
+                    _photonView.RPC("RemoteApplyDamage", PhotonTargets.All, _lastDamagerViewId, _photonView.viewID, _accumulatedDamage, _isRam);
                 _accumulatedDamage = 0f;
                 _damageAgrigatorTimer = 0f;
                 _isRam = false;

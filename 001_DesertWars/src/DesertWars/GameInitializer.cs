@@ -15,6 +15,8 @@ using DraviBex.Utils;
 using MessagePack;
 using UnityDI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace DesertWars {
 	/// <summary>
@@ -64,6 +66,9 @@ namespace DesertWars {
 				.RegisterInstance(new CameraStack());
 
 			var gui = new GameObject("Gui").AddComponent<Gui>();
+			// The screens' canvases scale with the screen (the battle results switch how).
+			gui.Canvas.gameObject.AddComponent<CanvasScaler>();
+			gui.PopUpCanvas.gameObject.AddComponent<CanvasScaler>();
 			container.RegisterInstance(gui)
 				.RegisterInstance(new DialogUtils(gui, localization))
 				.RegisterInstance(new ChestAnimator(gui));
@@ -72,6 +77,9 @@ namespace DesertWars {
 
 			container.RegisterInstance(gameObject.AddComponent<StatisticsTracker>());
 			var purchaser = gameObject.AddComponent<DesertWarsPurchaser>();
+			// One server interface for the run: each battle's scene starts its server's numbering afresh.
+			var serverInterface = gameObject.AddComponent<PhotonServerInterface>();
+			SceneManager.activeSceneChanged += (previous, next) => serverInterface.ResetMessagesQueue();
 			container.RegisterInstance(purchaser)
 				.RegisterInstance<Purchaser>(purchaser)
 				.RegisterInstance(gameObject.AddComponent<MenuInitializer>())
@@ -79,7 +87,7 @@ namespace DesertWars {
 				.RegisterInstance(gameObject.AddComponent<ChatClientUnity>())
 				.RegisterInstance(gameObject.AddComponent<LootboxProbability>())
 				.RegisterInstance(gameObject.AddComponent<SwitchCamerasWithAnim>())
-				.RegisterInstance(gameObject.AddComponent<PhotonServerInterface>())
+				.RegisterInstance(serverInterface)
 				// The scene's loader of the saved sound and music levels.
 				.RegisterInstance(FindObjectOfType<AudioMixerSettingsLoader>());
 			// The scoreboard (which does not build itself up) and the battle's results, which the
