@@ -304,9 +304,7 @@ namespace Host
 			{
 				debug.AddComponent<ConnectAndJoinDebugScene>();
 				var mode = debug.AddComponent<DebugGameMode>();
-				// The cars of this game, and a setup of two enemies to destroy in front of the player.
-				mode.PlayerCarUpgrade = mode.BotCarUpgrade = "Buggy_0";
-				mode.PlayerWeaponUpgrade = mode.BotWeaponUpgrade = "Cannon_0";
+				// A setup of two enemies to destroy in front of the player.
 				mode.playerStawnPoint = spawnPoints.transform.GetChild(0);
 				var targets = new System.Collections.Generic.List<BotSpawnPreset.PositionAndHealth>();
 				for (var i = 0; i < 2; i++)

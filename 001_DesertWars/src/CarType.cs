@@ -3,7 +3,7 @@
 /// over the network as its CarType value (EnumStringByte).
 /// </summary>
 public enum CarType : byte {
-	Buggy,
+	Sedan,
 	Golf,
 	Hummer,
 	Police

@@ -103,7 +103,7 @@ namespace DesertWars.Tests
 
 				Assert.Contains("hosts match", Servers);
 				Assert.Contains("the match starts", Servers);
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): \\d+/1000 hp, alive", battle);
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): \\d+/1000 hp, alive", battle);
 				Assert.Equal(2, Count(battle, "^Bot \\d \\(unit \\d+, Alpha"));
 				Assert.Equal(3, Count(battle, "^Bot \\d \\(unit \\d+, Beta"));
 				Assert.Contains("== HUD", battle);
@@ -149,7 +149,7 @@ namespace DesertWars.Tests
 				game.Do("wait 15", "click LevelInitializer.LoadLevel");
 				WaitFor(game, "the match starts", 2, 1);
 
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): \\d+/1000 hp, alive", game.Do("cars"));
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): \\d+/1000 hp, alive", game.Do("cars"));
 				WaitFor(game, "the match ends", 2);
 				var results = game.Do("wait 15", "screens BattleResultsScreen");
 				Assert.Contains("_playerTeamScore:", results);
@@ -220,7 +220,7 @@ namespace DesertWars.Tests
 				foreach (var car in CarScript.PlayersList)
 					car.WeaponController.enabled = false;
 				var cars = game.Do("wait 2", "cars");
-				var hitpoints = int.Parse(Regex.Match(cars, "(?m)^you \\(unit 1, Alpha, Buggy\\): (\\d+)/1000").Groups[1].Value);
+				var hitpoints = int.Parse(Regex.Match(cars, "(?m)^you \\(unit 1, Alpha, Sedan\\): (\\d+)/1000").Groups[1].Value);
 				Assert.True(hitpoints < 1000);
 
 				var repaired = game.Do($"trigger PickupItem[{Pickable(cars, "HealHalf")}] you", "cars");
@@ -234,7 +234,7 @@ namespace DesertWars.Tests
 				var shielded = game.Do($"trigger PickupItem[{Pickable(boosted, "Barrier")}] you", "cars");
 				Assert.Contains("player 1 picks up Barrier", Servers);
 				// A twentieth of the car's hit points.
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): \\d+/1000 hp \\+50 barrier, alive", shielded);
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): \\d+/1000 hp \\+50 barrier, alive", shielded);
 				Assert.Equal(3, game.Resolve<BattleResultsCollector>().BattleResult.Collected);
 
 				// The places fill again a while after.
@@ -276,12 +276,12 @@ namespace DesertWars.Tests
 			{
 				var cars = game.Do("click LevelInitializer.LoadLevel", "wait 5", "press HUD.Throttle", "press HUD.Left", "cars");
 
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): .*, aims at Bot \\d and fires.*, throttle 1 steer -1$", cars);
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): .*, aims at Bot \\d and fires.*, throttle 1 steer -1$", cars);
 				Assert.Matches("(?m)^Bot \\d \\(unit \\d+, Beta, \\w+\\): .*, aims at (you|Bot \\d) and fires", cars);
 
 				var released = game.Do("release HUD.Left", "wait 20", "cars", "screens HUD");
 				Assert.Matches("(?m)^you .*, throttle 1 steer 0$", released);
-				// The Buggy's skill, charged by the damage it dealt, went off.
+				// The Sedan's skill, charged by the damage it dealt, went off.
 				Assert.Contains("carStatusText: \"DAMAGE BOOST!\"", released);
 				Assert.Matches("player 1 destroys Bot \\d", Servers);
 				Assert.Matches("(?m)^Bot \\d \\(unit \\d+, Beta, \\w+\\): 0/\\d+ hp, destroyed, 0 lives", released);
@@ -320,11 +320,11 @@ namespace DesertWars.Tests
 				money.AddIngame(300);
 				money.AddTokens("Vulcan", 10);
 				SharedLogicCommand.WeaponsModule.UnlockWeapon("Vulcan");
-				SharedLogicCommand.CarsModule.SetActiveWeapon("Vulcan", "Buggy");
+				SharedLogicCommand.CarsModule.SetActiveWeapon("Vulcan", "Sedan");
 
 				var cars = game.Do("click LevelInitializer.LoadLevel", "wait 5", "cars");
 				Assert.Equal(DesertWars.F3DFXType.GATLING, CarScript.Player.WeaponController.WeaponDef.WeaponType);
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): .*, aims at Bot \\d and fires", cars);
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): .*, aims at Bot \\d and fires", cars);
 
 				WaitFor(game, "player 1 destroys Bot");
 				Assert.Equal("", game.Errors);
@@ -341,7 +341,7 @@ namespace DesertWars.Tests
 				var first = game.Do("wait 10", "cars", "screens HUD");
 				Assert.Equal(2, Count(first, "^BOT_\\d+ \\(unit \\d+, Beta, \\): \\d+/\\d+ hp, alive"));
 				// The bots' cannons at their full damage (the wave's multiplier 1).
-				Assert.InRange(int.Parse(Regex.Match(first, "(?m)^you \\(unit 1, Alpha, Buggy\\): (\\d+)/1000").Groups[1].Value), 0, 900);
+				Assert.InRange(int.Parse(Regex.Match(first, "(?m)^you \\(unit 1, Alpha, Sedan\\): (\\d+)/1000").Groups[1].Value), 0, 900);
 				Assert.Contains("_statusLine: \"Wave 1\"", first);
 
 				WaitFor(game, "destroys Bot", 2);
@@ -356,8 +356,8 @@ namespace DesertWars.Tests
 		[Fact]
 		public void SurvivalEndsWhenThePlayersCarIsDestroyed()
 		{
-			// Past the help for new players, whose car the bots never destroy.
-			using (var game = new Game(Winner(2)))
+			// A veteran: the bots deal their full damage (a new player's car they never destroy).
+			using (var game = new Game(Winner(6)))
 			{
 				var wins = game.Resolve<ExperienceModule>().MatchesWon;
 				game.Do("mode Survival", "click LevelInitializer.LoadLevel");
@@ -476,7 +476,7 @@ namespace DesertWars.Tests
 				var setup = game.Do("gui DebugGameMode Setup 1", "wait 1", "cars");
 				Assert.Equal(2, Count(setup, "^BOT_\\d+ \\(unit \\d+, Beta, \\w*\\): \\d+/1000 hp, alive"));
 
-				var destroyed = game.Do("wait 30", "cars");
+				var destroyed = game.Do("wait 90", "cars");
 				Assert.Equal(2, Count(destroyed, "^BOT_\\d+ \\(unit \\d+, Beta, \\w*\\): 0/1000 hp, destroyed"));
 				Assert.Equal("", game.Errors);
 			}
@@ -488,12 +488,12 @@ namespace DesertWars.Tests
 			using (var game = new Game(Winner(6)))
 			{
 				var destroyed = PlayUntilDestroyed(game);
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): 0/1000 hp, destroyed, 0 lives", destroyed);
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): 0/1000 hp, destroyed, 0 lives", destroyed);
 				Assert.Contains("_respawnPrice: \"Respawn for 0 [money_hard]\"", destroyed);
 
 				var respawned = game.Do("click RespawnCarItem[0]._respawnNowBtn", "cars", "screens RespawnScreen");
 
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): \\d+/1000 hp, alive", respawned);
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): \\d+/1000 hp, alive", respawned);
 				Assert.DoesNotContain("== RespawnScreen", respawned);
 				Assert.True(game.Resolve<TutorialModule>().FreeBuyBackUsed);
 				Assert.Equal("", game.Errors);
@@ -508,7 +508,7 @@ namespace DesertWars.Tests
 				// A player past the tutorial, whose free respawn is used.
 				SharedLogicCommand.TutorialModule.SetTutorialMissionFinished();
 				SharedLogicCommand.TutorialModule.SetFreeBuyBackUsed();
-				var price = game.Resolve<DraviBex.SharedLogic.Definitions>().CarDefDict["Buggy"].RespawnPrice;
+				var price = game.Resolve<DraviBex.SharedLogic.Definitions>().CarDefDict["Sedan"].RespawnPrice;
 				var money = game.Resolve<MoneyModule>();
 				Assert.Equal(0, money.Real);
 
@@ -516,14 +516,14 @@ namespace DesertWars.Tests
 				Assert.Contains($"_respawnPrice: \"Respawn for {price} [money_hard]\"", destroyed);
 
 				var refused = game.Do("click RespawnCarItem[0]._respawnNowBtn", "cars");
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): \\d+/1000 hp, destroyed", refused);
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): \\d+/1000 hp, destroyed", refused);
 
 				money.AddReal(price);
 				var respawned = game.Do("click RespawnCarItem[0]._respawnNowBtn", "cars");
 
 				Assert.Equal(0, money.Real);
 				// Back with the invincibility of a respawn.
-				Assert.Matches("(?m)^you \\(unit 1, Alpha, Buggy\\): \\d+/1000 hp, alive, 0 lives.*effects.* Invincibility", respawned);
+				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): \\d+/1000 hp, alive, 0 lives.*effects.* Invincibility", respawned);
 				Assert.Equal("", game.Errors);
 			}
 		}

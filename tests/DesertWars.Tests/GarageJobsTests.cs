@@ -71,12 +71,12 @@ namespace DesertWars.Tests
 				Assert.Equal("Golf", cars.ActiveCarId);
 				Assert.Contains($"_carName: \"{loc.Get("Golf")}\"", equipped);
 				Assert.DoesNotContain("EquipButton", equipped);
-				Assert.DoesNotContain("Exception", game.Errors);
+				Assert.Equal("", game.Errors);
 			}
 		}
 
 		[Theory]
-		[InlineData("Buggy")]
+		[InlineData("Sedan")]
 		[InlineData("Vulcan")]
 		public void AnUpgradeStartsIsNotSpedUpWithoutCrystalsAndFinishesInTime(string itemId)
 		{
@@ -86,7 +86,7 @@ namespace DesertWars.Tests
 				var upgrades = game.Resolve<UpgradesModule>();
 				var time = game.Resolve<SharedTime>();
 				var loc = game.Resolve<LocalizationData>();
-				var isCar = itemId == "Buggy";
+				var isCar = itemId == "Sedan";
 				string[] open;
 				UpgradeDef upgrade;
 				if (isCar)
@@ -127,7 +127,32 @@ namespace DesertWars.Tests
 				Assert.Equal(upgrade.Id, isCar ? game.Resolve<CarsModule>().GetCarStateCloneByCarId(itemId).UpgradeId : game.Resolve<WeaponsModule>().GetUpgrade(itemId).Id);
 				Assert.Contains($"== {screen}", finished);
 				Assert.Contains("CompleteButton: [button]", finished);
-				Assert.DoesNotContain("Exception", game.Errors);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
+		public void ThePartsPacksAreOfferedForRealMoneyAndRefusedAsUnpaid()
+		{
+			using (var game = new Game())
+			{
+				var money = game.Resolve<MoneyModule>();
+				var car = game.Resolve<CarsModule>().ActiveCarId;
+
+				// A locked car without its parts: the one pack that unlocks it.
+				var unlock = game.Do("click MainMenuScreen.OpenCars", $"click {CarTile("Hummer")}.OnClick", "click CarSelectScreen.Upgrade", "screens TokenPacksScreen");
+				Assert.Contains("UnlockPack", unlock);
+				Assert.Contains("priceText: \"2.99 USD\"", unlock);
+
+				// The upgrade dialog of an unlocked car: its three packs.
+				var packs = game.Do("click TokenPacksScreen.Close", $"click {CarTile(car)}.OnClick", "click CarSelectScreen.Upgrade", "click UpgradeScreen.ShowTokenShop", "screens TokenPacksScreen");
+				Assert.Contains("priceText: \"0.99 USD\"", packs);
+				Assert.Contains("priceText: \"4.99 USD\"", packs);
+				Assert.Contains("priceText: \"9.99 USD\"", packs);
+
+				game.Do("click TokenPackItem[1].button", "wait 2");
+				Assert.Equal(0, money.Tokens(car));
+				Assert.Equal("", game.Errors);
 			}
 		}
 
@@ -166,7 +191,7 @@ namespace DesertWars.Tests
 				Assert.Equal(defaultWeapon, cars.GetMainWeaponIdbyCarId(car));
 				Assert.Contains("_equipButton: [button]", unequipped);
 				Assert.DoesNotContain(string.Format(loc.Get("weapon_installed_on"), loc.Get(car)), unequipped);
-				Assert.DoesNotContain("Exception", game.Errors);
+				Assert.Equal("", game.Errors);
 			}
 		}
 	}

@@ -51,8 +51,8 @@ namespace DesertWars.Tests
 		public void AnUpgradeIsInstalledOnlyOnceItIsReady()
 		{
 			Money.AddIngame(200);
-			Money.AddTokens("Buggy", 10);
-			_player.Run(new UpgradesModule_BuyUpgrade { upgradeInfo = "Buggy_1" });
+			Money.AddTokens("Sedan", 10);
+			_player.Run(new UpgradesModule_BuyUpgrade { upgradeInfo = "Sedan_1" });
 
 			_player.Now = _player.Now.AddSeconds(30);
 			_player.Run(new UpgradesModule_UseReadyUpgrade());
@@ -192,7 +192,7 @@ namespace DesertWars.Tests
 		[Fact]
 		public void ARespawnIsPaidOnlyWithEnoughMoney()
 		{
-			var respawn = new MoneyModule_TryToSpend { itemId = "Buggy", purchaseType = MoneyModule.PurchaseType.RESPAWN, ingamePrice = 10, realPrice = 0 };
+			var respawn = new MoneyModule_TryToSpend { itemId = "Sedan", purchaseType = MoneyModule.PurchaseType.RESPAWN, ingamePrice = 10, realPrice = 0 };
 			Assert.False(_player.Run<bool>(respawn));
 
 			Money.AddIngame(15);

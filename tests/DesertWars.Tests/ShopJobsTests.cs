@@ -55,6 +55,22 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
+		public void ACratesInfoListsItsRewardsWithTheirChances()
+		{
+			using (var game = new Game())
+			{
+				OpenShop(game, "ShowChestsScreen");
+				var info = game.Do("click LootboxShopItem[1].OnClickInfo", "screens GenericMessageBoxScreen");
+
+				// The golden crate's table: each reward, its amount and its chance.
+				Assert.Contains("_caption: \"Golden crate\"", info);
+				Assert.Contains("Golf x10: 39%", info);
+				Assert.Contains("Coins x100: 9.66%", info);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
 		public void ASoftPackIsBoughtForCrystalsOnlyWhenThePlayerHasThem()
 		{
 			using (var game = new Game())
@@ -85,7 +101,7 @@ namespace DesertWars.Tests
 		{
 			using (var game = new Game())
 			{
-				var pack = game.Resolve<Definitions>().BankCardsDefs.Where(p => !p.Id.EndsWith("_free")).OrderBy(p => p.Amount).First();
+				var pack = game.Resolve<Definitions>().BankCardsDefs.Where(p => p.MoneyType == MoneyType.HardMoney && !p.Id.EndsWith("_free")).OrderBy(p => p.Amount).First();
 				var money = game.Resolve<MoneyModule>();
 				// The first crystals card is the free one.
 				var shop = OpenShop(game, "ShowCrystalsScreen");

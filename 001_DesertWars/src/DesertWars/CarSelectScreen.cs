@@ -371,12 +371,13 @@ namespace DesertWars
 
 		/// <summary>
 		/// Coming back from the token shop selects again the car that was selected when the shop
-		/// was opened, because the shop can change the selection.
+		/// was opened here, because the shop can change the selection (the upgrade dialog opens
+		/// it too, and then nothing was kept).
 		/// </summary>
 		private void OnScreenChanged(Component from, Component to)
 		{
 			if (from == null) return;
-			if (from.GetType() == typeof(TokenPacksScreen))
+			if (from.GetType() == typeof(TokenPacksScreen) && _selectedBeforeBuyTokens != null)
 			{
 				OnSelect(_selectedBeforeBuyTokens, true);
 			}

@@ -464,7 +464,9 @@ namespace DraviBex.SharedLogic.Modules
 
 		public bool IsCarUnlocked(string carId)
 		{
-			return State.Cars.First(c => c.CarId == carId).UpgradeId != null;
+			// The parts packs screen asks it of a weapon too.
+			var car = State.Cars.FirstOrDefault(c => c.CarId == carId);
+			return car != null ? car.UpgradeId != null : _weaponsModule.IsWeaponUnlocked(carId);
 		}
 
 		public bool IsCarInSquad(string carId)
