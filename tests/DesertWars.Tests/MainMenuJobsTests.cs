@@ -46,6 +46,21 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
+		public void AChatMessageSentShowsInTheChat()
+		{
+			var named = new Player();
+			named.Run(new PlayerIdentity_SetPlayerName { name = "Roadster" });
+			using (var game = new Game(named.Core.UserProfile))
+			{
+				var chat = game.Do("click PlayerStatsOverlay._chatButton", "type ChatScreen._input hello", "click ChatScreen.Send", "screens ChatScreen");
+
+				Assert.Contains("_messages: \"Roadster: hello\"", chat);
+				Assert.Contains("_input: input \"\"", chat);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
 		public void TheBattleCrateRollsOnlyWithEnoughChestCoins()
 		{
 			using (var game = new Game())

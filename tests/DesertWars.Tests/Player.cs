@@ -35,6 +35,7 @@ namespace DesertWars.Tests
 			{ "DesertWarsQuestsModule_IncrementQuestById", 1898637076 },
 			{ "MoneyModule_TryToSpend", 1257142362 },
 			{ "MoneyModule_BuySoftPack", 976019089 },
+			{ "PlayerIdentity_SetPlayerName", 1686338708 },
 			{ "PremiumShopModule_ClaimItem", 1201249400 },
 			{ "UpgradesModule_BuyUpgrade", 1873632470 },
 			{ "UpgradesModule_UseReadyUpgrade", -1909697591 },

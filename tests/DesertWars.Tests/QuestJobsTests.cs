@@ -39,31 +39,30 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
-		public void ACompletedCombatMissionGivesItsRewardButNotTheDoubleWithoutTheAd()
+		public void ACompletedCombatMissionGivesItsRewardOrTheDoubleAfterAnAd()
 		{
 			using (var game = new Game())
 			{
 				var quests = game.Resolve<DesertWarsQuestsModule>();
 				var money = game.Resolve<MoneyModule>();
-				var mission = Player.Defs.QuestDefDict[quests.GetRegularQuests()[0].Id];
-				var reward = Player.Defs.ChestsRewardDefDict[mission.RevenueId];
-				Assert.Equal("ingame", reward.ItemType);
-				quests.IncrementQuestByType(mission.QuestType, mission.Amount);
+				var missions = quests.GetRegularQuests().Take(2).Select(q => Player.Defs.QuestDefDict[q.Id]).ToList();
+				var rewards = missions.Select(m => Player.Defs.ChestsRewardDefDict[m.RevenueId]).ToList();
+				Assert.All(rewards, reward => Assert.Equal("ingame", reward.ItemType));
+				foreach (var mission in missions)
+					quests.IncrementQuestByType(mission.QuestType, mission.Amount);
 
-				// The ad stand-in reports the ad as not watched: no doubled reward.
-				var page = game.Do("click MainMenuScreen.OpenQuests", "click QuestPageItem[0]._getRevenueX2Button", "screens");
-				Assert.Contains($"_progress: \"{mission.Amount}/{mission.Amount}\"", page);
-				Assert.DoesNotContain("== QuestRewardPopupScreen", page);
-				Assert.True(quests.CanClaimQuestReward(mission.Id));
-				Assert.Equal(0, money.Ingame);
-
-				var claimed = game.Do("click QuestPageItem[0]._getRevenueButton", "screens");
-
-				Assert.False(quests.CanClaimQuestReward(mission.Id));
-				Assert.True(quests.GetQuestStateCopy(mission.Id).RevenueUsed);
-				Assert.Equal(reward.Amount, money.Ingame);
+				var claimed = game.Do("click MainMenuScreen.OpenQuests", "click QuestPageItem[0]._getRevenueButton", "screens");
+				Assert.False(quests.CanClaimQuestReward(missions[0].Id));
+				Assert.True(quests.GetQuestStateCopy(missions[0].Id).RevenueUsed);
+				Assert.Equal(rewards[0].Amount, money.Ingame);
 				Assert.Contains("== QuestRewardPopupScreen", claimed);
-				Assert.Contains($"_amount: \"+{reward.Amount}\"", claimed);
+				Assert.Contains($"_amount: \"+{rewards[0].Amount}\"", claimed);
+
+				// The ad is watched to its end: the other mission's reward twice.
+				var doubled = game.Do("click QuestRewardPopupScreen._okButton", "click QuestPageItem[1]._getRevenueX2Button", "wait 2", "screens");
+				Assert.True(quests.GetQuestStateCopy(missions[1].Id).RevenueUsed);
+				Assert.Equal(rewards[0].Amount + 2 * rewards[1].Amount, money.Ingame);
+				Assert.Contains("== QuestRewardPopupScreen", doubled);
 				Assert.Equal("", game.Errors);
 			}
 		}

@@ -45,8 +45,9 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
-		public void ATooShortNameAndANameOnTheWordListAreRefused()
+		public void ANameIsTakenOnlyOnceItPassesTheChecksAndIsKept()
 		{
+			string saved;
 			using (var game = new Game())
 			{
 				var identity = game.Resolve<PlayerIdentity>();
@@ -59,8 +60,33 @@ namespace DesertWars.Tests
 				Assert.True(Censure.IsMatches("idiot"));
 				var onTheList = game.Do("type ChangeNameScreen._inputField idiot", "click ChangeNameScreen.TrySetNewName", "screens ChangeNameScreen");
 				Assert.Contains("_statusLine: \"You can't use this name. Pick another one.\"", onTheList);
-
 				Assert.Equal(name, identity.PlayerName);
+
+				var taken = game.Do("type ChangeNameScreen._inputField Roadster", "click ChangeNameScreen.TrySetNewName", "screens PlayerStatsOverlay");
+				Assert.Equal("Roadster", identity.PlayerName);
+				Assert.Contains("_caption: \"Roadster\"", taken);
+				Assert.Equal("", game.Errors);
+				saved = PlayerPrefs.GetString(CommandProcessor.ProfilePrefsKey);
+			}
+
+			// The next start, with the profile the game saved.
+			using (var game = new Game(Serializer.Deserialize<UserProfile>(System.Convert.FromBase64String(saved))))
+				Assert.Contains("_caption: \"Roadster\"", game.Do("screens PlayerStatsOverlay"));
+		}
+
+		[Fact]
+		public void ThePlayerSignsInAndOutInTheSettings()
+		{
+			using (var game = new Game())
+			{
+				var signedIn = game.Do("click PlayerStatsOverlay._settingsButton", "click SettingsScreen.OnClickGooglePlay", "screens SettingsScreen");
+				Assert.True(game.Resolve<GooglePlayLoginIntegration>().LoggedIn);
+				Assert.Contains("_googlePlayStatus: \"Google Play Games: signed in\"", signedIn);
+				Assert.Contains("_googlePlayButtonLabel: \"Sign out\"", signedIn);
+
+				var signedOut = game.Do("click SettingsScreen.OnClickGooglePlay", "screens SettingsScreen");
+				Assert.False(game.Resolve<GooglePlayLoginIntegration>().LoggedIn);
+				Assert.Contains("_googlePlayStatus: \"Google Play Games: signed out\"", signedOut);
 				Assert.Equal("", game.Errors);
 			}
 		}

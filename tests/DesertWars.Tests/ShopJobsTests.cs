@@ -2,6 +2,7 @@ using System.Linq;
 using DraviBex.Localization;
 using DraviBex.SharedLogic;
 using DraviBex.SharedLogic.Modules;
+using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -10,7 +11,7 @@ namespace DesertWars.Tests
 	/// <summary>
 	/// The shop's jobs (issue 5), each played from the start class as the host starts the game,
 	/// checked on the shared logic's state and on the screens the host prints. The billing stand-in
-	/// answers unpaid and the ad stand-in reports every ad as not watched.
+	/// answers unpaid and the ad stand-in plays every ad to its end.
 	/// </summary>
 	[Collection(GameCollection.Name)]
 	public class ShopJobsTests
@@ -130,7 +131,7 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
-		public void TheShopsFreeStuffGivesNoAdRewardWhileTheAdIsNotWatched()
+		public void TheShopsFreeStuffComesAgainAfterAnAdWatchedToItsEnd()
 		{
 			using (var game = new Game())
 			{
@@ -148,18 +149,32 @@ namespace DesertWars.Tests
 				Assert.Contains("Price: \"Watch ad [TV-Icon]\"", daily);
 				game.Do("click QuestRewardPopupScreen._okButton");
 
-				var ad = game.Do("click MoneyShopItem[0]._btn", "wait 2", "screens");
+				// A skipped ad gives nothing.
+				StandInAdNetwork.AdsSkipped = true;
+				try
+				{
+					Assert.DoesNotContain("== QuestRewardPopupScreen", game.Do("click MoneyShopItem[0]._btn", "wait 2", "screens"));
+				}
+				finally
+				{
+					StandInAdNetwork.AdsSkipped = false;
+				}
 				Assert.Equal(free.Amount, money.Real);
-				Assert.DoesNotContain("== QuestRewardPopupScreen", ad);
-				Assert.False(freeStuff.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Hard, System.DateTime.UtcNow));
 
-				// The free crate alike: the day's one opens, the ad's does not.
-				game.Do("click PremiumShopScreen.ShowChestsScreen", "click LootboxShopItem[0].OnClickFree");
+				var ad = game.Do("click MoneyShopItem[0]._btn", "wait 2", "screens");
+				Assert.Equal(2 * free.Amount, money.Real);
+				Assert.Contains("== QuestRewardPopupScreen", ad);
+				Assert.True(freeStuff.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Hard, System.DateTime.UtcNow));
+
+				// The free crate alike: the day's one, then one after an ad.
+				game.Do("click QuestRewardPopupScreen._okButton", "click PremiumShopScreen.ShowChestsScreen", "click LootboxShopItem[0].OnClickFree", "wait 2",
+					"click RewardsPopupScreen.showAllButton", "wait 3", "click RewardsPopupScreen.okButton");
 				Assert.True(freeStuff.IsOnDailyCooldown(FreeStuffModule.CooldownTypes.Chest, System.DateTime.UtcNow));
 				var coins = money.Ingame;
-				game.Do("click LootboxShopItem[0].OnClickFree", "wait 2");
-				Assert.Equal(coins, money.Ingame);
-				Assert.False(freeStuff.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Chest, System.DateTime.UtcNow));
+				var crate = game.Do("click LootboxShopItem[0].OnClickFree", "wait 2", "click RewardsPopupScreen.showAllButton", "wait 3", "click RewardsPopupScreen.okButton", "screens");
+				Assert.True(freeStuff.IsOnAdsCooldown(FreeStuffModule.CooldownTypes.Chest, System.DateTime.UtcNow));
+				Assert.True(money.Ingame > coins);
+				Assert.DoesNotContain("== RewardsPopupScreen", crate);
 				Assert.Equal("", game.Errors);
 			}
 		}

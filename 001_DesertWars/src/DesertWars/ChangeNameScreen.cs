@@ -1,3 +1,4 @@
+using DraviBex.SharedLogicClient;
 using DraviBex.UI;
 using UnityDI;
 using UnityEngine;
@@ -45,6 +46,8 @@ namespace DesertWars
                 _statusLine.text = "You can't use this name. Pick another one.";
                 return;
             }
+
+            SharedLogicCommand.PlayerIdentity.SetPlayerName(_inputField.text);
         }
 
         public void Close()

@@ -77,6 +77,12 @@ namespace DesertWars {
 
 			container.RegisterInstance(gameObject.AddComponent<StatisticsTracker>());
 			var purchaser = gameObject.AddComponent<DesertWarsPurchaser>();
+			// The chat, once ready, as its debug starter (ChatIniter) sets it up: the player in the main channel.
+			var chat = gameObject.AddComponent<ChatClientUnity>();
+			chat.OnInit += () => {
+				chat.Init(container.Resolve<PlayerIdentity>().PlayerName, "localhost", 8001);
+				chat.Connect("main", Guid.NewGuid());
+			};
 			// One server interface for the run: each battle's scene starts its server's numbering afresh.
 			var serverInterface = gameObject.AddComponent<PhotonServerInterface>();
 			SceneManager.activeSceneChanged += (previous, next) => serverInterface.ResetMessagesQueue();
@@ -84,7 +90,7 @@ namespace DesertWars {
 				.RegisterInstance<Purchaser>(purchaser)
 				.RegisterInstance(gameObject.AddComponent<MenuInitializer>())
 				.RegisterInstance(gameObject.AddComponent<LevelInitializer>())
-				.RegisterInstance(gameObject.AddComponent<ChatClientUnity>())
+				.RegisterInstance(chat)
 				.RegisterInstance(gameObject.AddComponent<LootboxProbability>())
 				.RegisterInstance(gameObject.AddComponent<SwitchCamerasWithAnim>())
 				.RegisterInstance(serverInterface)

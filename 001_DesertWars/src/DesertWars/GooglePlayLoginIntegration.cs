@@ -3,8 +3,8 @@ using UnityEngine;
 
 namespace DesertWars {
 	/// <summary>
-	/// The player's sign-in to Google Play Games (Game Center on iOS). No sign-in service is reached
-	/// from this build: a sign-in is refused and the player stays signed out.
+	/// The player's sign-in to Google Play Games (Game Center on iOS), through Unity's social
+	/// platform; signing out forgets the sign-in, as that platform has no sign-out.
 	/// </summary>
 	public class GooglePlayLoginIntegration {
 		public event Action OnStateChanged;
@@ -16,9 +16,10 @@ namespace DesertWars {
 		/// OnStateChanged once the service has answered.
 		/// </summary>
 		public void Login(bool interactive) {
-			Debug.Log("Sign-in refused: no sign-in service");
-			LoggedIn = false;
-			StateChanged();
+			Social.localUser.Authenticate(success => {
+				LoggedIn = success;
+				StateChanged();
+			});
 		}
 
 		public void Logout() {

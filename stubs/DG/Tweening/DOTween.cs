@@ -102,8 +102,8 @@ namespace DG.Tweening
 				}
 				catch (Exception e)
 				{
-					// One line, as DOTween's safe mode reports a tween whose target or field is missing.
-					string where = e.StackTrace != null ? " " + e.StackTrace.Split('\n')[0].Trim() : string.Empty;
+					// One line, as DOTween's safe mode reports a tween whose target or field is missing: the method, not its file.
+					string where = e.StackTrace != null ? " " + e.StackTrace.Split('\n')[0].Trim().Split(" in ")[0] : string.Empty;
 					Debug.LogWarning("DOTween: a tween was killed after an error while it moved: " + e.GetType().Name + ": " + e.Message + where);
 					tween.KillTween(false);
 					continue;

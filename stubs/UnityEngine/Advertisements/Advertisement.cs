@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads' UnityEngine.Advertisements.Advertisement: shows ads from the StandInAdNetwork, which reports every ad as not watched.
+// Stand-in for Unity Ads' UnityEngine.Advertisements.Advertisement: shows ads from the StandInAdNetwork, which plays every ad to its end.
 namespace UnityEngine.Advertisements
 {
 	public static class Advertisement
@@ -24,7 +24,7 @@ namespace UnityEngine.Advertisements
 		{
 			HeadlessPlayer.Post(() =>
 			{
-				ShowResult result = StandInAdNetwork.AdsWatched ? ShowResult.Finished : ShowResult.Skipped;
+				ShowResult result = StandInAdNetwork.AdsSkipped ? ShowResult.Skipped : ShowResult.Finished;
 				if (showOptions != null && showOptions.resultCallback != null)
 				{
 					showOptions.resultCallback(result);

@@ -1,10 +1,10 @@
-// Part of the Unity Ads stand-in (no Unity counterpart): the ad network, which reports every ad as not watched.
+// Part of the Unity Ads stand-in (no Unity counterpart): the ad network, which plays every ad to its end.
 namespace UnityEngine.Advertisements
 {
-	// An ad ends Skipped: no reward is given for it unless a test's own call sets AdsWatched.
+	// An ad ends Finished, so the code behind a rewarded ad runs; it ends Skipped only when a test's own call sets AdsSkipped.
 	public static class StandInAdNetwork
 	{
-		// Only a test sets this; ads stay not watched otherwise.
-		public static bool AdsWatched { get; set; }
+		// Only a test sets this; ads are watched to their end otherwise.
+		public static bool AdsSkipped { get; set; }
 	}
 }

@@ -191,6 +191,12 @@ namespace DraviBex.SharedLogicClient {
 			}
 		}
 
+		public static class PlayerIdentity {
+			public static void SetPlayerName(string name) {
+				Run<object>(1686338708, new S.PlayerIdentity_SetPlayerName { name = name });
+			}
+		}
+
 		public static class PremiumShopModule {
 			public static void ClaimItem(string skuId, UnityPurchaseReceipt receipt) {
 				Run<object>(1201249400, new S.PremiumShopModule_ClaimItem { skuId = skuId, receipt = receipt });
