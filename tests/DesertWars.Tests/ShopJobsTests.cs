@@ -98,6 +98,36 @@ namespace DesertWars.Tests
 		}
 
 		[Fact]
+		public void ADailyDealIsBoughtForCoinsOnlyWhenThePlayerHasThem()
+		{
+			using (var game = new Game())
+			{
+				var deals = game.Resolve<TokenShopModule>();
+				var defs = game.Resolve<Definitions>().TokenShopItemDefDict;
+				// Three different deals of five, two of them for crystals: one at least is for coins.
+				var slot = Enumerable.Range(0, 3).First(i => defs[deals.GetItemInSlot(i).ItemDefId].Currency == MoneyType.Soft);
+				var deal = defs[deals.GetItemInSlot(slot).ItemDefId];
+				var money = game.Resolve<MoneyModule>();
+				var shop = OpenShop(game, "ShowTokenShopScreen");
+				Assert.Contains($"_price: \"{deal.Price} [money_soft]\"", shop);
+
+				var refused = game.Do($"click TokenShopItem[{slot}].Buy", "click GenericMessageBoxScreen._buttonB", "screens");
+				Assert.Contains("You don't have enough coins.", refused);
+				Assert.Equal(0, money.Tokens(deal.ItemId));
+				Assert.False(deals.GetItemInSlot(slot).IsBought);
+				game.Do("click GenericMessageBoxScreen._buttonA");
+
+				money.AddIngame(deal.Price);
+				var bought = game.Do($"click TokenShopItem[{slot}].Buy", "click GenericMessageBoxScreen._buttonB", "screens PremiumShopScreen");
+				Assert.Equal(0, money.Ingame);
+				Assert.Equal(deal.Amount, money.Tokens(deal.ItemId));
+				Assert.True(deals.GetItemInSlot(slot).IsBought);
+				Assert.DoesNotContain($"_price: \"{deal.Price} [money_soft]\"", bought);
+				Assert.Equal("", game.Errors);
+			}
+		}
+
+		[Fact]
 		public void ARealMoneyPackIsRefusedAsUnpaidAndGivesNothing()
 		{
 			using (var game = new Game())
