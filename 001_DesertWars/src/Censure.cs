@@ -154,7 +154,7 @@ public class Censure
         {
             var spaces = new bool[words.Count - 1];
             var rand = 0;
-            while (!AddOne(ref spaces))
+            do
             {
                 rand++;
                 if (rand > 200)
@@ -187,7 +187,14 @@ public class Censure
                 {
                     subwords.Add(item);
                 }
-            }
+
+                if (IsMatches(subwords))
+                {
+                    return true;
+                }
+
+                subwords.Clear();
+            } while (!AddOne(ref spaces));
         }
 
         return IsMatches(subwords);
