@@ -77,6 +77,6 @@ public class CountdownTimer : MonoBehaviour
 		_currentSliderValue -= Time.deltaTime;
 		// The fill grows from 0 to 1 as the remaining time falls, e.g. 10 of 10 seconds left gives
 		// 0, and 5 left gives 0.5.
-		_slider.fillAmount = 1f - Mathf.InverseLerp(StartingTime, 0f, _currentSliderValue);
+		_slider.fillAmount = Mathf.InverseLerp(StartingTime, 0f, _currentSliderValue);
 	}
 }
