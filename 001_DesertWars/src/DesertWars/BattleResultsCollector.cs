@@ -159,6 +159,10 @@ namespace DesertWars {
             frameCounter = 0;
             highestFps = float.MinValue;
             lowestFps = float.MaxValue;
+            criticalFpsCount = 0;
+            weaponDamage = 0;
+            ramDamage = 0;
+            _damagePickedUpCount = 0;
 
             PlayerId = PhotonNetwork.player.ID;
 
