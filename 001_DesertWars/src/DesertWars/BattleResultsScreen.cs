@@ -163,6 +163,12 @@ namespace DesertWars
 
         private void OnEnable()
         {
+            // On later showings Start has already run, so the scaler setting is applied again here.
+            if (_parentCanvasScaler != null)
+            {
+                Start();
+            }
+
             // Forced ads are considered only for players who should see ads and have played enough
             // matches.
             if (_playerIdentity.ShouldShowAds && _stats.GetTotalMatches() >= _config.MatchesUntilForcedAds)
