@@ -301,6 +301,11 @@ namespace DesertWars
                 transparentRenderer[i].enabled = true;
             }
 
+            if (_reflection != null)
+            {
+                _reflection.SetActive(true);
+            }
+
             for (int i = 0; i < opaqueMaterials.Count; i++)
             {
                 opaqueMaterials[i].DisableKeyword("ENABLE_DITHER_FADE");
