@@ -28,11 +28,13 @@ namespace DesertWars
 		private List<Tuple<Vector3, Quaternion>> _positionsHistory = new List<Tuple<Vector3, Quaternion>>(PositionHistoryLength);
 		private int _minDistanceToStorePosition = 10;
 		private float _dontStoreAfterResetDelay = 7f;
+		private Vector3 _lastSamplePosition;
 
 		private void Start()
 		{
 			_vehicleController = GetComponent<EVP.VehicleController>();
 			_colisionChecker = GetComponentInChildren<CollisionChecker>();
+			_lastSamplePosition = transform.position;
 			StartCoroutine(StorePositionsRoutine());
 			_owner = GetComponent<global::CarScript>();
 			_isOwnerPlayer = _owner.IsMainPlayer;
@@ -47,29 +49,32 @@ namespace DesertWars
 				// teleport jump is not added.
 				if (StoreHistoryProhibited)
 				{
+					_lastSamplePosition = transform.position;
 					continue;
 				}
 				bool travelledEnoughDist = false;
 				if (_positionsHistory.Count > 0)
 				{
-					// Distance is measured from the last stored position, not from the last
-					// sample, so it grows until a new point is stored.
+					// Total distance is counted from the last sample; the storing threshold
+					// is measured from the last stored position.
 					float dist = Vector3.Distance(transform.position, _positionsHistory[_positionsHistory.Count-1].Item1);
+					float sampleDist = Vector3.Distance(transform.position, _lastSamplePosition);
 
 					if(!_isOwnerPlayer)
 					{
-						TotalDistance += dist;
+						TotalDistance += sampleDist;
 					}
 					else
 					{
 						// Static, so every car flagged as the main player adds to one shared
 						// total.
-						TotalDistancePlayer += dist;
+						TotalDistancePlayer += sampleDist;
 					}
 
 					// Only positions more than 10 units from the previous one are kept.
 					travelledEnoughDist = dist > _minDistanceToStorePosition;
 				}
+				_lastSamplePosition = transform.position;
 				if (travelledEnoughDist || _positionsHistory.Count == 0)
 				{
 					// Stores only when every wheel is grounded and the bottom sensor is clear.
