@@ -408,6 +408,7 @@ namespace DesertWars
 
 			_stringBuilder.Length = 0;
 			_stringBuilder.Append(StringCache.FormatTime(time, _localizationData));
+			_upgradeButtonText.SetText(_stringBuilder);
 		}
 
 		private CarDef def;
