@@ -1,6 +1,7 @@
 using System.Linq;
 using DraviBex.ServerClientUtils;
 using DraviBex.SharedLogic.Modules;
+using S;
 using Xunit;
 
 namespace DesertWars.Tests
@@ -101,6 +102,25 @@ namespace DesertWars.Tests
 				Assert.Equal(cards.Amount, money.Tokens(cards.ItemId));
 				Assert.Contains($"_amount: \"+{stepReward.Amount}\"", stepClaimed);
 				Assert.Contains("_stepName: \"Career step 2\"", stepClaimed);
+				Assert.Equal("", game.Errors);
+			}
+
+			// A player who has claimed every step opens the career without one.
+			var veteran = new Player();
+			foreach (var step in Player.Defs.CareerStepDefs)
+			{
+				foreach (var questId in new[] { step.Quest1, step.Quest2, step.Quest3 }.Where(q => q != null))
+				{
+					veteran.Run(new DesertWarsQuestsModule_IncrementQuestById { questId = questId, delta = Player.Defs.QuestDefDict[questId].Amount });
+					veteran.Run(new DesertWarsQuestsModule_ClaimQuestReward { questId = questId, doubleReward = false });
+				}
+				veteran.Run(new DesertWarsQuestsModule_ClaimStepReward { stepId = step.Id });
+			}
+			using (var game = new Game(veteran.Core.UserProfile))
+			{
+				var career = game.Do("click MainMenuScreen.OpenQuests", "click QuestScreen.ShowCareerGoals");
+				Assert.DoesNotContain("Exception", career);
+				Assert.Null(game.Resolve<DesertWarsQuestsModule>().GetCurrentCareerStepId());
 				Assert.Equal("", game.Errors);
 			}
 		}

@@ -99,7 +99,8 @@ namespace DesertWars
 			
 			if (isActive)
 			{
-				_stepPrefab.UpdateItem();
+				if (!_questModule.IsCareerStepClaimed(_definitions.CareerStepDefs[_definitions.CareerStepDefs.Count - 1].Id))
+					_stepPrefab.UpdateItem();
 			}
 			else
 			{
