@@ -202,7 +202,10 @@ namespace DesertWars
                     }
                     break;
                 case "real":
-                    _hardIcon.gameObject.SetActive(true);
+                    if (_hardIcon != null)
+                    {
+                        _hardIcon.gameObject.SetActive(true);
+                    }
 
                     if (_partsIconParentText != null && _partsIcon != null)
                     {
