@@ -113,7 +113,7 @@ namespace DesertWars
 
 		/// <summary>
 		/// One-shot handler: it unsubscribes itself from the chest animator, and restarts the wait
-		/// so that the already-set flag is not reset by a still-running coroutine.
+		/// before setting the flag again, so that the flag is not reset by the coroutine.
 		/// </summary>
 		private void OnChestReceived()
 		{
@@ -127,6 +127,7 @@ namespace DesertWars
 				if(_nextWeekAnim != null)
 					StopCoroutine(_nextWeekAnim);
 				_nextWeekAnim = StartCoroutine(DoChangeWeek());
+				_onRewardsPopupClosed = true;
 			}
 		}
 
