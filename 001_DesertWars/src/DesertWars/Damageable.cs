@@ -259,7 +259,7 @@ namespace DesertWars
                     {
                         damageAmount /= 2;
                         var blueTeamScore = _scoreboardStateHolder.GetTeamScore(global::TestPlugins.DesertWars.Protobuff.Team.Beta);
-                        var redTeamScore = _scoreboardStateHolder.GetTeamScore(CarScript.PlayerTeam);
+                        var redTeamScore = _scoreboardStateHolder.GetTeamScore(global::TestPlugins.DesertWars.Protobuff.Team.Alpha);
                         if (Health < 0.2f && _owner.Team == global::TestPlugins.DesertWars.Protobuff.Team.Alpha && redTeamScore - blueTeamScore < 2)
                             damageAmount = 0f;
                         if (Health < 0.2f && _owner.Team == global::TestPlugins.DesertWars.Protobuff.Team.Beta && redTeamScore - blueTeamScore >= 2)
@@ -537,7 +537,7 @@ namespace DesertWars
             if (hitpoints < maxHitpoints)
             {
                 var newHp = Mathf.Clamp(hitpoints + healValue, healValue, _upgradeDef.HitPoints);
-                var realHealValue = hitpoints - newHp;
+                var realHealValue = newHp - hitpoints;
                 hitpoints = newHp;
                 OnHeal(healerViewId, realHealValue);
             }
