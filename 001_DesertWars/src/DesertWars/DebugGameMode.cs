@@ -58,6 +58,7 @@ public class DebugGameMode : MonoBehaviour
     private string[] buttonNamesVer = new string[] { "Setup 1 |", "Setup 2 |", "Setup 3 |", "Setup 4 |", "Setup 5 | |", "Setup 6 |", "Setup 7 |", "Setup 8 |", "Setup 9 |", "Setup 10 |", "Setup 11 |" };
     
     private List<GameObject> bots = new List<GameObject>();
+    private Texture2D timerBackground;
     // Use this for initialization
     void Awake()
     {
@@ -270,8 +271,12 @@ public class DebugGameMode : MonoBehaviour
             }
         }
         var guiStyle = new GUIStyle();
-        // A new 2x2 texture is built on every OnGUI call.
-        guiStyle.normal.background = MakeTex(2, 2, Color.black);
+        // The 2x2 background texture is built once and reused on later OnGUI calls.
+        if (timerBackground == null)
+        {
+            timerBackground = MakeTex(2, 2, Color.black);
+        }
+        guiStyle.normal.background = timerBackground;
         GUILayout.BeginHorizontal(guiStyle);
         GUI.color = Color.green;
         var time = new GUIStyle("label");
@@ -280,6 +285,14 @@ public class DebugGameMode : MonoBehaviour
         GUILayout.Label(destructionTimer.ToString("0.00"), time);
         GUI.color = Color.white;
         GUILayout.EndHorizontal();
+    }
+
+    void OnDestroy()
+    {
+        if (timerBackground != null)
+        {
+            Destroy(timerBackground);
+        }
     }
 
     /// <summary>
