@@ -90,7 +90,7 @@ namespace DesertWars
 
                     // The lower bound of lastSpeed keeps the speed from ever dropping after
                     // launch.
-                    lastSpeed = Mathf.Clamp(StartSpeed + Mathf.Clamp(time - StartSpeedTime / AccelerationToMaxTime, 0, 1f) * SpeedToTarget * angleIncreasekoeff,
+                    lastSpeed = Mathf.Clamp(StartSpeed + Mathf.Clamp((time - StartSpeedTime) / AccelerationToMaxTime, 0, 1f) * SpeedToTarget * angleIncreasekoeff,
                         lastSpeed, float.MaxValue);
                 }
 
