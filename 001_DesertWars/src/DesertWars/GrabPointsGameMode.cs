@@ -112,9 +112,11 @@ namespace DesertWars
             var go = PhotonNetwork.InstantiateSceneObject(prefabName, Vector3.zero, Quaternion.identity, 0, null);
             var item = go.GetComponent<PickupItem>();
             
-            // Every spawned pickup drops at the first cube spawn point, so _cubeSpawnPoints must
+            // Spawned pickups rotate through the cube spawn points, so _cubeSpawnPoints must
             // hold at least one entry.
-            item.Drop(_cubeSpawnPoints[0].transform.position, false, true, true);
+            var spawnPointIndex = LastSpawnPointIndex % _cubeSpawnPoints.Length;
+            LastSpawnPointIndex = (spawnPointIndex + 1) % _cubeSpawnPoints.Length;
+            item.Drop(_cubeSpawnPoints[spawnPointIndex].transform.position, false, true, true);
         }
 
         protected override void StateCountdownStart(CountdownStart countdownStart)
