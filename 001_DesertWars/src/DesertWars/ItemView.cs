@@ -142,6 +142,8 @@ public class ItemView : MonoBehaviour
 
         _partsAmount.SetText(StringCache.builder);
         _upgradeSliderFill.fillAmount = sliderValue;
+        _upgradeSliderCanvasGroup.SetActive(true);
+        _upgradeGearContainer.SetActive(true);
         if (_carsModule.IsCarUnlocked(ItemId))
         {
             Unlock();
