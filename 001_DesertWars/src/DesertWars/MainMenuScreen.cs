@@ -556,8 +556,8 @@ namespace DesertWars
 
             if (_offersModule.TryGetOfferOfType(OfferType.Chrismast, out state))
             {
-                // The Christmas banner is only hidden here, never activated; it shows only if it
-                // is already active.
+                // The Christmas banner is shown whenever the offer is available.
+                _xmassBanner.gameObject.SetActive(true);
                 _xmassBanner.SetOffer(state);
             }
             else
