@@ -171,6 +171,11 @@ namespace DesertWars
             if (!PhotonNetwork.connected)
             {
                 Disconnect();
+                if (_fsm != null && _fsm.State == MatchmakerClientFSM.MatchmakerClientState.RequestSent)
+                {
+                    _error = "MM: Connection dropped on pause while waiting for an answer";
+                    _fsm.ProcessEvent(MatchmakerClientFSM.MatchmakerClientEvent.Error);
+                }
             }
         }
 

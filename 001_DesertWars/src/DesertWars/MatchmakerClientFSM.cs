@@ -65,6 +65,7 @@ namespace DesertWars
 
             MakeTransition(MatchmakerClientState.RequestSent, MatchmakerClientEvent.Host, MatchmakerClientState.Hosting);
             MakeTransition(MatchmakerClientState.RequestSent, MatchmakerClientEvent.Join, MatchmakerClientState.Joining);
+            MakeTransition(MatchmakerClientState.RequestSent, MatchmakerClientEvent.Error, MatchmakerClientState.Error);
             
             MakeTransition(MatchmakerClientState.Hosting, MatchmakerClientEvent.Sent, MatchmakerClientState.WaitJoin);
             MakeTransition(MatchmakerClientState.Hosting, MatchmakerClientEvent.Error, MatchmakerClientState.Error);
