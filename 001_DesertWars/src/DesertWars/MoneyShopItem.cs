@@ -92,7 +92,8 @@ namespace DesertWars
             // gives a colored "0.99" followed by "USD".
             string[] price = _purchaser.GetPriceString(_def.Id, 1).Split(' ');
             Price.text = string.Format("<color=#74E3E8FF>{0}</color> {1}", price[0], price[1]);
-            // A listener is added on each UpdatePrice call.
+            // The listener is replaced, not added again, on each UpdatePrice call.
+            _btn.onClick.RemoveListener(OnClickBuy);
             _btn.onClick.AddListener(OnClickBuy);
             _blocker.SetActiveFast(false);
         }
@@ -101,6 +102,7 @@ namespace DesertWars
         {
             UnityDI.ContainerHolder.Container.BuildUp(this);
             CheckCooldowns();
+            _btn.onClick.RemoveListener(OnClickFree);
             _btn.onClick.AddListener(OnClickFree);
         }
 
@@ -248,6 +250,8 @@ namespace DesertWars
                 }
                 Price.SetText(_stringBuilder);
                 yield return _timerUpdateStep;
+                if (this == null)
+                    yield break;
             }
 
             _stringBuilder.Length = 0;
@@ -264,6 +268,8 @@ namespace DesertWars
             _timeLeft = TimeSpan.FromTicks(_playerIdentity.TimeUntilDayEnds);
             // Real-time wait until the player's day ends, so it is not affected by Time.timeScale.
             yield return new WaitForSecondsRealtime((float)_timeLeft.TotalSeconds);
+            if (this == null)
+                yield break;
 
             _stringBuilder.Length = 0;
             _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color>", _localizationData.Get("free"));
