@@ -240,6 +240,7 @@ namespace DesertWars
 			_localizationData.OnChangeLocale += UpdateExp;
 			_experienceModule.OnLevelUp.Subscribe(LevelUp);
 
+			_calculaceCoolness = carId => CalculateCarCoolness();
 			_carsModule.OnCarChanged.Subscribe(_calculaceCoolness);
 			_gui.OnChangeScreen += ShowBackButton;
 			
@@ -391,6 +392,11 @@ namespace DesertWars
 			if (_localizationData != null)
 			{
 				_localizationData.OnChangeLocale -= UpdateExp;
+			}
+
+			if (_upgradesModule != null)
+			{
+				_upgradesModule.OnUpgradeFinished.Unsubscribe(ShowGainedExp);
 			}
 
 			_addMoneyButton.onClick.RemoveAllListeners();
