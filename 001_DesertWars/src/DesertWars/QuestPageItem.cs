@@ -81,6 +81,11 @@ namespace DesertWars
 
 		private void Update()
 		{
+			if (QuestDef == null || QuestState == null)
+			{
+				return;
+			}
+
 			var time = GetCooldown();
 
 			if (_cooldownLocker != null)
