@@ -169,8 +169,7 @@ namespace DesertWars
         }
 
         /// <summary>
-        /// A new countdown replaces the stored handle without stopping the previous one, so the
-        /// caller should end any earlier countdown first.
+        /// A new countdown stops the previous one before replacing the stored handle.
         /// </summary>
         public void Setup(string processMessage, string lastSecondMessage, float duration, Action onComplete)
         {
@@ -180,6 +179,7 @@ namespace DesertWars
             _lastSecondMessage = lastSecondMessage;
             _onComplete = onComplete;
             _progressbar.fillAmount = 0f;
+            KillCountdown();
             _countdownCoroutine = Countdown();
             _updateProvider.StartCoroutine(_countdownCoroutine);
         }
