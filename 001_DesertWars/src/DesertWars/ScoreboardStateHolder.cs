@@ -37,8 +37,8 @@ namespace DesertWars
         }
 
         /// <summary>
-        /// Each side has half of MaxPlayers slots. A side with more players than that would index
-        /// past the end when filled.
+        /// Each side has half of MaxPlayers slots. A side with more players than that keeps only
+        /// the first ones that fit.
         /// </summary>
         public ScoreboardPlayerState[] PlayerTeamStates = new ScoreboardPlayerState[TeamDeathmatchGameMode.MaxPlayers/2];
         public ScoreboardPlayerState[] EnemyTeamStates = new ScoreboardPlayerState[TeamDeathmatchGameMode.MaxPlayers/2];
@@ -76,13 +76,13 @@ namespace DesertWars
                     // enemy list.
                     if (playerState.Team == PhotonNetwork.player.GetTeam())
                     {
-                        PlayerTeamStates[k] = playerState;
-                        k++;
+                        if (k < PlayerTeamStates.Length)
+                            PlayerTeamStates[k++] = playerState;
                     }
                     else
                     {
-                        EnemyTeamStates[j] = playerState;
-                        j++;
+                        if (j < EnemyTeamStates.Length)
+                            EnemyTeamStates[j++] = playerState;
                     }
                 }
 
