@@ -41,6 +41,8 @@ namespace DesertWars.Tests
 				Assert.Contains($"_allMoney: \"[money_chest] {money.ChestCoins}   [money_soft][add_small] {money.Ingame}   [money_hard][add_small] {money.Real}\"", screens);
 				Assert.Contains($"_levelText: \"{game.Resolve<ExperienceModule>().Level}\"", screens);
 				Assert.Equal(game.Resolve<ChestSlotsModule>().GetChestSlotsInfo().Count, Count(screens, "SlotButton: [button]"));
+				// The garage's camera has slid away behind the menu's.
+				Assert.False(UnityEngine.Object.FindObjectOfType<GarageCameraController>().GetComponent<UnityEngine.Camera>().enabled);
 				Assert.Equal("", game.Errors);
 			}
 		}

@@ -92,7 +92,6 @@ namespace DesertWars {
 				.RegisterInstance(gameObject.AddComponent<LevelInitializer>())
 				.RegisterInstance(chat)
 				.RegisterInstance(gameObject.AddComponent<LootboxProbability>())
-				.RegisterInstance(gameObject.AddComponent<SwitchCamerasWithAnim>())
 				.RegisterInstance(serverInterface)
 				// The scene's loader of the saved sound and music levels.
 				.RegisterInstance(FindObjectOfType<AudioMixerSettingsLoader>());

@@ -122,6 +122,11 @@ namespace DesertWars
                 _tweener = null;
             }
             
+            if (_menuCamera == null)
+            {
+                _menuCamera = GameObject.FindWithTag ("MainCamera").GetComponent<Camera>();
+            }
+            
             // Only the viewport x changes; y, width and height keep their current values.
             _tweener = DOTween.To(() => _menuCamera.rect.x,
                 (float x) => _menuCamera.rect = new Rect(x, _menuCamera.rect.y,
