@@ -187,7 +187,7 @@ public class NetworkRigidbody : Photon.MonoBehaviour
         else
         {
             // Предполагаем тс и ее вращение как будто они продолжают двигаться с посленей позиции и вращением 
-            float extrapolationTime = (float)(NetworkTime - m_BufferedState[0].timestamp);
+            float extrapolationTime = Mathf.Min((float)(NetworkTime - m_BufferedState[0].timestamp), (float)m_ExtrapolationLimit);
             
             State latest = m_BufferedState[0];
 
@@ -200,11 +200,11 @@ public class NetworkRigidbody : Photon.MonoBehaviour
             // The angular velocity is split into a magnitude and a unit axis, and rotated by
             // magnitude times elapsed time.
             float angle = latest.angularVelocity.magnitude;
-            Vector3 axis =
+            Vector3 axis = angle > 0.0001f ?
                 new Vector3(latest.angularVelocity.x / angle, latest.angularVelocity.y / angle,
-                    latest.angularVelocity.z / angle);
+                    latest.angularVelocity.z / angle) : Vector3.up;
 
-            Quaternion extrapolatedRotation = m_BufferedState[0].rot * Quaternion.AngleAxis(angle * extrapolationTime, axis);
+            Quaternion extrapolatedRotation = m_BufferedState[0].rot * Quaternion.AngleAxis(angle * extrapolationTime * Mathf.Rad2Deg, axis);
 
             var newPosition = Vector3.Lerp(transform.position, extrapolatedPosition, interpolationConstant);
             transform.position = newPosition;
