@@ -241,6 +241,10 @@ public class PickupItem : Photon.MonoBehaviour, IPunObservable
     [PunRPC]
     void PunPickup(int pickuperViewId)
     {
+        if (IsPickedUp)
+        {
+            return;
+        }
         _lastPickuperViewId = pickuperViewId;
         var clientMsg = new DesertWarsClientMessage();
         clientMsg.OnPickupItem = new PickupItemEvent
