@@ -102,7 +102,7 @@ public class RewardsPopupScreen : MonoBehaviour
     private void FillGrid()
     {
         // Two rows of placeholders, e.g. constraintCount 4 gives 8 slots. ShowAllRewards indexes
-        // these slots by reward index, so more rewards than slots would throw.
+        // these slots by reward index and adds a slot when rewards outnumber them.
         for (int i = 0; i < allRewardsGrid.constraintCount * 2; i++)
         {
             var ins = Instantiate(_rewardEmptyPrefab, allRewardsGrid.transform);
@@ -243,6 +243,13 @@ public class RewardsPopupScreen : MonoBehaviour
         int itemsCount = _smallRewardItems.Count;
         for (int i = itemsCount; i < _rewards.Count; i++)
         {
+            if (i >= _smallEmptyRewards.Count)
+            {
+                var slot = Instantiate(_rewardEmptyPrefab, allRewardsGrid.transform);
+                slot.transform.localScale = Vector3.one;
+                slot.SetActive(true);
+                _smallEmptyRewards.Add(slot);
+            }
             var ins = Instantiate(rewardItemPrefab, _smallEmptyRewards[i].transform);
             ins.transform.localScale = Vector3.one;
             ins.gameObject.SetActive(true);
