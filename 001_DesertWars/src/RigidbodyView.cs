@@ -26,6 +26,7 @@ public class RigidbodyView : Photon.MonoBehaviour
     private float lag;
     private float lastSync;
     private bool springing;
+    private Coroutine _springRoutine;
 
     void Awake()
     {
@@ -89,7 +90,12 @@ public class RigidbodyView : Photon.MonoBehaviour
 
                 _rigidbody.rotation = networkRotation;
 
-                StopCoroutine(Spring());
+                if (springing && _springRoutine != null)
+                {
+                    StopCoroutine(_springRoutine);
+                    _owner.TurnOnColliderSafely();
+                }
+                _springRoutine = null;
                 springing = false;
 
                 _forceTeleport = false;
@@ -101,9 +107,9 @@ public class RigidbodyView : Photon.MonoBehaviour
 
             var lagVelocity = _rigidbody.velocity * lag;
             // More than 6 units off starts a spring toward the target with the hitbox disabled.
-            if ((_rigidbody.position - networkPosition).magnitude > 6)
+            if ((_rigidbody.position - networkPosition).magnitude > 6 && !springing)
             {
-                StartCoroutine(Spring());
+                _springRoutine = StartCoroutine(Spring());
             }
 
             // For example, velocity (10,0,0) with a lag of 0.1 s moves the target 1 unit along x.
@@ -125,12 +131,14 @@ public class RigidbodyView : Photon.MonoBehaviour
         springing = true;
 
         _owner.damageable.hitBox.enabled = false;
-        // Moves at the body's current speed until within 0.5 units, then restores the collider
+        // Moves at the body's current speed, or by the remaining distance per second when that is
+        // greater, until within 0.5 units, then restores the collider
         // through TurnOnColliderSafely.
         while ((_rigidbody.position - networkPosition).magnitude > 0.5f)
         {
             _rigidbody.position = Vector3.MoveTowards(_rigidbody.position, networkPosition,
-                Time.deltaTime * _rigidbody.velocity.magnitude);
+                Time.deltaTime * Mathf.Max(_rigidbody.velocity.magnitude,
+                    (_rigidbody.position - networkPosition).magnitude));
             _rigidbody.rotation = Quaternion.Lerp(_rigidbody.rotation, networkRotation, Time.deltaTime);
             yield return null;
         }
