@@ -190,7 +190,7 @@ namespace DraviBex.SharedLogic.Modules
 				if (!string.IsNullOrEmpty(carId) && !State.Cars.Any(x => x.CarId == carId && x.UpgradeId != null))
 					throw new Exception("Try to add un-owned/un-existed car to squad");
 
-				var index = Array.IndexOf(State.Squad, carId);
+				var index = string.IsNullOrEmpty(carId) ? -1 : Array.IndexOf(State.Squad, carId);
 				if (index >= 0)
 					State.Squad[index] = State.Squad[slotId];
 
