@@ -85,6 +85,19 @@ namespace DesertWars.Tests
 
 			Assert.NotEmpty(rewards);
 			Assert.Equal(0, Money.ChestCoins);
+
+			// After the first crate, a one-time one, the order's other crates come round and round.
+			var slots = _player.Module<ChestSlotsModule>();
+			Assert.True(Player.Defs.ChestOrderDefs[0].IsOneTime);
+			var rest = Player.Defs.ChestOrderDefs.Skip(1).Select(o => o.ChestTag).ToList();
+			var tags = new List<string>();
+			Money.AddChestCoins(10000);
+			for (var i = 0; i < 2 * rest.Count; i++)
+			{
+				tags.Add(slots.GetCurrentChestTag());
+				_player.Run<List<ChestsRewardDef>>(new ChestSlotsModule_RollForChest());
+			}
+			Assert.Equal(rest.Concat(rest), tags);
 		}
 
 		[Fact]

@@ -82,8 +82,8 @@ namespace DraviBex.SharedLogic.Modules
             {
                 State.ChestsSlotsInfo[index].HasChest = true;
                 State.ChestsSlotsInfo[index].IsOpening = false;
-                IncrementChestIndex();
                 State.ChestsSlotsInfo[index].ChestTag = GetCurrentChestTag();
+                IncrementChestIndex();
 
                 OnSlotsChanged.Schedule();
                 return true;
@@ -296,7 +296,7 @@ namespace DraviBex.SharedLogic.Modules
                     State.CurrentLapInChestMap++;
                 }
 
-                var currectDef = _chestOrder[index];
+                var currectDef = _chestOrder[index + 1];
                 if (!currectDef.IsOneTime || State.CurrentLapInChestMap == 0)
                 {
                     State.CurrentChestOrderIndex = index + 1;
