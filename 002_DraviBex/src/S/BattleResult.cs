@@ -105,7 +105,19 @@ public class BattleResult {
     public Dictionary<string, CarStats> ResultsOnCar = new Dictionary<string, CarStats>();
 
     public BattleResult Copy() {
-        return MemberwiseClone() as BattleResult;
+        var copy = MemberwiseClone() as BattleResult;
+        if (ResultsOnCar != null) {
+            copy.ResultsOnCar = new Dictionary<string, CarStats>(ResultsOnCar.Comparer);
+            foreach (var pair in ResultsOnCar) {
+                copy.ResultsOnCar[pair.Key] = pair.Value == null ? null : new CarStats {
+                    Destroyed = pair.Value.Destroyed,
+                    RamStrikes = pair.Value.RamStrikes,
+                    RamKills = pair.Value.RamKills,
+                    FlightDamages = pair.Value.FlightDamages
+                };
+            }
+        }
+        return copy;
     }
     
     [MessagePackObject]
