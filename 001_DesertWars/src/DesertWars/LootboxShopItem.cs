@@ -263,6 +263,8 @@ namespace DesertWars
                 }
                 Price.SetText(_stringBuilder);
                 yield return _timerUpdateStep;
+                if (this == null)
+                    yield break;
             }
 
             _stringBuilder.Length = 0;
@@ -279,6 +281,8 @@ namespace DesertWars
             _timeLeft = TimeSpan.FromTicks(_playerIdentity.TimeUntilDayEnds);
             // Real-time wait, so it is not affected by Time.timeScale.
             yield return new WaitForSecondsRealtime((float)_timeLeft.TotalSeconds);
+            if (this == null)
+                yield break;
 
             _stringBuilder.Length = 0;
             _stringBuilder.ConcatFormat("<color=#74E3E8FF>{0}</color>", _loc.Get("free"));
