@@ -19,7 +19,7 @@ using Xunit;
 namespace DesertWars.Tests
 {
 	/// <summary>
-	/// The battle's jobs (issue 7), each played from the start class as the host starts the game,
+	/// The battle's jobs, each played from the start class as the host starts the game,
 	/// against the game server's and the matchmaker's stand-ins, which each test starts anew.
 	/// </summary>
 	[Collection(GameCollection.Name)]

@@ -8,7 +8,7 @@ using Xunit;
 namespace DesertWars.Tests
 {
 	/// <summary>
-	/// The garage's jobs (issue 5), each played from the start class as the host starts the game,
+	/// The garage's jobs, each played from the start class as the host starts the game,
 	/// checked on the shared logic's state and on the screens the host prints. A new player has
 	/// little money: a test gives the parts and coins a job needs through the money module.
 	/// </summary>

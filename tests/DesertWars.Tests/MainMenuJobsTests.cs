@@ -9,7 +9,7 @@ using Xunit;
 namespace DesertWars.Tests
 {
 	/// <summary>
-	/// The main menu's jobs (issue 4), each played from the start class as the host starts the game,
+	/// The main menu's jobs, each played from the start class as the host starts the game,
 	/// checked on the shared logic's state and on the screens the host prints.
 	/// </summary>
 	[Collection(GameCollection.Name)]

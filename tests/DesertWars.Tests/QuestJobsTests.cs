@@ -7,7 +7,7 @@ using Xunit;
 namespace DesertWars.Tests
 {
 	/// <summary>
-	/// The quest screen's jobs (issue 5), each played from the start class as the host starts the
+	/// The quest screen's jobs, each played from the start class as the host starts the
 	/// game: quests and achievements are advanced through the shared logic's own modules, as battles
 	/// and upgrades advance them, then claimed through the screens.
 	/// </summary>

@@ -12,7 +12,7 @@ using Xunit;
 namespace DesertWars.Tests
 {
 	/// <summary>
-	/// The settings and account jobs (issue 5), each played from the start class as the host starts
+	/// The settings and account jobs, each played from the start class as the host starts
 	/// the game, checked on the shared logic's or the back end's state and on what the host prints.
 	/// </summary>
 	[Collection(GameCollection.Name)]

@@ -9,7 +9,7 @@ using Xunit;
 namespace DesertWars.Tests
 {
 	/// <summary>
-	/// The shop's jobs (issue 5), each played from the start class as the host starts the game,
+	/// The shop's jobs, each played from the start class as the host starts the game,
 	/// checked on the shared logic's state and on the screens the host prints. The billing stand-in
 	/// answers unpaid and the ad stand-in plays every ad to its end.
 	/// </summary>
