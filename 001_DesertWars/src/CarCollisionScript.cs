@@ -1,7 +1,7 @@
 using Assets.Scripts.Game;
 using DesertWars;
 using ExitGames.Client.Photon;
-using AlteDex;
+using Forge3D;
 using DraviBex.QualitySwitcher;
 using System.Collections;
 using System.Collections.Generic;

@@ -75,7 +75,7 @@ public class CarScript : PunBehaviour
     private CollisionChecker _collisionChecker;
 
     [Header("Weapons")]
-    public AlteDex.F3DFXController WeaponController;
+    public Forge3D.F3DFXController WeaponController;
 
     [Header("Dependent behaviours")]
     [SerializeField]

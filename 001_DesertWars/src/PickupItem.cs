@@ -1,6 +1,6 @@
 using DarkTonic.MasterAudio;
 using DesertWars;
-using AlteDex;
+using Forge3D;
 using DraviBex.QualitySwitcher;
 using DraviBex.SharedLogic.Modules;
 using DraviBex.SharedLogic.Modules.UserDataModules;

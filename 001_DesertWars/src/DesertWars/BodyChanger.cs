@@ -146,7 +146,7 @@ namespace DesertWars
             {
                 // The weapon definition is passed on but currentWeaponDef is never stored, so
                 // every non-null weapon different from the initial value marks the car changed.
-                GetComponentInChildren<AlteDex.F3DFXController>().WeaponDef = weaponDef;
+                GetComponentInChildren<Forge3D.F3DFXController>().WeaponDef = weaponDef;
                 changed = true;
             }
 

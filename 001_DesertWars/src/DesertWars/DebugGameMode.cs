@@ -156,7 +156,7 @@ public class DebugGameMode : MonoBehaviour
             
             // Timing starts at the player's first shot, not at spawn, and keeps running until no
             // bot is alive.
-            if(!startedShooting && carGo.GetComponentInChildren<AlteDex.F3DFXController>().IsShooting)
+            if(!startedShooting && carGo.GetComponentInChildren<Forge3D.F3DFXController>().IsShooting)
             {
                 startedShooting = true;
             }

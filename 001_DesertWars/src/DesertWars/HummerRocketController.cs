@@ -1,6 +1,6 @@
 using CIS.Resource;
 using DarkTonic.MasterAudio;
-using AlteDex;
+using Forge3D;
 using UnityDI;
 using UnityEngine;
 

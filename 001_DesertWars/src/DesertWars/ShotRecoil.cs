@@ -1,4 +1,4 @@
-using AlteDex;
+using Forge3D;
 using UnityEngine;
 
 namespace DesertWars

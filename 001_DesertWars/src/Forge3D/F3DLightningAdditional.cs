@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
     internal class F3dLightningAdditional : MonoBehaviour
     {

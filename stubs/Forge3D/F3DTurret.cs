@@ -1,7 +1,7 @@
-// Stand-in for Forge3D's F3DTurret (in the project's AlteDex namespace): the turret turns to face the point it aims at.
+// Stand-in for Forge3D's F3DTurret: the turret turns to face the point it aims at.
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DTurret : MonoBehaviour
 	{

@@ -1,8 +1,8 @@
-using AlteDex;
+using Forge3D;
 using UnityEngine;
 using UnityDI;
 
-namespace AlteDex
+namespace Forge3D
 {
     /// <summary>
     /// Drives one car's turret: the owner picks the target and decides to fire, and remote copies

@@ -1,8 +1,8 @@
-// Stand-in for Forge3D's F3DPool (in the project's AlteDex namespace): keeps made copies of effect prefabs and hands them out again instead of making new ones.
+// Stand-in for Forge3D's F3DPool: keeps made copies of effect prefabs and hands them out again instead of making new ones.
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DPool
 	{

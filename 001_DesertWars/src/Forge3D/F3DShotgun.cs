@@ -3,7 +3,7 @@ using DraviBex.SharedLogic.Modules;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
     /// <summary>
     /// Shotgun logic on collision (particle collision)

@@ -1,10 +1,10 @@
-using AlteDex;
+using Forge3D;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Linq;
 
-namespace AlteDex
+namespace Forge3D
 {
     [Serializable]
     public class F3DWeaponPreset

@@ -1,8 +1,8 @@
-// Stand-in for Forge3D's F3DPoolManager (in the project's AlteDex namespace): the pools by name; the game's effects use "GeneratedPool".
+// Stand-in for Forge3D's F3DPoolManager: the pools by name; the game's effects use "GeneratedPool".
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DPoolManager : MonoBehaviour
 	{

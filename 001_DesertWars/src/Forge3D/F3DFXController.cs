@@ -3,7 +3,7 @@ using DesertWars;
 using DraviBex.SharedLogic.Modules;
 using UnityEngine;
 
-namespace AlteDex {
+namespace Forge3D {
 	/// <summary>
 	/// A car's weapon. While the turret says to shoot, it fires the weapon's clip of Ammo shots,
 	/// one every ShootingPeriod, then reloads for ReloadTime; a clip once started is fired to the

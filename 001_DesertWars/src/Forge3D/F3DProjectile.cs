@@ -1,8 +1,8 @@
-// Stand-in for Forge3D's F3DProjectile (in the project's AlteDex namespace) with the project's own TryToApplyDamage, which a weapon's hit goes through.
+// Stand-in for Forge3D's F3DProjectile with the project's own TryToApplyDamage, which a weapon's hit goes through.
 using DesertWars;
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DProjectile : MonoBehaviour
 	{

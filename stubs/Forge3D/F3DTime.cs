@@ -1,9 +1,9 @@
-// Stand-in for Forge3D's F3DTime (in the project's AlteDex namespace): timers that call back after a delay, once or a number of times, run by the frame loop.
+// Stand-in for Forge3D's F3DTime: timers that call back after a delay, once or a number of times, run by the frame loop.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace AlteDex
+namespace Forge3D
 {
 	public class F3DTime : MonoBehaviour
 	{

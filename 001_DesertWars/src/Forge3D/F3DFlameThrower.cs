@@ -3,7 +3,7 @@ using DraviBex.SharedLogic.Modules;
 using UnityEngine;
 using UnityEngine.Scripting;
 
-namespace AlteDex
+namespace Forge3D
 {
     public class F3DFlameThrower : UnityEngine.MonoBehaviour, DesertWars.WeaponDefDependent
     {
