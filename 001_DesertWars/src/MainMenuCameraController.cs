@@ -76,11 +76,11 @@ public class MainMenuCameraController : MonoBehaviour
 	{
 		// Measures the yaw from pi, in radians. For example, a yaw of 180° gives an angle of 0,
 		// where Tan is 0 and the offset below becomes infinite.
-		angle = 3.14159274f - base.transform.rotation.eulerAngles.y * ((float)Math.PI / 180f);
-		float num = slots[0].position.x - base.transform.position.x;
+		angle = (float)Math.PI - base.transform.rotation.eulerAngles.y * ((float)Math.PI / 180f);
+		float slotOffsetX = slots[0].position.x - base.transform.position.x;
 		// The z distance from the camera to a slot when that slot is centred in view, plus a fixed
 		// margin of 2.
-		offset = num / Mathf.Tan(angle) + 2f;
+		offset = slotOffsetX / Mathf.Tan(angle) + 2f;
 		instance = this;
 	}
 
@@ -90,14 +90,14 @@ public class MainMenuCameraController : MonoBehaviour
 	/// </summary>
 	private void SetSlotIdToClosest()
 	{
-		float num = float.MaxValue;
+		float closestDistance = float.MaxValue;
 		for (int i = 0; i < slots.Length; i++)
 		{
-			Transform transform = slots[i];
-			float num2 = Mathf.Abs(transform.position.z - base.transform.position.z + offset);
-			if (num2 < num)
+			Transform slot = slots[i];
+			float distance = Mathf.Abs(slot.position.z - base.transform.position.z + offset);
+			if (distance < closestDistance)
 			{
-				num = num2;
+				closestDistance = distance;
 				slotId = i;
 			}
 		}
@@ -109,21 +109,21 @@ public class MainMenuCameraController : MonoBehaviour
 		{
 			deceleration = _freeDecceleration;
 			dragging = false;
-			float num = Mathf.Abs(_speedX);
-			if (num > 0.5f)
+			float releaseSpeed = Mathf.Abs(_speedX);
+			if (releaseSpeed > 0.5f)
 			{
 				snapping = true;
 				// A release faster than 0.5 snaps to a slot. The target moves one slot against the
 				// fling direction, less any slots already passed during the drag.
-				int num2 = (int)Mathf.Sign(_speedX) - (initialSlot - slotId);
-				if (num > 12.5f)
+				int slotsToMove = (int)Mathf.Sign(_speedX) - (initialSlot - slotId);
+				if (releaseSpeed > 12.5f)
 				{
 					// Faster flings skip more slots. For example, a speed of 20 adds
 					// round((20-10)/5) = 2 slots.
-					num2 += Mathf.RoundToInt(Mathf.Sign(_speedX) * (num - 10f) / 5f);
+					slotsToMove += Mathf.RoundToInt(Mathf.Sign(_speedX) * (releaseSpeed - 10f) / 5f);
 				}
 				// Clamped so the snap target stays a valid index.
-				slotId = Mathf.Clamp(slotId - num2, 0, slots.Length - 1);
+				slotId = Mathf.Clamp(slotId - slotsToMove, 0, slots.Length - 1);
 			}
 		}
 		// Drags start only on a single touch that is not over UI. Mouse input is still read
@@ -141,24 +141,24 @@ public class MainMenuCameraController : MonoBehaviour
 			}
 			if (dragging && Input.GetMouseButton(0))
 			{
-				Vector2 vector = Input.mousePosition;
-				Vector2 vector2 = lastPosition - vector;
-				if (Mathf.Abs(vector2.x) > 0f)
+				Vector2 mousePosition = Input.mousePosition;
+				Vector2 delta = lastPosition - mousePosition;
+				if (Mathf.Abs(delta.x) > 0f)
 				{
-					float num3 = 1f;
+					float dragFactor = 1f;
 					// At either end of the row, dragging outward is damped as the camera moves
 					// past the end slot. The factor falls from 0.5 at the slot to 0 at half a
 					// spacing beyond it, and goes negative after that.
-					if ((slotId == 0 && vector2.x < 0f) || (slotId == slots.Length - 1 && vector2.x > 0f))
+					if ((slotId == 0 && delta.x < 0f) || (slotId == slots.Length - 1 && delta.x > 0f))
 					{
-						Transform transform = slots[slotId];
-						float num4 = Mathf.Abs(transform.position.z + offset - base.transform.position.z);
-						num3 = (slotsSpacing / 2f - num4) / slotsSpacing;
+						Transform endSlot = slots[slotId];
+						float pastEndDistance = Mathf.Abs(endSlot.position.z + offset - base.transform.position.z);
+						dragFactor = (slotsSpacing / 2f - pastEndDistance) / slotsSpacing;
 					}
 					// Converts the pixel delta per frame into world units per second.
-					_speedX = -vector2.x * _sensivityX / Time.unscaledDeltaTime * num3;
+					_speedX = -delta.x * _sensivityX / Time.unscaledDeltaTime * dragFactor;
 				}
-				lastPosition = vector;
+				lastPosition = mousePosition;
 			}
 		}
 		// Free motion runs while dragging, or while coasting above 2 units/s when not snapping.
@@ -167,18 +167,18 @@ public class MainMenuCameraController : MonoBehaviour
 		{
 			base.transform.position = base.transform.position + new Vector3(0f, 0f, _speedX) * Time.unscaledDeltaTime;
 			SetSlotIdToClosest();
-			Transform transform2 = slots[slotId];
-			float num5 = Mathf.Abs(transform2.position.z + offset - base.transform.position.z);
-			float num6 = transform2.position.z + offset - base.transform.position.z;
+			Transform currentSlot = slots[slotId];
+			float slotDistance = Mathf.Abs(currentSlot.position.z + offset - base.transform.position.z);
+			float slotOffsetZ = currentSlot.position.z + offset - base.transform.position.z;
 			// Braking scales with nearness to the slot centre. For example, at distance 0 with
 			// spacing 5.25 the factor is (2.625-0)/5.25/2 = 0.25.
-			float num7 = (slotsSpacing / 2f - num5) / slotsSpacing / 2f;
-			if ((slotId == 0 && num6 < 0f) || (slotId == slots.Length - 1 && num6 > 0f))
+			float brakingFactor = (slotsSpacing / 2f - slotDistance) / slotsSpacing / 2f;
+			if ((slotId == 0 && slotOffsetZ < 0f) || (slotId == slots.Length - 1 && slotOffsetZ > 0f))
 			{
 				// Past an end slot, braking is much stronger so the camera is pulled back quickly.
-				num7 = 8f;
+				brakingFactor = 8f;
 			}
-			_accelerateX = (0f - Mathf.Sign(_speedX)) * Mathf.Min(deceleration + Mathf.Pow(Mathf.Abs(_speedX) * _decelerationSpeedMultipler, 2f), _maxAcceleration) * num7;
+			_accelerateX = (0f - Mathf.Sign(_speedX)) * Mathf.Min(deceleration + Mathf.Pow(Mathf.Abs(_speedX) * _decelerationSpeedMultipler, 2f), _maxAcceleration) * brakingFactor;
 			_speedX += _accelerateX * Time.unscaledDeltaTime;
 			_speedX = Mathf.Sign(_speedX) * Mathf.Min(Mathf.Abs(_speedX), _maxSpeed);
 			// Braking may only bring speed to zero, never reverse it. If braking has flipped the
@@ -199,14 +199,14 @@ public class MainMenuCameraController : MonoBehaviour
 		for (int i = 0; i < MenuCarSlot.slots.Length; i++)
 		{
 			MenuCarSlot menuCarSlot = MenuCarSlot.slots[i];
-			float num8 = MenuCarSlot.slots[i].transform.position.z + offset;
+			float slotCameraZ = MenuCarSlot.slots[i].transform.position.z + offset;
 			float z = base.transform.position.z;
 			// Light is at full intensity when the camera is exactly aligned with a slot, falling
 			// linearly to 0 at one slot spacing away.
-			float num9 = Mathf.InverseLerp(slotsSpacing, 0f, Mathf.Abs(z - num8)) * menuCarSlot.maxLightIntensity;
+			float intensity = Mathf.InverseLerp(slotsSpacing, 0f, Mathf.Abs(z - slotCameraZ)) * menuCarSlot.maxLightIntensity;
 			for (int j = 0; j < menuCarSlot.lights.Length; j++)
 			{
-				menuCarSlot.lights[j].intensity = num9;
+				menuCarSlot.lights[j].intensity = intensity;
 			}
 		}
 	}
