@@ -962,16 +962,16 @@ public class LootboxProbability : MonoBehaviour
 		{
 			// Throws if the key has no reward definition; no entry is skipped.
 			ChestsRewardDef chestsRewardDef = _chestsRewardDefs[key];
-			string text = chestsRewardDef.ItemId;
-			if (string.IsNullOrEmpty(text))
+			string itemId = chestsRewardDef.ItemId;
+			if (string.IsNullOrEmpty(itemId))
 			{
 				// A reward with no ItemId is labelled with the "bank_inapp" localization key.
-				text = "bank_inapp";
+				itemId = "bank_inapp";
 			}
 			int amount = chestsRewardDef.Amount;
-			float num = chestStats[key];
-			string text2 = _localization.Get(text);
-			stringBuilder.AppendFormat("{0} x{1}: {2}%\n", text2, amount, num);
+			float chance = chestStats[key];
+			string rewardName = _localization.Get(itemId);
+			stringBuilder.AppendFormat("{0} x{1}: {2}%\n", rewardName, amount, chance);
 		}
 		return stringBuilder.ToString();
 	}

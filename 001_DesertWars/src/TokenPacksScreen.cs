@@ -200,27 +200,27 @@ public class TokenPacksScreen : MonoBehaviour
         // to 2.
         for (int i = 0; i < 3; i++)
         {
-            TokenPackItem val = packItems[i];
-            val.icon.transform.localScale = Vector3.one * (1f + i / 10f);
-            val.icon.sprite = _spriteDatabase.GetSprite(baseItem.Icon);
-            val.blur.color = _rarity.GetRarity(baseItem.Rarity).ColorWithAlpha;
+            TokenPackItem packItem = packItems[i];
+            packItem.icon.transform.localScale = Vector3.one * (1f + i / 10f);
+            packItem.icon.sprite = _spriteDatabase.GetSprite(baseItem.Icon);
+            packItem.blur.color = _rarity.GetRarity(baseItem.Rarity).ColorWithAlpha;
             _stringBuilder.Length = 0;
-            val.packAmountText.SetText(_stringBuilder.ConcatFormat("х{0}", currentPacks[i].Amount));
+            packItem.packAmountText.SetText(_stringBuilder.ConcatFormat("х{0}", currentPacks[i].Amount));
             if (currentPacks[i].FreeAmount > 0)
             {
                 _stringBuilder.Length = 0;
                 _stringBuilder.Append("+");
-                val.packFreeAmountText.SetText(_stringBuilder.ConcatFormat(_localizationData.Get("n_free"), currentPacks[i].FreeAmount));
+                packItem.packFreeAmountText.SetText(_stringBuilder.ConcatFormat(_localizationData.Get("n_free"), currentPacks[i].FreeAmount));
             }
             else
             {
-                val.packFreeAmountText.text = string.Empty;
+                packItem.packFreeAmountText.text = string.Empty;
             }
             _stringBuilder.Length = 0;
             // The price string is split on a space into two parts for the format, so it must
-            // contain at least one space or array[1] is out of range.
-            string[] array = _purchaser.GetPriceString(currentPacks[i].Id, 1m).Split(' ');
-            val.priceText.SetText(_stringBuilder.ConcatFormat(priceFormat, array[0], array[1]));
+            // contain at least one space or price[1] is out of range.
+            string[] price = _purchaser.GetPriceString(currentPacks[i].Id, 1m).Split(' ');
+            packItem.priceText.SetText(_stringBuilder.ConcatFormat(priceFormat, price[0], price[1]));
         }
     }
 
@@ -242,8 +242,8 @@ public class TokenPacksScreen : MonoBehaviour
 		unlockPrefab.blur.color = _rarity.GetRarity(baseItem.Rarity).ColorWithAlpha;
         unlockPrefab.button.onClick.AddListener(OnUnlockPackClick);
 		_stringBuilder.Length = 0;
-		string[] array = _purchaser.GetPriceString(currentPack.Id, 1m).Split(' ');
-		unlockPrefab.priceText.SetText(_stringBuilder.ConcatFormat(priceFormat, array[0], array[1]));
+		string[] price = _purchaser.GetPriceString(currentPack.Id, 1m).Split(' ');
+		unlockPrefab.priceText.SetText(_stringBuilder.ConcatFormat(priceFormat, price[0], price[1]));
 	}
 
 	private void OnPackClick(int packId)

@@ -41,21 +41,21 @@ namespace DesertWars
 			_name.text = barName;
 			// Values are mapped onto the minimal fill to 1 so even the lowest value shows a bar;
 			// e.g. range 0..100, value 50, minimum 0.2 gives fill 0.6.
-			float num = Mathf.InverseLerp(minValue, maxValue, currentValue);
-			num = Mathf.Lerp(_minimalNormalizedValue, 1f, num);
-			float num2 = Mathf.InverseLerp(minValue, maxValue, newValue);
-			num2 = Mathf.Lerp(_minimalNormalizedValue, 1f, num2);
+			float currentFill = Mathf.InverseLerp(minValue, maxValue, currentValue);
+			currentFill = Mathf.Lerp(_minimalNormalizedValue, 1f, currentFill);
+			float newFill = Mathf.InverseLerp(minValue, maxValue, newValue);
+			newFill = Mathf.Lerp(_minimalNormalizedValue, 1f, newFill);
 			_currentValue.text = Mathf.RoundToInt(currentValue).ToString();
 			if (Mathf.Approximately(currentValue, newValue))
 			{
-				_topBar.fillAmount = num;
+				_topBar.fillAmount = currentFill;
 				_bottonBar.fillAmount = 0f;
 				_deltaValue.enabled = false;
 			}
 			else if (currentValue < newValue)
 			{
-				_topBar.fillAmount = num;
-				_bottonBar.fillAmount = num2;
+				_topBar.fillAmount = currentFill;
+				_bottonBar.fillAmount = newFill;
 				_bottonBar.color = _positiveDeltaColor;
 				_deltaValue.color = _positiveDeltaColor;
 				_deltaValue.text = $"+{Mathf.RoundToInt(newValue - currentValue)}";
@@ -65,8 +65,8 @@ namespace DesertWars
 			{
 				// For a loss, the bars swap so the lower new value lies on top and the longer
 				// current bar below shows the loss.
-				_topBar.fillAmount = num2;
-				_bottonBar.fillAmount = num;
+				_topBar.fillAmount = newFill;
+				_bottonBar.fillAmount = currentFill;
 				_bottonBar.color = _negativeDeltaColor;
 				_deltaValue.color = _negativeDeltaColor;
 				_deltaValue.text = $"-{Mathf.RoundToInt(currentValue - newValue)}";

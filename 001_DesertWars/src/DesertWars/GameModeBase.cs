@@ -112,7 +112,7 @@ namespace DesertWars
         public System.Action OnCountdownStart = () => { };
         public System.Action GameEnded = () => { };
 
-        public void SetSpawnAvailability(int id, bool flag)
+        public void SetSpawnAvailability(int id, bool available)
         {
             // This check lets id == Length through, and negative ids too; those reach the array
             // index and throw IndexOutOfRangeException there instead.
@@ -121,7 +121,7 @@ namespace DesertWars
                 throw new Exception("ID is out of range (" + id + " out of " + _cubeSpawnPoints.Length + ")");
             }
 
-            _spawnPointAvailability[_cubeSpawnPoints[id]] = flag;
+            _spawnPointAvailability[_cubeSpawnPoints[id]] = available;
         }
 
         private void Awake()

@@ -80,7 +80,7 @@ namespace DesertWars
 			_side = (int)side;
 			// Gets the target's position in the root canvas's local space, which the popup's
 			// localPosition uses.
-			Vector3 vector = parentRectTransform.root.InverseTransformPoint(parentRectTransform.position);
+			Vector3 targetPosition = parentRectTransform.root.InverseTransformPoint(parentRectTransform.position);
 			switch (side)
 			{
 			case global::Tooltip.Side.Down:
@@ -88,13 +88,13 @@ namespace DesertWars
 			case global::Tooltip.Side.Left:
 				// Places the popup to the left with its edge 50 units from the target edge,
 				// centred vertically.
-				_popup.localPosition = new Vector3(vector.x - parentRectTransform.rect.width / 2f - _popup.rect.width / 2f - 50f, vector.y, vector.z);
+				_popup.localPosition = new Vector3(targetPosition.x - parentRectTransform.rect.width / 2f - _popup.rect.width / 2f - 50f, targetPosition.y, targetPosition.z);
 				_arrow.anchoredPosition = _positions[_side];
 				break;
 			case global::Tooltip.Side.Right:
 				throw new NotImplementedException($"side {side} is not implemented");
 			case global::Tooltip.Side.Up:
-				_popup.localPosition = new Vector3(vector.x, vector.y + parentRectTransform.rect.height / 2f + _popup.rect.height / 2f + 50f, vector.z) + offset;
+				_popup.localPosition = new Vector3(targetPosition.x, targetPosition.y + parentRectTransform.rect.height / 2f + _popup.rect.height / 2f + 50f, targetPosition.z) + offset;
 				// The offset is taken back from the arrow so it keeps pointing at the target while
 				// the popup moves.
 				_arrow.anchoredPosition = _positions[_side] - offset;
