@@ -33,6 +33,8 @@ namespace DesertWars.Tests
 			{ "DesertWarsQuestsModule_ClaimQuestReward", -376981462 },
 			{ "DesertWarsQuestsModule_ClaimStepReward", -406259938 },
 			{ "DesertWarsQuestsModule_IncrementQuestById", 1898637076 },
+			{ "FreeStuffModule_GiveDailyHardToPlayer", -655129641 },
+			{ "FreeStuffModule_GiveDailySoftToPlayer", 1722878360 },
 			{ "MoneyModule_TryToSpend", 1257142362 },
 			{ "MoneyModule_BuySoftPack", 976019089 },
 			{ "PlayerIdentity_SetPlayerName", 1686338708 },

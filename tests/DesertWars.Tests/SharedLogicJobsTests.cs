@@ -98,6 +98,27 @@ namespace DesertWars.Tests
 				_player.Run<List<ChestsRewardDef>>(new ChestSlotsModule_RollForChest());
 			}
 			Assert.Equal(rest.Concat(rest), tags);
+
+			// The day's price is reset once its time has come; before, the slots keep their chests.
+			_player.Run(new ChestSlotsModule_ResetPrice());
+			slots.AddChest();
+			var coins = Money.ChestCoins;
+			_player.Run(new ChestSlotsModule_ResetPrice());
+			Assert.False(slots.SlotIsEmpty(0));
+			Assert.Equal(coins, Money.ChestCoins);
+		}
+
+		[Fact]
+		public void TheDaysFreeCrystalsAndCoinsAreGivenOnlyForTheFreeCards()
+		{
+			var coins = Money.Ingame;
+			Assert.ThrowsAny<Exception>(() => _player.Run(new FreeStuffModule_GiveDailyHardToPlayer { id = "gems_big" }));
+			Assert.ThrowsAny<Exception>(() => _player.Run(new FreeStuffModule_GiveDailySoftToPlayer { id = "coins_big" }));
+			Assert.Equal(0, Money.Real);
+			Assert.Equal(coins, Money.Ingame);
+
+			_player.Run(new FreeStuffModule_GiveDailyHardToPlayer { id = "gems_free" });
+			Assert.Equal(Player.Defs.BankCardsDefs.Single(c => c.Id == "gems_free").Amount, Money.Real);
 		}
 
 		[Fact]

@@ -107,6 +107,8 @@ namespace DraviBex.SharedLogic.Modules
         [SharedCommand]
         internal void ResetPrice()
         {
+            if (!CanResetPrice(CommandTimestamp)) return;
+
             int chestId = 0;
             for (int i = 0; i < State.ChestsSlotsInfo.Length; i++)
             {
@@ -121,8 +123,6 @@ namespace DraviBex.SharedLogic.Modules
                     }
                 }
             }
-
-            if (!CanResetPrice(CommandTimestamp)) return;
 
             State.NextResetTimestamp = CommandTimestamp.Ticks + _playerIdentity.TimeUntilDayEnds;
             State.ChestsToday = 0;

@@ -164,17 +164,18 @@ namespace DraviBex.SharedLogic.Modules
 
         private BankCardsDef GetBankCardsDefByID(string id)
         {
-            var giveMoneyItem = _bankCardsDefs.FirstOrDefault(c => c.Id == id);
+            // Only a free card: the last '_' part of its id is "free", as the shop's tile reads it.
+            var giveMoneyItem = _bankCardsDefs.FirstOrDefault(c => c.Id == id && c.Id.Split('_').Last() == "free");
 
-            if (giveMoneyItem == null) throw new Exception($"Item def with id '{id}' not found");
+            if (giveMoneyItem == null) throw new Exception($"Free item def with id '{id}' not found");
             return giveMoneyItem;
         }
         
         private SoftMoneyShopItemDef GetSoftMoneyDefById(string id)
         {
-            var giveMoneyItem = _softMoneyItemDefs.FirstOrDefault(c => c.Id == id);
+            var giveMoneyItem = _softMoneyItemDefs.FirstOrDefault(c => c.Id == id && c.IsFree);
 
-            if (giveMoneyItem == null) throw new Exception($"Item def with id '{id}' not found");
+            if (giveMoneyItem == null) throw new Exception($"Free item def with id '{id}' not found");
             return giveMoneyItem;
         }
 
