@@ -127,6 +127,15 @@ namespace DesertWars.Tests
 				Assert.Equal(upgrade.Id, isCar ? game.Resolve<CarsModule>().GetCarStateCloneByCarId(itemId).UpgradeId : game.Resolve<WeaponsModule>().GetUpgrade(itemId).Id);
 				Assert.Contains($"== {screen}", finished);
 				Assert.Contains("CompleteButton: [button]", finished);
+				if (isCar)
+				{
+					// The car screen's own upgrade button buys the next level too.
+					var next = game.Resolve<CarsModule>().GetNextOrLastUpgrade(itemId);
+					money.AddTokens(itemId, next.TokenPrice);
+					money.AddIngame(next.IngamePrice);
+					game.Do("click CarSelectScreen.StartUpgrade");
+					Assert.Equal(next.Id, upgrades.CurrentUpgrade.Value.Def.Id);
+				}
 				Assert.Equal("", game.Errors);
 			}
 		}

@@ -798,8 +798,8 @@ namespace DesertWars
 
 		public void StartUpgrade()
 		{
-			// Buys the current upgrade def, not _nextUpgrade.
-			SharedLogicCommand.UpgradesModule.BuyUpgrade(_currUpgradeDef.Id);
+			// Buys the next upgrade, the one the upgrade screen shows.
+			SharedLogicCommand.UpgradesModule.BuyUpgrade(_nextUpgrade.Id);
 		}
 
 		public void OnScreenEvent(ScreenEvent evt)
