@@ -345,8 +345,10 @@ namespace DesertWars.Tests
 				Assert.Contains("_statusLine: \"Wave 1\"", first);
 
 				WaitFor(game, "destroys Bot", 2);
-				var second = game.Do("wait 20", "screens HUD");
+				var second = game.Do("wait 20", "screens HUD", "cars");
 				Assert.Contains("_statusLine: \"Wave 2\"", second);
+				// The pickups of the wave before are gone: only this wave's lie about.
+				Assert.Equal(Count(first, "^PickupItem"), Count(second, "^PickupItem"));
 				// Past more kills than a team has seats on the scoreboard: the fourth wave's bots.
 				WaitFor(game, "destroys Bot", 7);
 				Assert.Equal("", game.Errors);

@@ -108,8 +108,7 @@ namespace DesertWars
 
           
 
-            // -1 means one pickup on every spawn point of that type. These pickups are not added
-            // to _pickups, so RemovePickups never removes them.
+            // -1 means one pickup on every spawn point of that type.
             if (spawnPickable.PickupSpawnpointId == -1)
             {
                 // Spawn one pickup on every spawn point that matches the pickup type
@@ -123,6 +122,7 @@ namespace DesertWars
                     // spawnPointId stores the index into _cubeSpawnPoints, matching the id used by
                     // the single-point branch.
                     pickupItem.spawnPointId = Array.IndexOf(_cubeSpawnPoints, availableSpawnPoints[j]);
+                    _pickups.Add(pickupGO);
 
                     pickupItem.Drop(availableSpawnPoints[j].transform.position, false, true, impulse);
 
@@ -204,7 +204,7 @@ namespace DesertWars
             {
                 if (pickup != null)
                 {
-                    Destroy(pickup.gameObject);
+                    PhotonNetwork.Destroy(pickup.GetComponent<PhotonView>());
                 }
             }
             _pickups.Clear();
