@@ -477,6 +477,10 @@ namespace DesertWars.Tests
 
 				var setup = game.Do("gui DebugGameMode Setup 1", "wait 1", "cars");
 				Assert.Equal(2, Count(setup, "^BOT_\\d+ \\(unit \\d+, Beta, \\w*\\): \\d+/1000 hp, alive"));
+				// The debug scene's car is none of the squad's: its ram counts all the same.
+				var rammed = game.Do($"ram you {CarScript.PlayersList.First(c => c.Team == Team.Beta).UnitId} 30");
+				Assert.DoesNotContain("! ", rammed);
+				Assert.Equal(1, game.Resolve<BattleResultsCollector>().BattleResult.RamStrikes);
 
 				var destroyed = game.Do("wait 90", "cars");
 				Assert.Equal(2, Count(destroyed, "^BOT_\\d+ \\(unit \\d+, Beta, \\w*\\): 0/1000 hp, destroyed"));

@@ -182,7 +182,10 @@ namespace DesertWars {
         {
             Hud.EventsFeed.SetEvent(EventType.RAM);
             BattleResult.RamStrikes++;
-            BattleResult.ResultsOnCar[playerCarId].RamStrikes++;
+            if (BattleResult.ResultsOnCar.ContainsKey(playerCarId))
+            {
+                BattleResult.ResultsOnCar[playerCarId].RamStrikes++;
+            }
         }
 
         public void OnRamKill(string playerCarId)
@@ -191,7 +194,10 @@ namespace DesertWars {
 
             Hud.EventsFeed.SetEvent(EventType.RAMKILL);
             BattleResult.RamKills++;
-            BattleResult.ResultsOnCar[playerCarId].RamKills++;
+            if (BattleResult.ResultsOnCar.ContainsKey(playerCarId))
+            {
+                BattleResult.ResultsOnCar[playerCarId].RamKills++;
+            }
         }
 
         public void OnCubeKill(string playerCarId)
@@ -203,7 +209,10 @@ namespace DesertWars {
         {
             Hud.EventsFeed.SetEvent(EventType.FLIGHT_DAMAGE);
             BattleResult.FlightDamages++;
-            BattleResult.ResultsOnCar[playerCarId].FlightDamages++;
+            if (BattleResult.ResultsOnCar.ContainsKey(playerCarId))
+            {
+                BattleResult.ResultsOnCar[playerCarId].FlightDamages++;
+            }
         }
 
         public void OnLongFlight()
