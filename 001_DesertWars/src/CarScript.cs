@@ -208,6 +208,7 @@ public class CarScript : PunBehaviour
 
     [NonSerialized]
     public CarUpgradeDef _upgradeDef = new CarUpgradeDef();
+    float _baseDamageKoeff = 1;
 
     float damageBoostCharge;
     float damageBoostChargeTarget = 1.15f;
@@ -406,8 +407,14 @@ public class CarScript : PunBehaviour
     
     void SyncLocalPlayerState()
     {
-        // GetPlayerState can return null if the property is not present yet.
-        _playerStateCached = GetPlayerState(photonView.viewID);
+        // GetPlayerState returns null while the property is not present yet: the car keeps its
+        // state until then.
+        PlayerState playerState = GetPlayerState(photonView.viewID);
+        if (playerState == null)
+        {
+            return;
+        }
+        _playerStateCached = playerState;
 
         _owner = _playerStateCached.Owner;
         CarsAlive = _playerStateCached.CarsAlive;
@@ -664,6 +671,7 @@ public class CarScript : PunBehaviour
                 WeaponController.DamageKoeff /= 1.5f;
             }
         }
+        _baseDamageKoeff = WeaponController.DamageKoeff;
 
         damageable.ApplyUpgrade(_upgradeDef);
         _vehicleController.ApplyCarState(carModel,_upgradeDef);
@@ -694,9 +702,9 @@ public class CarScript : PunBehaviour
     {
         if (PhotonView.isMine)
         {
-            // The owner starts from a base factor of 1, which overwrites the upgrade and bot
-            // factors set in ApplyCarState.
-            WeaponController.DamageKoeff = 1;
+            // The owner starts from the base factor set in ApplyCarState (the upgrade's and the
+            // bot's).
+            WeaponController.DamageKoeff = _baseDamageKoeff;
 
             if (_carAbilityCoroutine != null)
             {
@@ -865,7 +873,7 @@ public class CarScript : PunBehaviour
         chargedExtraDmgEffect = AddEffect(EffectType.ExtraDamage, true);
         chargedExtraDmgEffect.progress = damageBoostCharge;
 
-        WeaponController.DamageKoeff = 1;
+        WeaponController.DamageKoeff = _baseDamageKoeff;
 
         while (true)
         {
@@ -1189,12 +1197,13 @@ public class CarScript : PunBehaviour
             StopCoroutine(_slowdownCoroutine);
         }
 
-        StartCoroutine(SlowDown(damageNormalized));
+        _slowdownCoroutine = StartCoroutine(SlowDown(damageNormalized));
     }
 
     IEnumerator SlowDown(float damageNormalized)
     {
-        Effect effect = AddEffect(EffectType.DeBuff);
+        // A slowdown that replaces a running one keeps its debuff effect.
+        Effect effect = GetEffect(EffectType.DeBuff) ?? AddEffect(EffectType.DeBuff);
         _vehicleController.VehicleSpeed.PoliceSlowdownKoeff = damageNormalized;
 
         float time = _abilitiesSettings.PoliceSlowdownTime;

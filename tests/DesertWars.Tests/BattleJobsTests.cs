@@ -106,6 +106,9 @@ namespace DesertWars.Tests
 				Assert.Matches("(?m)^you \\(unit 1, Alpha, Sedan\\): \\d+/1000 hp, alive", battle);
 				Assert.Equal(2, Count(battle, "^Bot \\d \\(unit \\d+, Alpha"));
 				Assert.Equal(3, Count(battle, "^Bot \\d \\(unit \\d+, Beta"));
+				// A new player's bots: the enemies' deal two thirds of their damage, the allies' half as much again.
+				Assert.All(CarScript.PlayersList.Where(c => c.Team == Team.Beta), c => Assert.Equal(1 / 1.5f, c.WeaponController.DamageKoeff, 3));
+				Assert.All(CarScript.PlayersList.Where(c => c.Team == Team.Alpha && !c.IsMainPlayer), c => Assert.Equal(1.5f, c.WeaponController.DamageKoeff, 3));
 				Assert.Contains("== HUD", battle);
 				Assert.Contains("_statusLine: \"Destroy enemies to win\"", battle);
 				Assert.Equal("", game.Errors);
